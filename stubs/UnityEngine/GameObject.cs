@@ -1,0 +1,157 @@
+// Stand-in for the Unity engine (not on this machine): GameObject with its components and lifecycle.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal static readonly List<GameObject> All = new List<GameObject>();
+        internal readonly List<Component> Components = new List<Component>();
+        internal bool KeepOnLoad;
+        private bool _activeSelf = true;
+
+        public Transform transform { get; private set; }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public GameObject gameObject { get { return this; } }
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            transform = new Transform();
+            transform.Attach(this);
+            Components.Add(transform);
+            All.Add(this);
+        }
+
+        public GameObject(string name, params Type[] components) : this(name)
+        {
+            foreach (Type type in components) AddComponent(type);
+        }
+
+        public bool activeSelf { get { return _activeSelf; } }
+        public bool activeInHierarchy { get { return _activeSelf && !IsDestroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            _activeSelf = value;
+            if (was != activeInHierarchy) PropagateActive(activeInHierarchy);
+        }
+
+        internal void PropagateActive(bool active)
+        {
+            foreach (Component c in Components.ToArray())
+                if (c is MonoBehaviour mb) mb.ActiveChanged(active);
+            foreach (Transform child in transform.Children.ToArray())
+                if (child.gameObject.activeSelf) child.gameObject.PropagateActive(active);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type) { return AddComponent(type, true); }
+
+        internal Component AddComponent(Type type, bool awaken)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            Components.Add(c);
+            if (awaken && c is MonoBehaviour mb) mb.Awaken();
+            return c;
+        }
+
+        internal void RemoveComponent(Component c)
+        {
+            if (c is MonoBehaviour mb) mb.Teardown();
+            Components.Remove(c);
+            c.IsDestroyed = true;
+        }
+
+        internal void DestroyNow()
+        {
+            if (IsDestroyed) return;
+            foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyNow();
+            foreach (Component c in Components.ToArray())
+                if (c is MonoBehaviour mb) mb.Teardown();
+            foreach (Component c in Components) c.IsDestroyed = true;
+            IsDestroyed = true;
+            transform.SetParent(null);
+            All.Remove(this);
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in Components) if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> list = new List<T>();
+            foreach (Component c in Components) if (c is T t) list.Add(t);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> list = new List<T>();
+            Collect(list, includeInactive);
+            return list.ToArray();
+        }
+
+        private void Collect<T>(List<T> list, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            list.AddRange(GetComponents<T>());
+            foreach (Transform child in transform.Children) child.gameObject.Collect(list, includeInactive);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                T found = t.gameObject.GetComponent<T>();
+                if (found != null) return found;
+            }
+            return default(T);
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in All) if (go.name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+
+        /// <summary>Calls the named method on every MonoBehaviour of this object that has it.</summary>
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
+
+        public void SendMessage(string methodName, object value)
+        {
+            bool found = false;
+            foreach (Component c in Components.ToArray())
+            {
+                MethodInfo method = MonoBehaviour.FindMethod(c.GetType(), methodName);
+                if (method == null) continue;
+                found = true;
+                ParameterInfo[] ps = method.GetParameters();
+                method.Invoke(c, ps.Length == 0 ? null : new[] { value });
+            }
+            if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for the Unity engine (not on this machine): the transform hierarchy. Positions are plain
+// sums of local positions; rotation and scale do not move children (nothing is drawn).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> Children = new List<Transform>();
+        private Transform _parent;
+
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+        public Vector3 localEulerAngles { get; set; }
+        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
+
+        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
+        public int childCount { get { return Children.Count; } }
+        public Transform GetChild(int index) { return Children[index]; }
+
+        public Vector3 position
+        {
+            get { return _parent == null ? localPosition : _parent.position + localPosition; }
+            set { localPosition = _parent == null ? value : value - _parent.position; }
+        }
+
+        public Vector3 lossyScale { get { return localScale; } }
+
+        public void SetParent(Transform newParent) { SetParent(newParent, true); }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            if (_parent == newParent) return;
+            Vector3 world = position;
+            bool wasActive = gameObject != null && gameObject.activeInHierarchy;
+            if (_parent != null) _parent.Children.Remove(this);
+            _parent = newParent;
+            if (_parent != null) _parent.Children.Add(this);
+            if (worldPositionStays) position = world;
+            if (gameObject != null && !gameObject.IsDestroyed && wasActive != gameObject.activeInHierarchy)
+                gameObject.PropagateActive(gameObject.activeInHierarchy);
+        }
+
+        public void SetAsLastSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Add(this); } }
+        public void SetAsFirstSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(0, this); } }
+        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.Children.IndexOf(this); }
+        public void SetSiblingIndex(int index) { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(System.Math.Min(index, _parent.Children.Count), this); } }
+
+        public Transform Find(string childName)
+        {
+            foreach (Transform child in Children) if (child.name == childName) return child;
+            return null;
+        }
+
+        public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
+    }
+}
