@@ -1,0 +1,143 @@
+using System;
+using System.Globalization;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// An amount of one currency, named as the balance data names it. Immutable: arithmetic gives
+    /// a new instance. The text form is the amount followed by the name, e.g. "10gold" or "3hby".
+    /// </summary>
+    public class Currency
+    {
+        public Currency(string name, long amount)
+        {
+            Name = name;
+            Amount = amount;
+        }
+
+        public Currency(CurrencyType type, long amount) : this(type.GetName(), amount)
+        {
+        }
+
+        /// <summary>
+        /// The same currency as the given one, with another amount.
+        /// </summary>
+        public Currency(Currency currency, long amount) : this(currency.Name, amount)
+        {
+        }
+
+        public string Name { get; private set; }
+
+        public long Amount { get; private set; }
+
+        public static Currency Empty(string name)
+        {
+            return new Currency(name, 0L);
+        }
+
+        public static Currency Empty(CurrencyType type)
+        {
+            return new Currency(type, 0L);
+        }
+
+        public bool IsEmpty()
+        {
+            return Amount == 0L;
+        }
+
+        public bool IsMatchingName(string name)
+        {
+            return Name == name;
+        }
+
+        public bool IsMatchingName(CurrencyType type)
+        {
+            return Name == type.GetName();
+        }
+
+        public static Currency operator +(Currency a, Currency b)
+        {
+            CheckSameName(a, b);
+            return new Currency(a.Name, a.Amount + b.Amount);
+        }
+
+        public static Currency operator -(Currency a, Currency b)
+        {
+            CheckSameName(a, b);
+            return new Currency(a.Name, a.Amount - b.Amount);
+        }
+
+        public static Currency operator *(Currency a, long factor)
+        {
+            return new Currency(a.Name, a.Amount * factor);
+        }
+
+        /// <summary>
+        /// Rounds half away from zero.
+        /// </summary>
+        public static Currency operator *(Currency a, float factor)
+        {
+            return new Currency(a.Name, (long)MathUtils.Round(a.Amount * (double)factor));
+        }
+
+        /// <summary>
+        /// Integer division, truncating toward zero.
+        /// </summary>
+        public static Currency operator /(Currency a, long divisor)
+        {
+            return new Currency(a.Name, a.Amount / divisor);
+        }
+
+        private static void CheckSameName(Currency a, Currency b)
+        {
+            if (a.Name != b.Name)
+            {
+                throw new InvalidOperationException(string.Format("Cannot combine currencies '{0}' and '{1}'.", a, b));
+            }
+        }
+
+        /// <summary>
+        /// Reads "&lt;amount&gt;&lt;name&gt;", e.g. "10gold"; surrounding spaces are ignored. Fails on
+        /// empty text, a missing amount or a missing name.
+        /// </summary>
+        public static bool TryParse(string text, out Currency currency)
+        {
+            currency = null;
+            if (text == null)
+            {
+                return false;
+            }
+
+            string trimmed = text.Trim();
+            int index = 0;
+            if (index < trimmed.Length && trimmed[index] == '-')
+            {
+                index++;
+            }
+            while (index < trimmed.Length && char.IsDigit(trimmed[index]))
+            {
+                index++;
+            }
+
+            long amount;
+            if (!long.TryParse(trimmed.Substring(0, index), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out amount))
+            {
+                return false;
+            }
+
+            string name = trimmed.Substring(index).Trim();
+            if (name.Length == 0)
+            {
+                return false;
+            }
+
+            currency = new Currency(name, amount);
+            return true;
+        }
+
+        public override string ToString()
+        {
+            return Amount.ToString(CultureInfo.InvariantCulture) + Name;
+        }
+    }
+}
