@@ -58,11 +58,28 @@ namespace UnityEngine
 
         internal Component AddComponent(Type type, bool awaken)
         {
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(required.m_Type0) == null)
+                {
+                    if (required.m_Type0 == typeof(RectTransform)) UseRectTransform();
+                    else AddComponent(required.m_Type0, awaken);
+                }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);
             if (awaken && c is MonoBehaviour mb) mb.Awaken();
             return c;
+        }
+
+        /// <summary>A UI object's transform is a RectTransform: it takes the plain one's place.</summary>
+        internal void UseRectTransform()
+        {
+            if (transform is RectTransform) return;
+            RectTransform rt = new RectTransform();
+            rt.Attach(this);
+            transform.HandOver(rt);
+            Components[Components.IndexOf(transform)] = rt;
+            transform = rt;
         }
 
         internal void RemoveComponent(Component c)

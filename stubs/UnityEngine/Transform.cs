@@ -45,6 +45,17 @@ namespace UnityEngine
                 gameObject.PropagateActive(gameObject.activeInHierarchy);
         }
 
+        internal void HandOver(Transform other)
+        {
+            other.localPosition = localPosition; other.localScale = localScale; other.localRotation = localRotation; other.localEulerAngles = localEulerAngles;
+            other._parent = _parent;
+            if (_parent != null) _parent.Children[_parent.Children.IndexOf(this)] = other;
+            other.Children.AddRange(Children);
+            foreach (Transform child in Children) child._parent = other;
+            Children.Clear();
+            _parent = null;
+        }
+
         public void SetAsLastSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Add(this); } }
         public void SetAsFirstSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(0, this); } }
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.Children.IndexOf(this); }

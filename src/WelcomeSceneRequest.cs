@@ -1,0 +1,9 @@
+namespace PELNEZA
+{
+    public class WelcomeSceneRequest : SceneRequest
+    {
+        public WelcomeSceneRequest() : base("Welcome")
+        {
+        }
+    }
+}
