@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using IXBERO.Storage;
+using PELNEZA;
+using Xunit;
+
+public class StorageTests
+{
+    private static string FreshDataFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "PELNEZA-storage-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", folder);
+        return folder;
+    }
+
+    [Fact]
+    public void UnsavedSectionIsEmptyAndNewGameEmptiesOnlyTheGameSection()
+    {
+        FreshDataFolder();
+        Assert.Empty(Storage.Get(StorageLifecycle.Game).Root);
+        Assert.Empty(Storage.Get(StorageLifecycle.Forever).Root);
+
+        Storage.Get(StorageLifecycle.Forever).GetDictionary("root1")["kept"] = 1;
+        Storage.Get(StorageLifecycle.Game).GetDictionary("root2")["dropped"] = 2;
+        Storage.SaveAll();
+        Storage.NewGame();
+        Storage.SaveAll();
+        Storage.Unload();
+
+        Assert.Empty(Storage.Get(StorageLifecycle.Game).Root);
+        Assert.Equal(1, Storage.Get(StorageLifecycle.Forever).GetDictionary("root1")["kept"]);
+    }
+
+    [Fact]
+    public void ValuesReadBackWithTheTypeTheyWereStoredWith()
+    {
+        FreshDataFolder();
+        StorageDictionary dict = new StorageDictionary(Storage.Get(StorageLifecycle.Game).GetDictionary("root2"));
+        dict.Set("int", 3);
+        dict.Set("long", 3L);
+        dict.Set("float", 0.1f);
+        dict.Set("names", new List<string> { "a", "b" });
+        Storage.SaveAll();
+        Storage.Unload();
+
+        Dictionary<string, object> loaded = Storage.Get(StorageLifecycle.Game).GetDictionary("root2");
+        Assert.Equal(3, (int)loaded["int"]);
+        Assert.Equal(3L, (long)loaded["long"]);
+        Assert.Equal(0.1f, (float)loaded["float"]);
+        Assert.Equal(new List<object> { "a", "b" }, new StorageDictionary(loaded).Get("names", new List<object>()));
+    }
+
+    [Fact]
+    public void UnreadableFileWarnsAndTheSectionStartsEmpty()
+    {
+        string folder = FreshDataFolder();
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Forever.json"), "{\"root1\": {\"dict\": ");
+
+        Assert.Empty(Storage.Get(StorageLifecycle.Forever).Root);
+        Assert.Equal(StorageWarning.ReadFailed, Storage.Warning);
+    }
+
+    [Fact]
+    public void SettingsTellOnlyRealChanges()
+    {
+        Settings settings = new Settings();
+        int changes = 0, notificationChanges = 0;
+        settings.SettingChangedEvent += () => changes++;
+        settings.NotificationsOnChangedEvent += () => notificationChanges++;
+
+        settings.ToggleSFX(true);
+        settings.ToggleNotifications(false);
+
+        Assert.Equal(1, changes);
+        Assert.Equal(1, notificationChanges);
+        Assert.False(settings.NotificationsOn);
+    }
+}
