@@ -1,0 +1,10 @@
+namespace PELNEZA
+{
+    public static class Constants
+    {
+        /// <summary>
+        /// The app's identifier on the store.
+        /// </summary>
+        public const string AppIdentifier = "net.obnevex.pelneza";
+    }
+}
