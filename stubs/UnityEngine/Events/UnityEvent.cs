@@ -4,7 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public class UnityEvent
+    /// <summary>The base of the events; a saved scene fills every such field with a new event.</summary>
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { _listeners.Add(call); }
@@ -13,7 +16,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (UnityAction call in _listeners.ToArray()) call(); }
     }
 
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Reflection;
+using PELNEZA;
+using Tweening;
+using UnityEngine;
+using Xunit;
+
+public class UITests
+{
+    private static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    [Fact]
+    public void ScaleTweenerTracksScaleOnlyTheirOwnAxis()
+    {
+        GameObject go = new GameObject("Tweened");
+        go.transform.localScale = new Vector3(1, 2, 3);
+        TransformScaleXTweenerTrack x = go.AddComponent<TransformScaleXTweenerTrack>();
+        Set(x, "_component", go.transform);
+        Set(x, "_dynamicFrom", true);
+        Set(x, "_to", 3f);
+        TransformScaleYTweenerTrack y = go.AddComponent<TransformScaleYTweenerTrack>();
+        Set(y, "_component", go.transform);
+        Set(y, "_from", 0.5f);
+        Set(y, "_to", 1f);
+        Tweener tweener = go.AddComponent<Tweener>();
+
+        tweener.Play();
+        Assert.Equal(new Vector3(1, 0.5f, 3), go.transform.localScale);
+        PlayerLoop.RunFrame(0.5f);
+        Assert.Equal(new Vector3(2, 0.75f, 3), go.transform.localScale);
+        PlayerLoop.RunFrame(0.5f);
+        Assert.Equal(new Vector3(3, 1, 3), go.transform.localScale);
+        Assert.False(tweener.IsPlaying);
+        Object.Destroy(go);
+    }
+
+    private class RecordingAnimator : BaseUIAnimator
+    {
+        public readonly List<float> Applied = new List<float>();
+        public int Cleared;
+        protected override void SetupAnimation(UIAnimationObject animationObject) { }
+        protected override void ApplyAnimation(float curveValue, float normalizedTime) { Applied.Add(curveValue); }
+        protected override void ClearAnimation(UIAnimationObject animationObject) { Cleared++; }
+    }
+
+    [Fact]
+    public void UIAnimatorRunsItsCurveOverFrames()
+    {
+        GameObject go = new GameObject("Animated");
+        RecordingAnimator animator = go.AddComponent<RecordingAnimator>();
+        UIAnimationObject pop = ScriptableObject.CreateInstance<UIAnimationObject>();
+        Set(pop, "_animationPivotX", 0f);
+        animator.AddUIAnimationObject("pop", pop, true);
+        PlayerLoop.RunFrame(0.25f);
+
+        animator.PlayAnimation();
+        Assert.Equal("pop", animator.GetCurrentAnimationName());
+        Assert.Equal(new Vector2(0, 0.5f), animator.TargetTransform.pivot);
+        for (int i = 0; i < 4; i++) PlayerLoop.RunFrame(0.25f);
+
+        Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, animator.Applied.ToArray());
+        Assert.Equal(1, animator.Cleared);
+        Assert.Equal("", animator.GetCurrentAnimationName());
+        Assert.Equal(new Vector2(0.5f, 0.5f), animator.TargetTransform.pivot);
+        Object.Destroy(go);
+    }
+}
