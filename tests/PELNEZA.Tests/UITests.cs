@@ -3,6 +3,9 @@ using System.Reflection;
 using PELNEZA;
 using Tweening;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class UITests
@@ -10,6 +13,35 @@ public class UITests
     private static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    private static object Get(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    [Fact]
+    public void CheckboxTogglesItsLookAndRaisesItsEventOnClick()
+    {
+        SceneManager.Register("CheckboxScene", typeof(Checkbox));
+        SceneManager.LoadScene("CheckboxScene");
+        Checkbox checkbox = Object.FindObjectOfType<Checkbox>();
+        Image image = (Image)Get(checkbox, "_targetImage");
+        GameObject checkedText = (GameObject)Get(checkbox, "_checkedTextObject");
+        Assert.Same(Get(checkbox, "_uncheckedSprite"), image.sprite);
+        Assert.False(checkedText.activeSelf);
+        List<bool> raised = new List<bool>();
+        ((Checkbox.CheckboxEvent)Get(checkbox, "_checkboxEvent")).AddListener(raised.Add);
+
+        checkbox.OnPointerClick(new PointerEventData());
+        Assert.True(checkbox.IsChecked);
+        Assert.Same(Get(checkbox, "_checkSprite"), image.sprite);
+        Assert.True(checkedText.activeSelf);
+        Assert.False(((GameObject)Get(checkbox, "_uncheckedTextObject")).activeSelf);
+
+        checkbox.IsChecked = false;
+        checkbox.OnPointerClick(new PointerEventData());
+        Assert.Equal(new[] { true, true }, raised.ToArray());
     }
 
     [Fact]
