@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
     }

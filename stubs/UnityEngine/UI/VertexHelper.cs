@@ -3,7 +3,6 @@ namespace UnityEngine.UI
 {
     public class VertexHelper
     {
-        public int currentVertCount { get; private set; }
-        public void Clear() { currentVertCount = 0; }
+        public void Clear() { }
     }
 }
