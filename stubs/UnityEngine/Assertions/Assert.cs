@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine (not on this machine): the UnityEngine.Assertions namespace, which
+// game files import; none of its checks is called yet.
+namespace UnityEngine.Assertions
+{
+    public static class Assert
+    {
+    }
+}
