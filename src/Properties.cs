@@ -43,9 +43,9 @@ namespace PELNEZA
 		private CombinedPropertiesDictionary _propsDict;
 		private Dictionary<string, BaseProperties> _propertiesByName = new Dictionary<string, BaseProperties>();
 
-		public Properties(PropertiesDictionary overriddenGameProperties, int version)
+		public Properties(Dictionary<string, string> overriddenGameProperties, int version)
 		{
-			_propsDict = new CombinedPropertiesDictionary(overriddenGameProperties, new PropertiesFile(BalanceFileName, version));
+			_propsDict = new CombinedPropertiesDictionary(new PropertiesDictionary(overriddenGameProperties), new PropertiesFile(BalanceFileName, version));
 
 			FeatureFlagsProperties = Add(new FeatureFlagsProperties(_propsDict, FeatureFlagsKey));
 			GameProperties = Add(new GameProperties(_propsDict, GameKey, FeatureFlagsProperties));
@@ -58,8 +58,7 @@ namespace PELNEZA
 
 			AddBuildings(multipliers);
 
-			CurrencyNames = GetNames(CurrenciesKey);
-			foreach (string name in CurrencyNames)
+			foreach (string name in GetNames(CurrenciesKey))
 			{
 				Add(new BaseCurrencyProperties(_propsDict, name));
 			}
@@ -125,11 +124,6 @@ namespace PELNEZA
 		/// The community buildings, then the decorations.
 		/// </summary>
 		public List<HappinessBuildingProperties> HappinessBuildingProperties { get; private set; }
-
-		/// <summary>
-		/// The building materials (currencies the balance names besides cash, gold and XP).
-		/// </summary>
-		public List<string> CurrencyNames { get; private set; }
 
 		/// <summary>
 		/// In the order they are bought: "expansion1", "expansion2" ...

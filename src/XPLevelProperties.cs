@@ -22,7 +22,7 @@ namespace PELNEZA
 
 		public XPLevelProperties(PropertiesDictionary propsDict, string baseKey) : base(propsDict, baseKey)
 		{
-			RequiredXP = GetProperty<long>(RequiredXPKey);
+			XP = GetProperty<long>(RequiredXPKey);
 			BalloonRewardXpChance = GetProperty(BalloonRewardXpChanceKey, 0);
 			BalloonRewardCashChance = GetProperty(BalloonRewardCashChanceKey, 0);
 			BalloonRewardGoldChance = GetProperty(BalloonRewardGoldChanceKey, 0);
@@ -40,7 +40,7 @@ namespace PELNEZA
 		/// The total XP at which this level is reached (0 for the first level).
 		/// </summary>
 		[BalanceProperty(RequiredXPKey)]
-		public long RequiredXP { get; private set; }
+		public long XP { get; private set; }
 
 		[BalanceProperty(BalloonRewardXpChanceKey, RequiredKey = false)]
 		public int BalloonRewardXpChance { get; private set; }

@@ -79,7 +79,7 @@ public class PropertiesTests
         GameProperties game = props.GameProperties;
         Assert.Equal(File["game.xpLevels"].Split(',').Length, game.MaxLevel);
         for (int level = 1; level <= game.MaxLevel; level++)
-            Assert.Equal(Longs("level" + level + ".requiredXP")[0], game.GetLevelProperties(level).RequiredXP);
+            Assert.Equal(Longs("level" + level + ".requiredXP")[0], game.GetLevelProperties(level).XP);
         Assert.Equal(new[] { AdProviderType.Vungle }, game.VideoAdProviderSequence);
 
         foreach (string name in RewardNames)
@@ -113,8 +113,7 @@ public class PropertiesTests
     [Fact]
     public void OverridingGamePropertiesWinOverTheFile()
     {
-        var overrides = new PropertiesDictionary(new Dictionary<string, string> {
-            { "game.startPopulationCap", "999" }, { "kiosk.profitTime", "5" } });
+        var overrides = new Dictionary<string, string> { { "game.startPopulationCap", "999" }, { "kiosk.profitTime", "5" } };
         var props = new Properties(overrides, 0);
 
         Assert.Equal(999, props.GameProperties.StartHappiness);
