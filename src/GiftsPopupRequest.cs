@@ -1,0 +1,10 @@
+namespace PELNEZA
+{
+    public class GiftsPopupRequest : PopupRequest
+    {
+        public GiftsPopupRequest()
+            : base(typeof(GiftsPopup), addToHistory: true, addToBlockingQueue: false)
+        {
+        }
+    }
+}

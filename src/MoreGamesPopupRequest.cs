@@ -1,0 +1,10 @@
+namespace PELNEZA
+{
+    public class MoreGamesPopupRequest : PopupRequest
+    {
+        public MoreGamesPopupRequest()
+            : base(typeof(MoreGamesPopup), addToHistory: true, addToBlockingQueue: false)
+        {
+        }
+    }
+}

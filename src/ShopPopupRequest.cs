@@ -1,0 +1,10 @@
+namespace PELNEZA
+{
+    public class ShopPopupRequest : PopupRequest
+    {
+        public ShopPopupRequest()
+            : base(typeof(ShopPopup), addToHistory: true, addToBlockingQueue: false)
+        {
+        }
+    }
+}
