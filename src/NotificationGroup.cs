@@ -1,0 +1,12 @@
+namespace PELNEZA
+{
+    /// <summary>
+    /// What a local notification is about.
+    /// </summary>
+    public enum NotificationGroup
+    {
+        ComeBack,
+        ConstructionSite,
+        CommercialBuilding
+    }
+}
