@@ -1,0 +1,41 @@
+namespace PELNEZA
+{
+    /// <summary>
+    /// Counts time played into the game's stats. Each counter is one session: making it counts a
+    /// session.
+    /// </summary>
+    public class SecondsPlayedCounter : ISecondsPlayedCounter
+    {
+        private GameStats _gameStats;
+
+        public event SecondsPlayedChangedEventHandler SecondsPlayedChangedEvent;
+
+        private void FireSecondsPlayedChangedEvent()
+        {
+            if (SecondsPlayedChangedEvent != null)
+            {
+                SecondsPlayedChangedEvent(this);
+            }
+        }
+
+        public SecondsPlayedCounter(GameStats gameStats)
+        {
+            _gameStats = gameStats;
+            _gameStats.CountSession();
+        }
+
+        public long SecondsPlayed
+        {
+            get { return _gameStats.SecondsPlayed; }
+        }
+
+        public long SessionSecondsPlayed { get; private set; }
+
+        public void AddSecondsPlayed(uint seconds)
+        {
+            SessionSecondsPlayed += seconds;
+            _gameStats.AddSecondsPlayed(seconds);
+            FireSecondsPlayedChangedEvent();
+        }
+    }
+}
