@@ -73,6 +73,14 @@ namespace PELNEZA
             get { return _blockingQueue.Count; }
         }
 
+        /// <summary>
+        /// True while popups are hidden in the history or requests wait in the queue.
+        /// </summary>
+        public bool HasPendingPopups
+        {
+            get { return _history.Count > 0 || _blockingQueue.Count > 0; }
+        }
+
         public bool IsOpen(PopupRequest request)
         {
             return _openPopups.Contains(request);

@@ -1,0 +1,139 @@
+using IXBERO.Storage;
+using System.Collections.Generic;
+using PELNEZA.Ads;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// Full-screen ads shown between moments of play: inactive until all tutorials are done, not
+    /// before the player has played the balance's minimum time, and not again until its cooldown
+    /// (in seconds played) has passed.
+    /// </summary>
+    public class InterstitialAds : ICanSerialize
+    {
+        private const string InterstitialPlacement = "interstitial";
+        private const string LastShownSecondsPlayedKey = "LastShownSecondsPlayed";
+
+        private StorageDictionary _storage;
+        private GameProperties _gameProperties;
+        private InterstitialAdsProperties _interstitialAdsProperties;
+        private GameStats _gameStats;
+        private SecondsPlayedCounter _secondsPlayedCounter;
+        private List<AdProvider> _providers = new List<AdProvider>();
+        private bool _caching;
+        private bool _showing;
+
+        // Seconds played when the last interstitial was shown; -1 for never.
+        private long _lastShownSecondsPlayed = -1;
+
+        public delegate void InterstitialShownEventHandler(InterstitialAds interstitialAds);
+
+        public event InterstitialShownEventHandler InterstitialShownEvent;
+
+        private void FireInterstitialShownEvent()
+        {
+            if (InterstitialShownEvent != null)
+                InterstitialShownEvent(this);
+        }
+
+        public InterstitialAds(GameProperties gameProperties, InterstitialAdsProperties interstitialAdsProperties, GameStats gameStats, SecondsPlayedCounter secondsPlayedCounter)
+        {
+            ResolveDependencies(gameProperties, interstitialAdsProperties, gameStats, secondsPlayedCounter);
+        }
+
+        /// <summary>
+        /// Restores when the last interstitial was shown; ResolveDependencies must follow.
+        /// </summary>
+        public InterstitialAds(StorageDictionary storage)
+        {
+            _storage = storage;
+            _lastShownSecondsPlayed = _storage.Get(LastShownSecondsPlayedKey, -1L);
+        }
+
+        public void ResolveDependencies(GameProperties gameProperties, InterstitialAdsProperties interstitialAdsProperties, GameStats gameStats, SecondsPlayedCounter secondsPlayedCounter)
+        {
+            _gameProperties = gameProperties;
+            _interstitialAdsProperties = interstitialAdsProperties;
+            _gameStats = gameStats;
+            _secondsPlayedCounter = secondsPlayedCounter;
+            _providers = AdProvider.Create(_gameProperties.InterstitialAdProviderSequence, InterstitialPlacement);
+        }
+
+        public bool IsActive { get; private set; }
+
+        public void SetActive(bool active)
+        {
+            IsActive = active;
+            if (IsActive && _caching)
+                Cache();
+        }
+
+        /// <summary>
+        /// From now on ads are kept loaded while interstitials are active.
+        /// </summary>
+        public void StartCaching()
+        {
+            _caching = true;
+            if (IsActive)
+                Cache();
+        }
+
+        /// <summary>
+        /// Seconds played since the last interstitial; long.MaxValue if none was shown.
+        /// </summary>
+        public long SecondsSinceLastInterstitial
+        {
+            get { return _lastShownSecondsPlayed < 0 ? long.MaxValue : _secondsPlayedCounter.SecondsPlayed - _lastShownSecondsPlayed; }
+        }
+
+        public bool CanShowInterstitial
+        {
+            get
+            {
+                return IsActive && !_showing
+                    && _gameStats.SecondsPlayed >= _interstitialAdsProperties.MinimumSecondsPlayed
+                    && SecondsSinceLastInterstitial >= _interstitialAdsProperties.CooldownSeconds
+                    && _providers.Exists(p => p.IsAdAvailable);
+            }
+        }
+
+        /// <summary>
+        /// Shows an interstitial when the rules allow one and an ad is available; returns whether
+        /// one started.
+        /// </summary>
+        public bool TryShowInterstitial()
+        {
+            if (!CanShowInterstitial)
+                return false;
+
+            _showing = true;
+            _lastShownSecondsPlayed = _secondsPlayedCounter.SecondsPlayed;
+            _providers.Find(p => p.IsAdAvailable).Show(true, (completed) =>
+            {
+                _showing = false;
+                if (_caching)
+                    Cache();
+            });
+            FireInterstitialShownEvent();
+            return true;
+        }
+
+        public StorageDictionary Serialize()
+        {
+            if (_storage == null)
+                _storage = new StorageDictionary();
+
+            _storage.Set(LastShownSecondsPlayedKey, _lastShownSecondsPlayed);
+            return _storage;
+        }
+
+        private void Cache()
+        {
+            for (int i = 0; i < _providers.Count; i++)
+            {
+                if (!_providers[i].IsAdAvailable)
+                    _providers[i].Cache();
+            }
+        }
+    }
+}

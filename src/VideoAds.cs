@@ -1,0 +1,191 @@
+using IXBERO.Storage;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using PELNEZA.Ads;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// Rewarded video ads: inactive until all tutorials are done, cached through the providers that
+    /// the game properties list, and limited to a number of videos per day (a limit of 0 sets none).
+    /// What a watched video pays is up to the caller of ShowVideo.
+    /// </summary>
+    public class VideoAds : ICanSerialize
+    {
+        private const string VideoPlacement = "video";
+        private const string WatchDayKey = "WatchDay";
+        private const string WatchedOnDayKey = "WatchedOnDay";
+
+        private StorageDictionary _storage;
+        private GameProperties _gameProperties;
+        private Settings _settings;
+        private GameStats _gameStats;
+        private SessionRestarter _sessionRestarter;
+        private List<AdProvider> _providers = new List<AdProvider>();
+        private bool _caching;
+        private bool _showing;
+
+        // The UTC day (yyyy-MM-dd) that _watchedOnDay counts.
+        private string _watchDay = string.Empty;
+        private int _watchedOnDay;
+
+        public delegate void AvailabilityChangedEventHandler(VideoAds videoAds);
+
+        /// <summary>Raised when IsVideoAvailable may have changed.</summary>
+        public event AvailabilityChangedEventHandler AvailabilityChangedEvent;
+
+        private void FireAvailabilityChangedEvent()
+        {
+            if (AvailabilityChangedEvent != null)
+                AvailabilityChangedEvent(this);
+        }
+
+        public VideoAds(GameProperties gameProperties, Settings settings, GameStats gameStats, SessionRestarter sessionRestarter)
+        {
+            ResolveDependencies(gameProperties, settings, gameStats, sessionRestarter);
+        }
+
+        /// <summary>
+        /// Restores the count of videos watched today; ResolveDependencies must follow.
+        /// </summary>
+        public VideoAds(StorageDictionary storage)
+        {
+            _storage = storage;
+            _watchDay = _storage.Get(WatchDayKey, string.Empty);
+            _watchedOnDay = _storage.Get(WatchedOnDayKey, 0);
+        }
+
+        public void ResolveDependencies(GameProperties gameProperties, Settings settings, GameStats gameStats, SessionRestarter sessionRestarter)
+        {
+            _gameProperties = gameProperties;
+            _settings = settings;
+            _gameStats = gameStats;
+            _sessionRestarter = sessionRestarter;
+
+            _providers = AdProvider.Create(_gameProperties.VideoAdProviderSequence, VideoPlacement);
+            for (int i = 0; i < _providers.Count; i++)
+            {
+                _providers[i].AvailabilityChangedEvent += OnProviderAvailabilityChanged;
+            }
+
+            // A new session asks the networks for fresh ads.
+            _sessionRestarter.SessionRestartEvent += OnSessionRestart;
+        }
+
+        public bool IsActive { get; private set; }
+
+        public void SetActive(bool active)
+        {
+            if (IsActive == active)
+                return;
+
+            IsActive = active;
+            if (IsActive && _caching)
+                Cache();
+            FireAvailabilityChangedEvent();
+        }
+
+        /// <summary>
+        /// From now on ads are kept loaded while video ads are active.
+        /// </summary>
+        public void StartCaching()
+        {
+            _caching = true;
+            if (IsActive)
+                Cache();
+        }
+
+        public int WatchedToday
+        {
+            get { return _watchDay == Today ? _watchedOnDay : 0; }
+        }
+
+        public bool DailyLimitReached
+        {
+            get { return _gameProperties.VideoAdDailyWatchLimit > 0 && WatchedToday >= _gameProperties.VideoAdDailyWatchLimit; }
+        }
+
+        public bool IsVideoAvailable
+        {
+            get { return IsActive && !_showing && !DailyLimitReached && FindAvailableProvider() != null; }
+        }
+
+        /// <summary>
+        /// Plays a video when one is available and returns whether it started. onFinished gets true
+        /// when the video was watched to the end; only then is it counted.
+        /// </summary>
+        public bool ShowVideo(Action<bool> onFinished)
+        {
+            if (!IsVideoAvailable)
+                return false;
+
+            _showing = true;
+            FindAvailableProvider().Show(_settings.SFXOn, (completed) =>
+            {
+                _showing = false;
+                if (completed)
+                {
+                    CountWatched();
+                }
+                if (onFinished != null)
+                    onFinished(completed);
+                if (_caching)
+                    Cache();
+                FireAvailabilityChangedEvent();
+            });
+            return true;
+        }
+
+        public StorageDictionary Serialize()
+        {
+            if (_storage == null)
+                _storage = new StorageDictionary();
+
+            _storage.Set(WatchDayKey, _watchDay);
+            _storage.Set(WatchedOnDayKey, _watchedOnDay);
+            return _storage;
+        }
+
+        private static string Today
+        {
+            get { return DateTime.UtcNow.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+        }
+
+        private void CountWatched()
+        {
+            if (_watchDay != Today)
+            {
+                _watchDay = Today;
+                _watchedOnDay = 0;
+            }
+            _watchedOnDay++;
+            _gameStats.CountVideoWatched();
+        }
+
+        private AdProvider FindAvailableProvider()
+        {
+            return _providers.Find(p => p.IsAdAvailable);
+        }
+
+        private void Cache()
+        {
+            for (int i = 0; i < _providers.Count; i++)
+            {
+                if (!_providers[i].IsAdAvailable)
+                    _providers[i].Cache();
+            }
+        }
+
+        private void OnProviderAvailabilityChanged(AdProvider provider)
+        {
+            FireAvailabilityChangedEvent();
+        }
+
+        private void OnSessionRestart()
+        {
+            if (IsActive && _caching)
+                Cache();
+        }
+    }
+}
