@@ -1,0 +1,13 @@
+namespace PELNEZA
+{
+    /// <summary>
+    /// The shop's building categories.
+    /// </summary>
+    public enum ShopCategory
+    {
+        Residential,
+        Commercial,
+        Community,
+        Decoration
+    }
+}

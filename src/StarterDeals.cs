@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using IXBERO.Storage;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// The starter deal: offered once all tutorials are done, as an IAP sale lasting the game
+    /// properties' starter deal duration, and sold at most once. Buying a deal pays its currencies
+    /// plus its bonus percentage.
+    /// </summary>
+    public class StarterDeals : ICanSerialize
+    {
+        private const string OfferStartedKey = "OfferStarted";
+        private const string PurchasedKey = "Purchased";
+
+        private StorageDictionary _storage;
+        private Properties _props;
+        private Balance _balance;
+        private GameStats _gameStats;
+        private IAPSales _iapSales;
+        private PopupManager _popupManager;
+
+        private bool _offerStarted;
+        private bool _purchased;
+
+        public delegate void OfferChangedEventHandler(StarterDeals starterDeals);
+
+        /// <summary>Raised when the offer starts and when a deal is bought.</summary>
+        public event OfferChangedEventHandler OfferChangedEvent;
+
+        private void FireOfferChangedEvent()
+        {
+            if (OfferChangedEvent != null)
+                OfferChangedEvent(this);
+        }
+
+        public StarterDeals(Properties props, Balance balance, GameStats gameStats, IAPSales iapSales, PopupManager popupManager)
+        {
+            ResolveDependencies(props, balance, gameStats, iapSales, popupManager);
+        }
+
+        /// <summary>
+        /// Restores whether the offer started and whether a deal was bought; ResolveDependencies
+        /// must follow.
+        /// </summary>
+        public StarterDeals(StorageDictionary storage)
+        {
+            _storage = storage;
+            _offerStarted = _storage.Get(OfferStartedKey, false);
+            _purchased = _storage.Get(PurchasedKey, false);
+        }
+
+        public void ResolveDependencies(Properties props, Balance balance, GameStats gameStats, IAPSales iapSales, PopupManager popupManager)
+        {
+            _props = props;
+            _balance = balance;
+            _gameStats = gameStats;
+            _iapSales = iapSales;
+            _popupManager = popupManager;
+        }
+
+        public bool IsActive { get; private set; }
+
+        public List<StarterDealProperties> Deals
+        {
+            get { return _props.StarterDeals; }
+        }
+
+        /// <summary>
+        /// True while the offer runs and no deal was bought.
+        /// </summary>
+        public bool IsOfferAvailable
+        {
+            get { return IsActive && _offerStarted && !_purchased && _iapSales.IsSaleActive; }
+        }
+
+        public void SetActive(bool active)
+        {
+            IsActive = active;
+        }
+
+        /// <summary>
+        /// Activates the deals and starts the offer, once per game.
+        /// </summary>
+        public void OnCompletedAllTutorials()
+        {
+            SetActive(true);
+            if (_offerStarted)
+                return;
+
+            _offerStarted = true;
+            _iapSales.StartSale(_props.GameProperties.StarterDealsDuration);
+            FireOfferChangedEvent();
+        }
+
+        /// <summary>
+        /// Pays a bought deal and ends the offer.
+        /// </summary>
+        public void Consume(StarterDealProperties deal)
+        {
+            Currencies bought = deal.Currencies + deal.Currencies * deal.BonusPercentage / 100m;
+            _balance.EarnCurrencies(bought, this);
+            _gameStats.LevelStats.CountIAPCurrencies(bought);
+
+            _purchased = true;
+            _iapSales.EndSale();
+            FireOfferChangedEvent();
+        }
+
+        public StorageDictionary Serialize()
+        {
+            if (_storage == null)
+                _storage = new StorageDictionary();
+
+            _storage.Set(OfferStartedKey, _offerStarted);
+            _storage.Set(PurchasedKey, _purchased);
+            return _storage;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PELNEZA
+{
+    /// <summary>
+    /// Each tutorial, named as its class; saved by name.
+    /// </summary>
+    public enum TutorialType
+    {
+        CommercialBuildingTutorial,
+        WrapUpTutorial
+    }
+}
