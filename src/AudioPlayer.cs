@@ -1,0 +1,94 @@
+using UnityEngine;
+
+namespace PELNEZA
+{
+	/// <summary>
+	/// Plays the sound effects and the background music as the player's settings allow. There is
+	/// no sound device here: what would be heard is written to the log.
+	/// </summary>
+	public class AudioPlayer : SingletonMonobehaviour<AudioPlayer>
+	{
+		private Settings _settings;
+		private AudioClip _music;
+		private bool _musicPlaying;
+
+		/// <summary>
+		/// Overrides the SFX setting while set: false mutes the effects (as while the game scene is
+		/// set up), null follows the setting again.
+		/// </summary>
+		public bool? SFXOnOverride { get; set; }
+
+		protected override void OnDestroy()
+		{
+			if (_settings != null)
+			{
+				_settings.SettingChangedEvent -= OnSettingChanged;
+				_settings = null;
+			}
+
+			base.OnDestroy();
+		}
+
+		public void Init(Settings settings)
+		{
+			if (_settings != null)
+			{
+				_settings.SettingChangedEvent -= OnSettingChanged;
+			}
+
+			_settings = settings;
+			_settings.SettingChangedEvent += OnSettingChanged;
+			UpdateMusic();
+		}
+
+		/// <summary>
+		/// Before Init there are no settings yet, and sound is on, as a new player's settings have
+		/// it.
+		/// </summary>
+		private bool SFXOn
+		{
+			get { return SFXOnOverride ?? (_settings == null || _settings.SFXOn); }
+		}
+
+		private bool MusicOn
+		{
+			get { return _settings == null || _settings.MusicOn; }
+		}
+
+		public void Play(Clip clip)
+		{
+			if (SFXOn)
+			{
+				Debug.Log("Sound: " + clip);
+			}
+		}
+
+		/// <summary>
+		/// The given track becomes the background music; it plays while music is on.
+		/// </summary>
+		public void PlayMusic(AudioClip music)
+		{
+			if (_music != music)
+			{
+				_music = music;
+				_musicPlaying = false;
+			}
+			UpdateMusic();
+		}
+
+		private void OnSettingChanged()
+		{
+			UpdateMusic();
+		}
+
+		private void UpdateMusic()
+		{
+			bool play = _music != null && MusicOn;
+			if (play != _musicPlaying)
+			{
+				_musicPlaying = play;
+				Debug.Log(play ? "Music: " + _music.name : "Music stopped");
+			}
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ObjectPool
+{
+    /// <summary>
+    /// Reuses copies of a prefab: Get hands out a released copy, or a new one under the parent;
+    /// Release deactivates a copy and keeps it for the next Get.
+    /// </summary>
+    public class ComponentPool<T> where T : Component
+    {
+        private readonly T _prefab;
+        private readonly Transform _parent;
+        private readonly Stack<T> _released = new Stack<T>();
+
+        public ComponentPool(T prefab, Transform parent)
+        {
+            _prefab = prefab;
+            _parent = parent;
+        }
+
+        public T Get()
+        {
+            while (_released.Count > 0)
+            {
+                T item = _released.Pop();
+                // A copy destroyed with its scene is dropped.
+                if (item != null)
+                {
+                    item.gameObject.SetActive(true);
+                    return item;
+                }
+            }
+            return Object.Instantiate(_prefab, _parent);
+        }
+
+        public void Release(T item)
+        {
+            item.gameObject.SetActive(false);
+            _released.Push(item);
+        }
+    }
+}
