@@ -1,4 +1,5 @@
 using System;
+using IXBERO.Storage;
 
 namespace PELNEZA
 {

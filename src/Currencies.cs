@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using IXBERO.Storage;
 
 namespace PELNEZA
 {
@@ -9,12 +10,23 @@ namespace PELNEZA
     /// in the set even when its amount is zero. Immutable: arithmetic gives a new instance. The text form is a comma separated list of currencies, e.g. "100cash,5gold";
     /// empty text is the empty set.
     /// </summary>
-    public class Currencies
+    public class Currencies : ICanSerialize
     {
         private readonly List<Currency> _currencies = new List<Currency>();
 
         public Currencies()
         {
+        }
+
+        /// <summary>
+        /// Each key of the storage is a currency's name, its value the amount.
+        /// </summary>
+        public Currencies(StorageDictionary storage)
+        {
+            foreach (string name in storage.InternalDictionary.Keys)
+            {
+                Add(name, storage.Get<long>(name, 0L));
+            }
         }
 
         public Currencies(Currency currency)
@@ -189,6 +201,16 @@ namespace PELNEZA
 
             currencies = result;
             return true;
+        }
+
+        public StorageDictionary Serialize()
+        {
+            var storage = new StorageDictionary();
+            foreach (Currency currency in _currencies)
+            {
+                storage.Set<long>(currency.Name, currency.Amount);
+            }
+            return storage;
         }
 
         public override string ToString()

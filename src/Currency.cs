@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using IXBERO.Storage;
 
 namespace PELNEZA
 {
@@ -7,7 +8,7 @@ namespace PELNEZA
     /// An amount of one currency, named as the balance data names it. Immutable: arithmetic gives
     /// a new instance. The text form is the amount followed by the name, e.g. "10gold" or "3hby".
     /// </summary>
-    public class Currency
+    public class Currency : ICanSerialize
     {
         public Currency(string name, long amount)
         {
@@ -25,6 +26,13 @@ namespace PELNEZA
         public Currency(Currency currency, long amount) : this(currency.Name, amount)
         {
         }
+
+        public Currency(StorageDictionary storage) : this(storage.Get<string>(NameKey, string.Empty), storage.Get<long>(AmountKey, 0L))
+        {
+        }
+
+        private const string NameKey = "Name";
+        private const string AmountKey = "Amount";
 
         public string Name { get; private set; }
 
@@ -133,6 +141,14 @@ namespace PELNEZA
 
             currency = new Currency(name, amount);
             return true;
+        }
+
+        public StorageDictionary Serialize()
+        {
+            var storage = new StorageDictionary();
+            storage.Set<string>(NameKey, Name);
+            storage.Set<long>(AmountKey, Amount);
+            return storage;
         }
 
         public override string ToString()

@@ -1,13 +1,15 @@
 using System;
+using IXBERO.Storage;
 
 namespace PELNEZA
 {
     /// <summary>
     /// What the player has done over the whole game, for analytics: cash (coins) and gold
     /// (diamonds) spent per drain, buildings bought by kind, videos watched, time played and
-    /// sessions; and the stats of the current level.
+    /// sessions; and the stats of the current level. Counting bought buildings is in
+    /// GameStatsBuildings.cs, built with Building.
     /// </summary>
-    public class GameStats : ICanSerialize
+    public partial class GameStats : ICanSerialize
     {
         /// <summary>
         /// What a spend went to. GetDrainKey gives the name the analytics use.
@@ -117,25 +119,6 @@ namespace PELNEZA
         {
             _spentCoins[(int)drain] += spent.GetValue(CurrencyType.Cash);
             _spentDiamonds[(int)drain] += spent.GetValue(CurrencyType.Gold);
-        }
-
-        /// <summary>
-        /// Counts the building under each kind it is: commercial, community, residential.
-        /// </summary>
-        public void CountBoughtBuilding(Building building)
-        {
-            if (building.Commercial != null)
-            {
-                BoughtCommercialBuildings++;
-            }
-            if (building.Community != null)
-            {
-                BoughtCommunityBuildings++;
-            }
-            if (building.Residential != null)
-            {
-                BoughtResidentialBuildings++;
-            }
         }
 
         public void CountVideoWatched()

@@ -1,3 +1,5 @@
+using IXBERO.Storage;
+
 namespace PELNEZA
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using IXBERO.Storage;
 
 namespace PELNEZA
 {
