@@ -201,4 +201,21 @@ public class EconomyTests
         loadedTime.Tick(15);
         Assert.Equal(1, runs);
     }
+
+    [Fact]
+    public void SecondsPlayedViewCountsPlayedTimeIntoTheStats()
+    {
+        var stats = new GameStats();
+        var counter = new SecondsPlayedCounter(stats);
+        var view = new UnityEngine.GameObject("SecondsPlayed").AddComponent<SecondsPlayedCounterView>();
+        view.Init(counter);
+
+        UnityEngine.PlayerLoop.RunFor(23f, 0.5f);
+        Assert.Equal(22, view.SecondsPlayedCounter.SessionSecondsPlayed);
+        UnityEngine.Object.Destroy(view.gameObject);
+        UnityEngine.PlayerLoop.RunFor(11f, 0.5f);
+
+        Assert.Equal(22, stats.SecondsPlayed);
+        Assert.Equal(1, stats.Sessions);
+    }
 }
