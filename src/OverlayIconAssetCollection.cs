@@ -16,6 +16,7 @@ namespace PELNEZA
         {
             { OverlayIconType.NoRoad.ToString(), typeof(OverlayInfoIcon) },
             { OverlayIconType.NoEmployees.ToString(), typeof(OverlaySleepIcon) },
+            { OverlayIconType.RoadAgentBalloon.ToString(), typeof(OverlayRoadAgentIcon) },
         };
 
         protected override Type PlaceholderType(string assetName)

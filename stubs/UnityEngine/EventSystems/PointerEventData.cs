@@ -1,8 +1,12 @@
-// Stand-in for the Unity engine (not on this machine): the data of a tap. There is no pointer here;
-// the host example's typed taps carry none.
+// Stand-in for the Unity engine (not on this machine): the data of a tap: what its ray hit and
+// where, and whether a handler has used it. The host example's typed taps carry no pointer.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public bool used { get; private set; }
+
+        public void Use() { used = true; }
     }
 }

@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine (not on this machine): finds what a tap hits in the 2D world. There
+// is no physics here: a hit is an active object on one of the mask's layers whose renderers' bounds
+// hold the tap's world point.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public class Physics2DRaycaster : UIBehaviour
+    {
+        public int eventMask { get; set; } = -1;
+
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            Vector3 point = eventData.pointerCurrentRaycast.worldPosition;
+            foreach (GameObject go in GameObject.All.ToArray())
+            {
+                if (!go.activeInHierarchy || (eventMask & (1 << go.layer)) == 0) continue;
+                foreach (Renderer renderer in go.GetComponents<Renderer>())
+                {
+                    Bounds bounds = renderer.bounds;
+                    if (point.x >= bounds.min.x && point.x <= bounds.max.x && point.y >= bounds.min.y && point.y <= bounds.max.y)
+                    {
+                        resultAppendList.Add(new RaycastResult { gameObject = go, worldPosition = point });
+                        break;
+                    }
+                }
+            }
+        }
+    }
+}

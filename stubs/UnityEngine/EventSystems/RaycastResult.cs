@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine (not on this machine): what a pointer's ray hit, and where.
+namespace UnityEngine.EventSystems
+{
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public Vector3 worldPosition;
+    }
+}
