@@ -110,4 +110,26 @@ public class TranslationTests : IDisposable
 		Assert.Equal("Cancel", Localization.Key("ALERT_GENERIC_CANCEL").Translate());
 		Assert.Contains(_log, line => line.Contains("'fr'"));
 	}
+
+	[Fact]
+	public void EveryStringReferenceOfTheShippedBalanceHasAString()
+	{
+		Dictionary<string, string> balance = Parser.ParsePropertyFileFormat(Resources.Load<TextAsset>("balance.v0").text);
+		foreach (KeyValuePair<string, string> entry in balance)
+		{
+			if (entry.Key.EndsWith(".stringReference"))
+			{
+				Localization.Key(entry.Value).Translate();
+			}
+		}
+		Assert.DoesNotContain(_log, line => line.StartsWith("Missing string"));
+	}
+
+	[Fact]
+	public void CurrencyNameComesFromItsPropertiesOrItsType()
+	{
+		Properties props = new Properties(null, 0);
+		Assert.Equal("Wood", new LocalizedCurrencyName(new Currency("wood", 3), props).Translate());
+		Assert.Equal("Diamonds", new LocalizedCurrencyName(new Currency(CurrencyType.Gold, 3), props).Translate());
+	}
 }
