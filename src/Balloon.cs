@@ -1,0 +1,76 @@
+namespace PELNEZA
+{
+	/// <summary>
+	/// A reward riding on a road agent. It ends once: collected (the reward is paid), expired, or
+	/// dismissed when its road agent is removed.
+	/// </summary>
+	public class Balloon
+	{
+		public delegate void BalloonEventHandler(Balloon balloon);
+
+		public event BalloonEventHandler BalloonCollectedEvent;
+		public event BalloonEventHandler BalloonExpiredEvent;
+		public event BalloonEventHandler BalloonDismissedEvent;
+
+		private void FireEvent(BalloonEventHandler handler)
+		{
+			if (handler != null)
+				handler(this);
+		}
+
+		private Balance _balance;
+		private bool _ended;
+
+		public Balloon(Currency reward, Balance balance, Properties props, RoadAgent roadAgent)
+		{
+			Reward = reward;
+			_balance = balance;
+			BalloonExpirationSeconds = props.BalloonGeneratorProperties.BalloonExpirationSeconds;
+			RoadAgent = roadAgent;
+			RoadAgent.RemovedEvent += OnRoadAgentRemoved;
+		}
+
+		public Currency Reward { get; private set; }
+		public RoadAgent RoadAgent { get; private set; }
+		public int BalloonExpirationSeconds { get; private set; }
+
+		public void Collect()
+		{
+			if (!End())
+				return;
+
+			_balance.EarnCurrencies(Reward, this);
+			FireEvent(BalloonCollectedEvent);
+		}
+
+		public void Expire()
+		{
+			if (End())
+				FireEvent(BalloonExpiredEvent);
+		}
+
+		public void Dismiss()
+		{
+			if (End())
+				FireEvent(BalloonDismissedEvent);
+		}
+
+		private void OnRoadAgentRemoved(RoadAgent roadAgent)
+		{
+			Dismiss();
+		}
+
+		/// <summary>
+		/// False when the balloon has already ended.
+		/// </summary>
+		private bool End()
+		{
+			if (_ended)
+				return false;
+
+			_ended = true;
+			RoadAgent.RemovedEvent -= OnRoadAgentRemoved;
+			return true;
+		}
+	}
+}
