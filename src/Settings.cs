@@ -1,4 +1,3 @@
-using IXBERO.Storage;
 using PELNEZA.Translation;
 
 namespace PELNEZA

@@ -2,7 +2,6 @@
 // the game properties the server would override (none arrive), and the sync, which fails as without a
 // connection. The friend code is made once and saved in Forever like any part.
 using System.Collections.Generic;
-using IXBERO.Storage;
 
 namespace PELNEZA
 {

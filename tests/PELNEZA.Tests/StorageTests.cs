@@ -15,6 +15,27 @@ public class StorageTests
     }
 
     [Fact]
+    public void PersistentStateComesBackAfterARestart()
+    {
+        FreshDataFolder();
+        Forever forever = new Forever();
+        forever.Settings.ToggleMusic(false);
+        forever.Settings.ToggleNotifications(false);
+        string friendCode = forever.GameServer.EdwinServer.User.Key;
+
+        Storage.Get(StorageLifecycle.Forever).Root["root1"] = forever.Serialize().InternalDictionary;
+        Storage.SaveAll();
+        Storage.Unload();
+
+        Forever restored = new Forever(new StorageDictionary(Storage.Get(StorageLifecycle.Forever).GetDictionary("root1")));
+        Assert.False(restored.Settings.MusicOn);
+        Assert.True(restored.Settings.SFXOn);
+        Assert.False(restored.Settings.NotificationsOn);
+        Assert.Equal(friendCode, restored.GameServer.EdwinServer.User.Key);
+        Assert.Equal(StorageWarning.None, Storage.Warning);
+    }
+
+    [Fact]
     public void UnsavedSectionIsEmptyAndNewGameEmptiesOnlyTheGameSection()
     {
         FreshDataFolder();

@@ -1,4 +1,4 @@
-namespace IXBERO.Storage
+namespace PELNEZA
 {
 	/// <summary>
 	/// A part of the saved state: writes itself into a storage dictionary, which its owner keeps

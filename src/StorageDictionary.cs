@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace IXBERO.Storage
+namespace PELNEZA
 {
 	/// <summary>
 	/// One level of the stored tree: values by key, where a part (ICanSerialize) is kept as its own
