@@ -1,7 +1,6 @@
 namespace PELNEZA
 {
 	using UnityEngine;
-	using Utility;
 
 	using System;
 	using System.Collections.Generic;

@@ -284,7 +284,7 @@ namespace PELNEZA
       long coinsExc = totalCash - GameStats.LevelStats.IAPCurrencies.GetValue(CurrencyType.Cash);
       long diamondsExc = totalDiamonds - GameStats.LevelStats.IAPCurrencies.GetValue(CurrencyType.Gold);
 
-      Analytics.LevelStats(level, GameStats.LevelStats, totalCash, totalDiamonds, coinsExc, diamondsExc, buildingsAvailable, buildingsExpenses, islandCoveredArea, islandFreeArea);
+      Analytics.Analytics.LevelStats(level, GameStats.LevelStats, totalCash, totalDiamonds, coinsExc, diamondsExc, buildingsAvailable, buildingsExpenses, islandCoveredArea, islandFreeArea);
       // Cleared only after sending, so the next level starts counting from zero.
       GameStats.LevelStats.Clear();
     }

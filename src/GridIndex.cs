@@ -1,3 +1,4 @@
+using IXBERO.Storage;
 using UnityEngine;
 
 namespace PELNEZA
@@ -5,8 +6,11 @@ namespace PELNEZA
 	/// <summary>
 	/// One tile of the grid. Two indexes are equal when U and V are.
 	/// </summary>
-	public class GridIndex
+	public class GridIndex : ICanSerialize
 	{
+		private const string UKey = "U";
+		private const string VKey = "V";
+
 		public GridIndex(int u, int v)
 		{
 			U = u;
@@ -17,6 +21,13 @@ namespace PELNEZA
 		/// The tile that holds the point.
 		/// </summary>
 		public GridIndex(GridPoint point) : this(Mathf.FloorToInt(point.U), Mathf.FloorToInt(point.V))
+		{
+		}
+
+		/// <summary>
+		/// A saved index; a missing coordinate loads as 0.
+		/// </summary>
+		public GridIndex(StorageDictionary storage) : this(storage.Get<int>(UKey, 0), storage.Get<int>(VKey, 0))
 		{
 		}
 
@@ -58,6 +69,14 @@ namespace PELNEZA
 		public static bool operator !=(GridIndex a, GridIndex b)
 		{
 			return !(a == b);
+		}
+
+		public StorageDictionary Serialize()
+		{
+			StorageDictionary storage = new StorageDictionary();
+			storage.Set(UKey, U);
+			storage.Set(VKey, V);
+			return storage;
 		}
 
 		public override string ToString()

@@ -402,7 +402,7 @@ namespace PELNEZA
 			{
 				PlaceBuilding(building);
 				_gameStats.CountBoughtBuilding(building);
-				Analytics.SpendVirtualCurrency(cost, "purchase_building", new TransactionTracking(TransactionType.Purchase));
+				Analytics.Analytics.SpendVirtualCurrency(cost, "purchase_building", new TransactionTracking(TransactionType.Purchase));
 				return true;
 			}
 
