@@ -381,3 +381,34 @@ public class IslandTests
         Assert.Equal(0, generator.BalloonCount);
     }
 }
+
+public class IslandStorageTests
+{
+    [Fact]
+    public void SavedIslandLoadsWithItsBuildingsRoadsExpansionsAndResidents()
+    {
+        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-island-" + Guid.NewGuid()));
+        var props = new Properties(null, 0);
+        var game = new Game(props, new GameServer(), new Settings());
+        for (int i = 0; i < 60; i++)
+            game.Time.Tick(1);
+        game.Island.Expander.GetExpansionAt(new GridIndex(24, 8)).Purchase(CurrencyType.Gold);
+        game.Island.PlaceRoad(new Road(game.Island, new GridIndex(24, 11), RoadType.Path, 2));
+
+        var loaded = new Game(new IXBERO.Storage.StorageDictionary(game.Serialize().InternalDictionary));
+        loaded.ResolveDependencies(props, new GameServer(), new Settings());
+        Island island = loaded.Island;
+
+        Assert.Equal(2, island.BuildingCount);
+        Assert.Equal(17, island.RoadCount);
+        Assert.Equal(3, island.Expander.ExpansionCount);
+        Assert.True(island.IsOpenArea(new GridIndex(26, 12), new GridSize(2, 2)));
+        Building house = (Building)island.Grid.FindGridObject(new GridIndex(9, 9));
+        Assert.Equal(5, house.Residential.CurrentPopulation);
+        Assert.Equal(5, island.Population.CurrentPopulation);
+        Assert.True(house.HasRoad);
+        Road path = (Road)island.Grid.FindGridObject(new GridIndex(24, 11));
+        Assert.Equal(RoadType.Path, path.Type);
+        Assert.Equal(RoadType.Road, path.Tile.SE);
+    }
+}
