@@ -1,4 +1,3 @@
-using IXBERO.Storage;
 using UnityEngine;
 
 namespace PELNEZA
