@@ -1,5 +1,4 @@
 using System;
-using IXBERO.Storage;
 
 namespace PELNEZA
 {

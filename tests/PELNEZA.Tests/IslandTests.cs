@@ -395,7 +395,7 @@ public class IslandStorageTests
         game.Island.Expander.GetExpansionAt(new GridIndex(24, 8)).Purchase(CurrencyType.Gold);
         game.Island.PlaceRoad(new Road(game.Island, new GridIndex(24, 11), RoadType.Path, 2));
 
-        var loaded = new Game(new IXBERO.Storage.StorageDictionary(game.Serialize().InternalDictionary));
+        var loaded = new Game(new StorageDictionary(game.Serialize().InternalDictionary));
         loaded.ResolveDependencies(props, new GameServer(), new Settings());
         Island island = loaded.Island;
 
