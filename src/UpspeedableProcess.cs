@@ -7,7 +7,8 @@ namespace PELNEZA
     /// A timed process (construction, upgrade, demolition) on the game clock that gold can finish
     /// at once. The speed-up costs goldPerMinute gold for each started minute left, at least
     /// minimumGoldCost; paying it finishes the process, pays the speed-up reward and fires
-    /// SpedUpEvent. The gold spent is counted under the process's drain.
+    /// SpedUpEvent. The gold spent is counted under the process's drain. While that cost is no more
+    /// than the game's maxVideoUpspeedCost, a watched video does the same instead of the gold.
     /// </summary>
     public class UpspeedableProcess : ICanSerialize
     {
@@ -120,14 +121,37 @@ namespace PELNEZA
                 return false;
             }
 
-            _action.CancelAction();
-            if (_speedupReward != null && !_speedupReward.IsEmpty())
-            {
-                _balance.EarnCurrencies(_speedupReward, _speedupRewardSource);
-            }
-            FireSpedUpEvent();
-            Finish();
+            FinishSpedUp();
             return true;
+        }
+
+        public bool CanSpeedUpWithVideo
+        {
+            get
+            {
+                return HasRemainingTime && _videoAds.IsVideoAvailable
+                    && SpeedupCosts.Amount <= _props.GameProperties.MaxVideoUpspeedCost.Amount;
+            }
+        }
+
+        /// <summary>
+        /// Shows a video; watched to the end, it finishes the process as a paid speed-up does.
+        /// Returns false when CanSpeedUpWithVideo is false or the video did not start.
+        /// </summary>
+        public bool SpeedUpWithVideo()
+        {
+            if (!CanSpeedUpWithVideo)
+            {
+                return false;
+            }
+
+            return _videoAds.ShowVideo(completed =>
+            {
+                if (completed && !_finished)
+                {
+                    FinishSpedUp();
+                }
+            });
         }
 
         public CustomYieldInstruction WaitForProcessSeconds(double seconds)
@@ -156,6 +180,17 @@ namespace PELNEZA
             _storage.Set<float>(GoldPerMinuteKey, _goldPerMinute);
             _storage.Set<int>(DrainKey, (int)_drain);
             return _storage;
+        }
+
+        private void FinishSpedUp()
+        {
+            _action.CancelAction();
+            if (_speedupReward != null && !_speedupReward.IsEmpty())
+            {
+                _balance.EarnCurrencies(_speedupReward, _speedupRewardSource);
+            }
+            FireSpedUpEvent();
+            Finish();
         }
 
         private void Finish()

@@ -109,6 +109,57 @@ public class EconomyTests
     }
 
     [Fact]
+    public void TimedProcessFinishesOnTheTimeKeeperOrAtOnceWithGold()
+    {
+        var stats = new GameStats();
+        var balance = NewBalance(stats);
+        var time = new TimeKeeper();
+        var videoAds = new VideoAds(Props.GameProperties, new Settings(), stats, new SessionRestarter(Props.GameProperties));
+        var finished = new List<string>();
+        var ticked = new UpspeedableProcess(Props, balance, time, videoAds, 120f, 1, 1f, () => finished.Add("ticked"), GameStats.Drain.SpeedupConstruction);
+        var spedUp = new UpspeedableProcess(Props, balance, time, videoAds, 600f, 1, 1f, () => finished.Add("spedUp"), GameStats.Drain.SpeedupUpgrade);
+        spedUp.SetSpeedupReward(new Currency(CurrencyType.XP, 7), null);
+        int spedUpEvents = 0;
+        spedUp.SpedUpEvent += process => spedUpEvents++;
+
+        time.Tick(119);
+        Assert.Empty(finished);
+        Assert.True(ticked.HasRemainingTime);
+        time.Tick(2);
+        Assert.Equal(new[] { "ticked" }, finished);
+        Assert.False(ticked.HasRemainingTime);
+
+        // 479 seconds left: 8 started minutes at 1 gold each. No video is ever available here.
+        Assert.Equal(8, spedUp.SpeedupCosts.Amount);
+        Assert.False(spedUp.SpeedUpWithVideo());
+        Assert.True(spedUp.SpeedUp());
+
+        Assert.Equal(new[] { "ticked", "spedUp" }, finished);
+        Assert.Equal(12, balance.GetValue(CurrencyType.Gold));
+        Assert.Equal(8, stats.GetSpentDiamonds(GameStats.Drain.SpeedupUpgrade));
+        Assert.Equal(7, balance.XPLevel.XP);
+        Assert.Equal(1, spedUpEvents);
+        time.Tick(600);
+        Assert.Equal(2, finished.Count);
+        Assert.False(spedUp.SpeedUp());
+    }
+
+    [Fact]
+    public void SpeedUpWithTooLittleGoldLeavesTheProcessRunning()
+    {
+        var balance = NewBalance(new GameStats());
+        var time = new TimeKeeper();
+        bool finished = false;
+        var process = new UpspeedableProcess(Props, balance, time, null, 3600f, 1, 1f, () => finished = true, GameStats.Drain.SpeedupConstruction);
+
+        Assert.False(process.SpeedUp());
+
+        Assert.False(finished);
+        Assert.Equal(20, balance.GetValue(CurrencyType.Gold));
+        Assert.Equal(3600, process.RemainingRealTimeSeconds, 6);
+    }
+
+    [Fact]
     public void DelayedActionRunsWhenTheTimeKeeperTicksPastItsEnd()
     {
         var time = new TimeKeeper();
