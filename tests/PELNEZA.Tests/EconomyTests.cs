@@ -268,4 +268,34 @@ public class EconomyTests
         Assert.Equal(22, stats.SecondsPlayed);
         Assert.Equal(1, stats.Sessions);
     }
+
+    [Fact]
+    public void AutoTickAfterALoadCatchesUpTheTimeTheGameWasClosed()
+    {
+        var storage = new StorageDictionary();
+        storage.Set<long>("LastAutoTick", DateTime.UtcNow.AddMinutes(-10).Ticks);
+        var time = new TimeKeeper(storage);
+        bool ran = false;
+        time.GameAction(() => ran = true, 300);
+
+        time.AutoTick();
+
+        Assert.True(ran);
+        Assert.InRange(time.RealTime, 600, 660);
+    }
+
+    [Fact]
+    public void FramesStayUnlimitedWhileAnyRequestIsHeld()
+    {
+        var limiter = new FPSLimiter();
+        object welcome = new object(), camera = new object();
+
+        limiter.PushUnlimitedFPSRequest(welcome);
+        limiter.PushUnlimitedFPSRequest(camera);
+        limiter.PopUnlimitedFPSRequest(welcome);
+        Assert.Equal(FPSLimiter.UnlimitedFrameRate, UnityEngine.Application.targetFrameRate);
+
+        limiter.PopUnlimitedFPSRequest(camera);
+        Assert.Equal(FPSLimiter.LimitedFrameRate, UnityEngine.Application.targetFrameRate);
+    }
 }
