@@ -7,8 +7,7 @@ namespace PELNEZA
     /// A timed process (construction, upgrade, demolition) on the game clock that gold can finish
     /// at once. The speed-up costs goldPerMinute gold for each started minute left, at least
     /// minimumGoldCost; paying it finishes the process, pays the speed-up reward and fires
-    /// SpedUpEvent. The gold spent is counted under the process's drain. While that cost is no more
-    /// than the game's maxVideoUpspeedCost, a watched video does the same instead of the gold.
+    /// SpedUpEvent. The gold spent is counted under the process's drain.
     /// </summary>
     public class UpspeedableProcess : ICanSerialize
     {
@@ -123,35 +122,6 @@ namespace PELNEZA
 
             FinishSpedUp();
             return true;
-        }
-
-        public bool CanSpeedUpWithVideo
-        {
-            get
-            {
-                return HasRemainingTime && _videoAds.IsVideoAvailable
-                    && SpeedupCosts.Amount <= _props.GameProperties.MaxVideoUpspeedCost.Amount;
-            }
-        }
-
-        /// <summary>
-        /// Shows a video; watched to the end, it finishes the process as a paid speed-up does.
-        /// Returns false when CanSpeedUpWithVideo is false or the video did not start.
-        /// </summary>
-        public bool SpeedUpWithVideo()
-        {
-            if (!CanSpeedUpWithVideo)
-            {
-                return false;
-            }
-
-            return _videoAds.ShowVideo(completed =>
-            {
-                if (completed && !_finished)
-                {
-                    FinishSpedUp();
-                }
-            });
         }
 
         public CustomYieldInstruction WaitForProcessSeconds(double seconds)

@@ -129,9 +129,8 @@ public class EconomyTests
         Assert.Equal(new[] { "ticked" }, finished);
         Assert.False(ticked.HasRemainingTime);
 
-        // 479 seconds left: 8 started minutes at 1 gold each. No video is ever available here.
+        // 479 seconds left: 8 started minutes at 1 gold each.
         Assert.Equal(8, spedUp.SpeedupCosts.Amount);
-        Assert.False(spedUp.SpeedUpWithVideo());
         Assert.True(spedUp.SpeedUp());
 
         Assert.Equal(new[] { "ticked", "spedUp" }, finished);
