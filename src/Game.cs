@@ -335,6 +335,7 @@ namespace PELNEZA
       _storage.Set<IAPSales>(IAPSalesKey, IAPSales);
       _storage.Set<VideoAds>(VideoAdsKey, VideoAds);
       _storage.Set<HUDVideoAds>(HUDVideoAdsKey, HUDVideoAds);
+      _storage.Set<InterstitialAds>(InterstitialAdsKey, InterstitialAds);
       _storage.Set<NotificationScheduler>(NotificationSchedulerKey, NotificationScheduler);
       _storage.Set<RewardManager>(RewardListKey, RewardManager);
       _storage.Set<UnseenBuildingsTracker>(UnseenBuildingsTrackerKey, UnseenBuildingsTracker);

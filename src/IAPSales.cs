@@ -1,5 +1,3 @@
-using IXBERO.Storage;
-
 namespace PELNEZA
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using IXBERO.Storage;
 using System.Collections.Generic;
 
 namespace PELNEZA

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using IXBERO.Storage;
 
 namespace PELNEZA
 {

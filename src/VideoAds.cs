@@ -1,4 +1,3 @@
-using IXBERO.Storage;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

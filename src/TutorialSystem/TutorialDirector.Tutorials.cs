@@ -1,5 +1,3 @@
-using IXBERO.Storage;
-
 namespace PELNEZA
 {
     public partial class TutorialDirector

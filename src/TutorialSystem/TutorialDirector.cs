@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IXBERO.Storage;
 using PELNEZA.TutorialSystem;
 using UnityEngine;
 
