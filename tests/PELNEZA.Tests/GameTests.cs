@@ -124,6 +124,25 @@ public class GameTests
         Assert.True(loaded.VideoAds.IsActive && loaded.InterstitialAds.IsActive && loaded.StarterDeals.IsOfferAvailable);
     }
 
+    [Fact]
+    public void BoughtStarterDealPaysItsCurrenciesWithBonusAndEndsTheOffer()
+    {
+        CityIsland city = NewCity();
+        city.LoadGame();
+        Game game = city.Game;
+        FinishAllTutorials(game.TutorialDirector);
+        StarterDealProperties deal = game.StarterDeals.Deals[0];
+        long cash = game.Balance.GetValue(CurrencyType.Cash);
+
+        game.StarterDeals.Consume(deal);
+
+        long bought = deal.Currencies.GetValue(CurrencyType.Cash) * (100 + deal.BonusPercentage) / 100;
+        Assert.Equal(cash + bought, game.Balance.GetValue(CurrencyType.Cash));
+        Assert.Equal(bought, game.GameStats.LevelStats.IAPCurrencies.GetValue(CurrencyType.Cash));
+        Assert.False(game.StarterDeals.IsOfferAvailable);
+        Assert.False(game.IAPSales.IsSaleActive);
+    }
+
     static int ScheduledCount(Game game)
     {
         using (CapturedLog log = new CapturedLog())
