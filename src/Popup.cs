@@ -1,0 +1,91 @@
+using UnityEngine;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// The base of every popup. PopupManagerView calls Init once, then Open with each request that
+    /// names the popup and Close when the PopupManager closes it. The popup shows itself (its
+    /// GameObject is active) while it is open and not hidden behind a later popup. A close that
+    /// starts here (OnCloseClicked, or Close called directly) is told to the PopupManager.
+    /// </summary>
+    public abstract class Popup : MonoBehaviour
+    {
+        protected Game _game;
+        protected PopupRequest _request;
+
+        public bool IsOpen { get; private set; }
+
+        /// <summary>
+        /// The request the popup shows; null while it is closed.
+        /// </summary>
+        public PopupRequest Request
+        {
+            get { return _request; }
+        }
+
+        public virtual void Init(Game game)
+        {
+            _game = game;
+        }
+
+        public virtual void Open(PopupRequest request)
+        {
+            _request = request;
+            IsOpen = true;
+            gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The popup, already open, shows a new request of its type: it closes its old request and
+        /// opens the new one.
+        /// </summary>
+        public virtual void Refresh(PopupRequest request)
+        {
+            Close();
+            Open(request);
+        }
+
+        public virtual void Close()
+        {
+            if (!IsOpen)
+                return;
+
+            IsOpen = false;
+            gameObject.SetActive(false);
+
+            PopupRequest request = _request;
+            _request = null;
+            // Closed here rather than by the manager: the manager is told, so the popups behind
+            // this one come back.
+            if (_game != null && _game.PopupManager.IsOpen(request))
+                _game.PopupManager.ClosePopup(request);
+        }
+
+        /// <summary>
+        /// Hidden behind a later popup; it stays open and is shown again when that one closes.
+        /// </summary>
+        public virtual void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public virtual void Show()
+        {
+            gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// The close button and the modal background: asks the PopupManager to close this popup.
+        /// </summary>
+        public virtual void OnCloseClicked()
+        {
+            if (IsOpen)
+                _game.PopupManager.ClosePopup(_request);
+        }
+
+        protected T GetRequest<T>() where T : PopupRequest
+        {
+            return (T)_request;
+        }
+    }
+}

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// Shows the game's PopupManager on screen. It follows the manager's events: the popup that a
+    /// request names opens, closes, hides behind a later popup, shows again and refreshes. There is
+    /// one popup of each type: the scene's own, or else one made on its first request as a prefab
+    /// of it would be. Each popup gets Init once, before it first opens. While a popup shows, the
+    /// modal background lies behind it, the island and the HUD take no taps and the HUD regions
+    /// that its request names are hidden.
+    /// </summary>
+    public class PopupManagerView : MonoBehaviour
+    {
+        [SerializeField] private Popup[] _popups;
+        [SerializeField] private ModalBackground _modalBackground;
+        [SerializeField] private InteractionUpdater _interactionUpdater;
+
+        public delegate void PopupEventHandler(Popup popup);
+
+        /// <summary>A popup opened or was shown again.</summary>
+        public event PopupEventHandler PopupShownEvent;
+
+        /// <summary>A popup closed or was hidden behind a later one.</summary>
+        public event PopupEventHandler PopupHiddenEvent;
+
+        private void FireEvent(PopupEventHandler handler, Popup popup)
+        {
+            if (handler != null)
+                handler(popup);
+        }
+
+        private Game _game;
+        private Dictionary<Type, Popup> _popupsByType = new Dictionary<Type, Popup>();
+        private HashSet<Popup> _initialized = new HashSet<Popup>();
+        private HashSet<Popup> _showing = new HashSet<Popup>();
+        // The popup of each request that is open or hidden.
+        private Dictionary<PopupRequest, Popup> _openPopups = new Dictionary<PopupRequest, Popup>();
+
+        /// <summary>
+        /// The scene's popups wait, hidden, until they are asked for.
+        /// </summary>
+        private void Awake()
+        {
+            if (_popups == null)
+                return;
+
+            for (int i = 0; i < _popups.Length; i++)
+            {
+                Popup popup = _popups[i];
+                if (popup != null && !_popupsByType.ContainsKey(popup.GetType()))
+                {
+                    _popupsByType[popup.GetType()] = popup;
+                    popup.gameObject.SetActive(false);
+                }
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (_game != null)
+            {
+                PopupManager popupManager = _game.PopupManager;
+                popupManager.PopupOpenedEvent -= OnPopupOpened;
+                popupManager.PopupClosedEvent -= OnPopupClosed;
+                popupManager.PopupHiddenEvent -= OnPopupHidden;
+                popupManager.PopupShownEvent -= OnPopupShown;
+                popupManager.PopupRefreshedEvent -= OnPopupRefreshed;
+            }
+        }
+
+        public void Init(Game game)
+        {
+            _game = game;
+
+            PopupManager popupManager = _game.PopupManager;
+            popupManager.PopupOpenedEvent += OnPopupOpened;
+            popupManager.PopupClosedEvent += OnPopupClosed;
+            popupManager.PopupHiddenEvent += OnPopupHidden;
+            popupManager.PopupShownEvent += OnPopupShown;
+            popupManager.PopupRefreshedEvent += OnPopupRefreshed;
+        }
+
+        public T GetPopup<T>() where T : Popup
+        {
+            return (T)GetPopup(typeof(T));
+        }
+
+        /// <summary>
+        /// The popup of the type, made if the scene has none yet.
+        /// </summary>
+        public Popup GetPopup(Type popupType)
+        {
+            Popup popup;
+            if (!_popupsByType.TryGetValue(popupType, out popup) || popup == null)
+            {
+                popup = MakePopup(popupType);
+                _popupsByType[popupType] = popup;
+            }
+            return popup;
+        }
+
+        /// <summary>
+        /// An instance of a prefab that carries only the popup: the prefab sits under an inactive
+        /// holder, so it never runs itself, and is dropped once copied.
+        /// </summary>
+        private Popup MakePopup(Type popupType)
+        {
+            GameObject holder = new GameObject(popupType.Name + "Prefab");
+            holder.SetActive(false);
+            GameObject prefab = new GameObject(popupType.Name);
+            prefab.transform.SetParent(holder.transform, false);
+            prefab.AddComponent(popupType);
+            prefab.SetActive(false);
+
+            GameObject instance = Instantiate(prefab, transform);
+            instance.SetActive(false);
+            Destroy(holder);
+            return (Popup)instance.GetComponent(popupType);
+        }
+
+        private void OnPopupOpened(PopupRequest request)
+        {
+            Popup popup = GetPopup(request.PopupType);
+            if (_initialized.Add(popup))
+            {
+                popup.Init(_game);
+            }
+            _openPopups[request] = popup;
+            popup.Open(request);
+            ShowPopup(popup);
+        }
+
+        private void OnPopupClosed(PopupRequest request)
+        {
+            Popup popup;
+            if (!_openPopups.TryGetValue(request, out popup))
+                return;
+            _openPopups.Remove(request);
+
+            // A popup that closed itself has run Close already.
+            if (popup.IsOpen && popup.Request == request)
+                popup.Close();
+            HidePopup(popup);
+        }
+
+        private void OnPopupHidden(PopupRequest request)
+        {
+            Popup popup;
+            if (!_openPopups.TryGetValue(request, out popup))
+                return;
+
+            popup.Hide();
+            HidePopup(popup);
+        }
+
+        private void OnPopupShown(PopupRequest request)
+        {
+            Popup popup;
+            if (!_openPopups.TryGetValue(request, out popup))
+                return;
+
+            popup.Show();
+            ShowPopup(popup);
+        }
+
+        /// <summary>
+        /// The open popup of the request's type takes the new request in place of its old one.
+        /// </summary>
+        private void OnPopupRefreshed(PopupRequest request)
+        {
+            Popup popup = GetPopup(request.PopupType);
+            if (popup.Request != null)
+                _openPopups.Remove(popup.Request);
+            _openPopups[request] = popup;
+            popup.Refresh(request);
+        }
+
+        private void ShowPopup(Popup popup)
+        {
+            if (!_showing.Add(popup))
+                return;
+
+            _modalBackground.Show(popup);
+            _interactionUpdater.DisableInteraction(popup);
+            FireEvent(PopupShownEvent, popup);
+        }
+
+        private void HidePopup(Popup popup)
+        {
+            if (!_showing.Remove(popup))
+                return;
+
+            _modalBackground.Hide(popup);
+            _interactionUpdater.EnableInteraction(popup);
+            FireEvent(PopupHiddenEvent, popup);
+        }
+    }
+}
