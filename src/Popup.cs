@@ -23,6 +23,16 @@ namespace PELNEZA
             get { return _request; }
         }
 
+        /// <summary>
+        /// A modal popup lies over the modal background, which takes the taps meant for what is
+        /// behind it. A popup of a mode that works on the island (building, roads, demolition) is
+        /// not modal.
+        /// </summary>
+        public virtual bool IsModal
+        {
+            get { return true; }
+        }
+
         public virtual void Init(Game game)
         {
             _game = game;

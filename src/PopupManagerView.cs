@@ -9,8 +9,8 @@ namespace PELNEZA
     /// request names opens, closes, hides behind a later popup, shows again and refreshes. There is
     /// one popup of each type: the scene's own, or else one made on its first request as a prefab
     /// of it would be. Each popup gets Init once, before it first opens. While a popup shows, the
-    /// modal background lies behind it, the island and the HUD take no taps and the HUD regions
-    /// that its request names are hidden.
+    /// modal background lies behind it (if it is modal), the island's objects and the HUD take no
+    /// taps and the HUD regions that its request names are hidden.
     /// </summary>
     public class PopupManagerView : MonoBehaviour
     {
@@ -183,7 +183,8 @@ namespace PELNEZA
             if (!_showing.Add(popup))
                 return;
 
-            _modalBackground.Show(popup);
+            if (popup.IsModal)
+                _modalBackground.Show(popup);
             _interactionUpdater.DisableInteraction(popup);
             FireEvent(PopupShownEvent, popup);
         }
@@ -193,7 +194,8 @@ namespace PELNEZA
             if (!_showing.Remove(popup))
                 return;
 
-            _modalBackground.Hide(popup);
+            if (popup.IsModal)
+                _modalBackground.Hide(popup);
             _interactionUpdater.EnableInteraction(popup);
             FireEvent(PopupHiddenEvent, popup);
         }

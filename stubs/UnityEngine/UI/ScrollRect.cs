@@ -1,12 +1,39 @@
 // Stand-in for the Unity engine (not on this machine): a scrolled UI area, holding where it is
-// scrolled to (0 to 1 on each axis).
+// scrolled to (0 to 1 on each axis); a change of the position invokes onValueChanged, as in Unity.
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        private Vector2 _normalizedPosition;
+
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+        public Vector2 normalizedPosition
+        {
+            get { return _normalizedPosition; }
+            set
+            {
+                if (_normalizedPosition == value) return;
+                _normalizedPosition = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return _normalizedPosition.x; }
+            set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return _normalizedPosition.y; }
+            set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
+        }
     }
 }
