@@ -17,6 +17,7 @@ namespace PELNEZA
         [SerializeField] private Popup[] _popups;
         [SerializeField] private ModalBackground _modalBackground;
         [SerializeField] private InteractionUpdater _interactionUpdater;
+        [SerializeField] private HUDRegionUpdater _hudRegionUpdater;
 
         public delegate void PopupEventHandler(Popup popup);
 
@@ -130,7 +131,7 @@ namespace PELNEZA
             }
             _openPopups[request] = popup;
             popup.Open(request);
-            ShowPopup(popup);
+            ShowPopup(popup, request);
         }
 
         private void OnPopupClosed(PopupRequest request)
@@ -143,7 +144,7 @@ namespace PELNEZA
             // A popup that closed itself has run Close already.
             if (popup.IsOpen && popup.Request == request)
                 popup.Close();
-            HidePopup(popup);
+            HidePopup(popup, request);
         }
 
         private void OnPopupHidden(PopupRequest request)
@@ -153,7 +154,7 @@ namespace PELNEZA
                 return;
 
             popup.Hide();
-            HidePopup(popup);
+            HidePopup(popup, request);
         }
 
         private void OnPopupShown(PopupRequest request)
@@ -163,7 +164,7 @@ namespace PELNEZA
                 return;
 
             popup.Show();
-            ShowPopup(popup);
+            ShowPopup(popup, request);
         }
 
         /// <summary>
@@ -172,13 +173,18 @@ namespace PELNEZA
         private void OnPopupRefreshed(PopupRequest request)
         {
             Popup popup = GetPopup(request.PopupType);
-            if (popup.Request != null)
-                _openPopups.Remove(popup.Request);
+            PopupRequest oldRequest = popup.Request;
+            if (oldRequest != null)
+            {
+                _openPopups.Remove(oldRequest);
+                HidePopup(popup, oldRequest);
+            }
             _openPopups[request] = popup;
             popup.Refresh(request);
+            ShowPopup(popup, request);
         }
 
-        private void ShowPopup(Popup popup)
+        private void ShowPopup(Popup popup, PopupRequest request)
         {
             if (!_showing.Add(popup))
                 return;
@@ -186,10 +192,11 @@ namespace PELNEZA
             if (popup.IsModal)
                 _modalBackground.Show(popup);
             _interactionUpdater.DisableInteraction(popup);
+            _hudRegionUpdater.Hide(popup, request.IgnoreRegions);
             FireEvent(PopupShownEvent, popup);
         }
 
-        private void HidePopup(Popup popup)
+        private void HidePopup(Popup popup, PopupRequest request)
         {
             if (!_showing.Remove(popup))
                 return;
@@ -197,6 +204,7 @@ namespace PELNEZA
             if (popup.IsModal)
                 _modalBackground.Hide(popup);
             _interactionUpdater.EnableInteraction(popup);
+            _hudRegionUpdater.Show(popup, request.IgnoreRegions);
             FireEvent(PopupHiddenEvent, popup);
         }
     }

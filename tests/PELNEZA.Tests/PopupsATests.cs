@@ -147,4 +147,27 @@ public class PopupsATests
         Assert.Equal(1, unlocks);
         Assert.False(w.Game.PopupManager.IsShowingPopup);
     }
+
+    [Fact]
+    public void UpgradeFromBuildingInfoAsksForTheMissingCashFirst()
+    {
+        var w = new World();
+        Building house = w.Game.Island.GetFirstBuilding(b => b.Residential != null);
+        long cash = w.Value(CurrencyType.Cash);
+        w.Game.Balance.SpendCurrencies(new Currency(CurrencyType.Cash, cash), false, new TransactionTracking(TransactionType.Purchase));
+
+        BuildingInfoPopup info = w.Open<BuildingInfoPopup>(new BuildingInfoPopupRequest(house, null));
+        info.OnUpgradeClicked();
+        NotEnoughCurrencyPopup notEnough = w.View.GetPopup<NotEnoughCurrencyPopup>();
+        Assert.True(notEnough.IsOpen);
+        Assert.Equal(UpgradeState.Completed, house.UpgradeLevel.State);
+
+        w.Game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, cash), null);
+        notEnough.OnCloseClicked();
+        Assert.True(info.gameObject.activeSelf);
+        info.OnUpgradeClicked();
+        Assert.Equal(UpgradeState.Upgrading, house.UpgradeLevel.State);
+        Assert.Equal(cash - house.Props.ConstructionUpgradeCost[1].Amount, w.Value(CurrencyType.Cash));
+        Assert.False(info.IsOpen);
+    }
 }
