@@ -16,6 +16,20 @@ namespace PELNEZA
 
         protected abstract void UpdateSprite(Sprite sprite);
 
+        /// <summary>
+        /// Shows these sprites from now on, going on from the current frame (a vehicle that turns
+        /// keeps its step).
+        /// </summary>
+        public void ReplaceSprites(Sprite[] sprites)
+        {
+            _sprites = sprites;
+            if (_sprites != null && _sprites.Length > 0)
+            {
+                _frame %= _sprites.Length;
+                UpdateSprite(_sprites[_frame]);
+            }
+        }
+
         private void Start()
         {
             if (_sprites != null && _sprites.Length > 0)

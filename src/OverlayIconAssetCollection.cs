@@ -17,6 +17,8 @@ namespace PELNEZA
             { OverlayIconType.NoRoad.ToString(), typeof(OverlayInfoIcon) },
             { OverlayIconType.NoEmployees.ToString(), typeof(OverlaySleepIcon) },
             { OverlayIconType.RoadAgentBalloon.ToString(), typeof(OverlayRoadAgentIcon) },
+            { OverlayIconType.TimerWithSpeedup.ToString(), typeof(OverlayCurrencyWithSpeedupAmountIcon) },
+            { OverlayIconType.Upgrading.ToString(), typeof(OverlayCurrencyWithSpeedupAmountIcon) },
         };
 
         protected override Type PlaceholderType(string assetName)

@@ -30,6 +30,12 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return localScale; } }
 
+        /// <summary>A local point in world space (positions are plain sums here).</summary>
+        public Vector3 TransformPoint(Vector3 point) { return position + point; }
+
+        /// <summary>A world direction in local space: neither rotation nor scale turn it here.</summary>
+        public Vector3 InverseTransformVector(Vector3 vector) { return vector; }
+
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)

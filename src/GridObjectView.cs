@@ -1,0 +1,85 @@
+using UnityEngine;
+
+namespace PELNEZA
+{
+    /// <summary>
+    /// Places the view of a building, road or expansion on the grid: at its area's first tile,
+    /// sorted in front of what stands further back, mirrored while the object is flipped. It
+    /// follows the object's moves and flips.
+    /// </summary>
+    public class GridObjectView : GridObjectBaseView
+    {
+        private GridView _gridView;
+        private IGridObject _gridObject;
+        private int _baseSortingOrder;
+
+        private void OnDestroy()
+        {
+            if (_gridObject != null)
+            {
+                _gridObject.MovedEvent -= OnMoved;
+                _gridObject.FlippedEvent -= OnFlipped;
+                _gridObject = null;
+            }
+        }
+
+        public void Init(GridView gridView, IGridObject gridObject)
+        {
+            _gridView = gridView;
+            _gridObject = gridObject;
+            _gridObject.MovedEvent += OnMoved;
+            _gridObject.FlippedEvent += OnFlipped;
+
+            for (int i = 0, l = _childViews.Length; i < l; i++)
+            {
+                _childViews[i].Init(this);
+            }
+            // Read before the first UpdatePosition, which overwrites the renderer's order.
+            _baseSortingOrder = _renderer.sortingOrder;
+
+            UpdatePosition();
+            UpdateFlip();
+        }
+
+        private void OnMoved(IGridObject gridObject)
+        {
+            UpdatePosition();
+        }
+
+        private void OnFlipped(IGridObject gridObject)
+        {
+            UpdateFlip();
+        }
+
+        private void UpdatePosition()
+        {
+            GridArea area = _gridObject.Area;
+            transform.localPosition = _gridView.GridIndexToLocalVector(area.Index);
+
+            // As for road agents: the nearer the area's centre is to the grid origin, the higher
+            // the order, in tenth-of-a-tile steps with room for base orders 0-9 between them.
+            float centerU = area.Index.U + area.Size.U * 0.5f;
+            float centerV = area.Index.V + area.Size.V * 0.5f;
+            int sortOrder = (int)((_gridView.Area.Size.U - centerU + (_gridView.Area.Size.V - centerV)) * 10f) * 10 + _baseSortingOrder;
+            sortOrder -= short.MaxValue;
+            _renderer.sortingOrder = Mathf.Clamp(sortOrder, short.MinValue, short.MaxValue);
+
+            for (int i = 0, l = _childViews.Length; i < l; i++)
+            {
+                _childViews[i].UpdateSortingOrder();
+            }
+        }
+
+        private void UpdateFlip()
+        {
+            Vector3 localScale = _renderer.transform.localScale;
+            localScale.x = _gridObject.IsFlipped ? -Mathf.Abs(localScale.x) : Mathf.Abs(localScale.x);
+            _renderer.transform.localScale = localScale;
+
+            for (int i = 0, l = _childViews.Length; i < l; i++)
+            {
+                _childViews[i].UpdateFlip();
+            }
+        }
+    }
+}

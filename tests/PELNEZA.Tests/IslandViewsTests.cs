@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PELNEZA;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class IslandViewsTests
+{
+    // A new city in a fresh data folder, shown by a scene whose root is the island's view.
+    static IslandView Show(out Game game, Action<IslandView> beforeInit = null)
+    {
+        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-islandviews-" + Guid.NewGuid()));
+        var city = new CityIsland();
+        city.LoadGame();
+        game = city.Game;
+        SceneManager.Register("IslandViewsTests", typeof(IslandView));
+        SceneManager.LoadScene("IslandViewsTests");
+        var view = Object.FindObjectOfType<IslandView>();
+        beforeInit?.Invoke(view);
+        view.Init(game.Island, game.RoadBuilder, game.Island.Expander);
+        Object.FindObjectOfType<DemolisherView>().Init(game);
+        PlayerLoop.RunFrame(0.1f);
+        return view;
+    }
+
+    static GridView Grid => Object.FindObjectOfType<GridView>();
+
+    static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
+
+    static PointerEventData TapOnTile(int u, int v) => TapAt(Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
+
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(field);
+    }
+
+    [Fact]
+    public void TappingABuildingWhileSpritesAreHiddenOpensItsInfo()
+    {
+        IslandView view = Show(out Game game);
+        var house = (Building)game.Island.Grid.FindGridObject(new GridIndex(10, 10));
+
+        game.Island.HideBuildingSprites = true;
+        view.OnPointerClick(TapOnTile(10, 10));
+
+        var request = Assert.IsType<BuildingInfoPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.Same(house, request.Building);
+    }
+
+    [Fact]
+    public void ABuildingsIconsFollowItsConstructionAndItsTimerSpeedsItUp()
+    {
+        Show(out Game game);
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.Gold, 100), this);
+        var kiosk = new Building(game.Props.GetProperties<BuildingProperties>("kiosk", 1), ConstructionState.Constructing, new GridIndex(16, 8), false, true,
+            game.Props, game.Balance, game.Time, game.VideoAds, game.Island, game.PopupManager, game.NotificationScheduler);
+        Assert.True(game.Island.BuyAndPlaceBuilding(kiosk));
+        var icons = Grid.GetGridObjectView(kiosk).GetComponent<OverlayIconManager>();
+        Assert.IsType<OverlayCurrencyWithSpeedupAmountIcon>(icons.GetIcon(OverlayIconType.TimerWithSpeedup));
+
+        icons.GetIcon(OverlayIconType.TimerWithSpeedup).OnPointerClick(new PointerEventData());
+        Assert.Equal(ConstructionState.Completed, kiosk.Construction.State);
+        Assert.False(icons.IsShowingIcon(OverlayIconType.TimerWithSpeedup));
+        Assert.True(icons.IsShowingIcon(OverlayIconType.NoRoad));
+    }
+
+    [Fact]
+    public void RoadsAreBuiltByTappingTheIsland()
+    {
+        IslandView view = Show(out Game game);
+        int roads = game.Island.RoadCount;
+
+        view.OnPointerClick(TapOnTile(16, 8));
+        Assert.Equal(roads, game.Island.RoadCount);
+
+        game.RoadBuilder.EnableBuildMode(RoadType.Road);
+        view.OnPointerClick(TapOnTile(16, 8));
+        var road = Assert.IsType<Road>(game.Island.Grid.FindGridObject(new GridIndex(16, 8)));
+        Assert.NotNull(Grid.GetGridObjectView(road).GetComponent<RoadView>());
+    }
+
+    [Fact]
+    public void MarkedBuildingsAndRoadsAreDemolishedOnConfirm()
+    {
+        IslandView view = Show(out Game game);
+        var demolisher = Object.FindObjectOfType<DemolisherView>();
+        var house = (Building)game.Island.Grid.FindGridObject(new GridIndex(10, 10));
+        var road = (Road)game.Island.Grid.FindGridObject(new GridIndex(20, 11));
+        var houseView = Grid.GetGridObjectView(house).GetComponent<BuildingView>();
+
+        demolisher.StartDemolishing();
+        view.OnPointerClick(TapAt(houseView.transform.position));
+        view.OnPointerClick(TapOnTile(20, 11));
+        Assert.Equal(Color.red, houseView.SpriteRenderer.color);
+        Assert.Equal(ConstructionState.Completed, house.Construction.State);
+
+        Assert.True(demolisher.FinishProcess());
+        Assert.Equal(ConstructionState.Demolishing, house.Construction.State);
+        Assert.Equal(Color.white, houseView.SpriteRenderer.color);
+        Assert.Null(game.Island.Grid.FindGridObject(new GridIndex(20, 11)));
+        Assert.Null(Grid.GetGridObjectView(road));
+    }
+
+    [Fact]
+    public void TappingALockedExpansionOffersItAndABoughtOneMakesWayForItsNeighbours()
+    {
+        Show(out Game game);
+        ExpansionView[] Views() => Object.FindObjectsOfType<ExpansionView>().Where(v => v.Expansion != null).ToArray();
+        ExpansionView view = Views().First();
+
+        view.OnPointerClick(new PointerEventData());
+        var request = Assert.IsType<BuyExpansionPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.Same(view.Expansion, request.Expansion);
+
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, 100000), this);
+        Expansion expansion = view.Expansion;
+        Assert.True(expansion.Purchase(CurrencyType.Cash));
+        Assert.False(view);
+        Assert.Equal(game.Island.Expander.LockedExpansionCount, Views().Length);
+        Assert.DoesNotContain(Views(), v => v.Expansion == expansion);
+    }
+
+    [Fact]
+    public void TappingAVehiclesBalloonCollectsItsReward()
+    {
+        // The scene's vehicles: one car prefab for roads, as the spawner view's list would hold.
+        Show(out Game game, view =>
+        {
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var car = new GameObject("Car");
+            car.transform.SetParent(holder.transform);
+            car.AddComponent<SpriteRenderer>();
+            var carView = car.AddComponent<RoadAgentView>();
+            car.AddComponent<BalloonView>();
+            car.AddComponent<OverlayIconManager>();
+            car.AddComponent<OverlayPlingManager>();
+            object sprite = new RoadAgentView.RoadAgentSprite();
+            Set(sprite, "_sprites", new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+            Set(carView, "_sprites", Enumerable.Repeat((RoadAgentView.RoadAgentSprite)sprite, 4).ToArray());
+            var cars = new RoadAgentSpawnerView.RoadTypeRoadAgents();
+            Set(cars, "_roadType", RoadType.Road);
+            Set(cars, "_roadAgentPrefabs", new[] { carView });
+            Set(Object.FindObjectOfType<RoadAgentSpawnerView>(), "_roadAgents", new List<RoadAgentSpawnerView.RoadTypeRoadAgents> { cars });
+        });
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.XP, 1000), this);
+        for (int i = 0; i < 200 && game.Island.BalloonGenerator.BalloonCount == 0; i++)
+            game.Time.Tick(1);
+        Balloon balloon = game.Island.BalloonGenerator.GetBalloon(0);
+        long before = game.Balance.GetValue(balloon.Reward.Name);
+
+        var spawnerView = Object.FindObjectOfType<RoadAgentSpawnerView>();
+        RoadAgentView agentView = Enumerable.Range(0, spawnerView.ActiveRoadAgentsCount).Select(spawnerView.GetRoadAgent).Single(v => v.RoadAgent == balloon.RoadAgent);
+        var icons = agentView.BalloonView.GetComponent<OverlayIconManager>();
+        icons.GetIcon(OverlayIconType.RoadAgentBalloon).OnPointerClick(new PointerEventData());
+
+        Assert.Equal(before + balloon.Reward.Amount, game.Balance.GetValue(balloon.Reward.Name));
+        Assert.False(icons.IsShowingIcon(OverlayIconType.RoadAgentBalloon));
+    }
+}
