@@ -4,7 +4,8 @@ namespace PELNEZA
 {
     /// <summary>
     /// Colours the island's tiles while something is being placed: a tile where the given ground
-    /// is free inside an unlocked expansion gets the buildable colour, every other tile none.
+    /// is free inside an unlocked expansion gets the buildable colour, every other tile none (a
+    /// clear colour). Hidden, every tile is clear.
     /// </summary>
     public class GridColorManager : MonoBehaviour
     {
@@ -20,7 +21,6 @@ namespace PELNEZA
             _grid = grid;
             _expander = expander;
             _tileColors = new Color[_grid.Area.Size.U, _grid.Area.Size.V];
-            gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -37,12 +37,11 @@ namespace PELNEZA
                     _tileColors[u, v] = buildable ? _buildableColor : Color.clear;
                 }
             }
-            gameObject.SetActive(true);
         }
 
         public void HideBuildableTiles()
         {
-            gameObject.SetActive(false);
+            System.Array.Clear(_tileColors, 0, _tileColors.Length);
         }
     }
 }
