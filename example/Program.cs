@@ -12,7 +12,8 @@ public static class Program
     public static void Main()
     {
         SceneManager.Register("First", typeof(FirstSceneBootstrapper));
-        SceneManager.Register("Welcome", null);
+        SceneManager.Register("Welcome", typeof(WelcomeSceneBootstrapper));
+        SceneManager.Register("Game", null);
         SceneManager.LoadScene("First");
         PlayerLoop.RunFor(1f, FrameSeconds);
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's account server (not reachable from this machine): holds the user, and its
-// gift-code and newsletter requests fail as without a connection.
+// gift-code, gift and newsletter requests fail as without a connection.
 using System;
 using System.Collections.Generic;
 
@@ -21,6 +21,15 @@ namespace PELNEZA
 		public void RedeemGiftCode(string code, Action<RedeemGiftResult, Dictionary<string, object>> onResult)
 		{
 			ServerConnection.Fail("redeem gift code " + code, () => onResult(RedeemGiftResult.Error, null));
+		}
+
+		/// <summary>
+		/// Asks the server for the gifts waiting for the player and marks them consumed; the answer
+		/// gives each gift's amounts by currency name, or null when the request failed. Here it fails.
+		/// </summary>
+		public void ConsumeGifts(Action<List<Dictionary<string, object>>> onResult)
+		{
+			ServerConnection.Fail("consume gifts", () => onResult(null));
 		}
 
 		/// <summary>

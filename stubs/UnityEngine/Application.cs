@@ -35,7 +35,14 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
-        public static void Quit() { HasQuit = true; Debug.Log("Application.Quit"); }
+        /// <summary>Stops the frame loop; every live MonoBehaviour gets OnApplicationQuit first, as in Unity.</summary>
+        public static void Quit()
+        {
+            if (HasQuit) return;
+            Debug.Log("Application.Quit");
+            MonoBehaviour.SendToLive("OnApplicationQuit");
+            HasQuit = true;
+        }
 
         internal static void Report(string condition, string stackTrace, LogType type)
         {

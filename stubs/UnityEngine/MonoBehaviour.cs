@@ -33,6 +33,12 @@ namespace UnityEngine
             if (result is IEnumerator routine) StartCoroutine(routine);
         }
 
+        /// <summary>Calls the method (no parameters) on every live behaviour, as Unity's messages to all objects.</summary>
+        internal static void SendToLive(string methodName)
+        {
+            foreach (MonoBehaviour mb in Live.ToArray()) if (!mb.IsDestroyed) mb.Call(methodName);
+        }
+
         internal void Awaken()
         {
             if (_awoken || !gameObject.activeInHierarchy) return;
