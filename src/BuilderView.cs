@@ -112,8 +112,7 @@ namespace PELNEZA
                 PreviewBuilding = new PreviewBuilding(buildingProps, index, false, null);
             }
 
-            GridArea area = PreviewBuilding.Area;
-            island.CameraOperator.ScrollTo(new GridPoint(area.Index.U + area.Size.U * 0.5f, area.Index.V + area.Size.V * 0.5f));
+            island.CameraOperator.ScrollTo(PreviewBuilding.Area.Center);
         }
 
         /// <summary>

@@ -18,6 +18,14 @@ namespace PELNEZA
 		public GridSize Size { get; private set; }
 
 		/// <summary>
+		/// The middle of the area; (2, 1) for a 2x2 area at (1, 0).
+		/// </summary>
+		public GridPoint Center
+		{
+			get { return new GridPoint(Index.U + Size.U * 0.5f, Index.V + Size.V * 0.5f); }
+		}
+
+		/// <summary>
 		/// True when a footprint of the given size at the index lies wholly inside this area.
 		/// </summary>
 		public bool IsWithinBounds(GridIndex index, GridSize size)

@@ -16,6 +16,11 @@ namespace PELNEZA
 		public float U { get; private set; }
 		public float V { get; private set; }
 
+		public static GridPoint operator +(GridPoint a, GridPoint b)
+		{
+			return new GridPoint(a.U + b.U, a.V + b.V);
+		}
+
 		public static GridPoint operator -(GridPoint a, GridPoint b)
 		{
 			return new GridPoint(a.U - b.U, a.V - b.V);
