@@ -6,7 +6,7 @@ namespace PELNEZA
   /// <summary>
   /// The HUD's amount of one currency, following the balance. Currencies earned with a source that
   /// the CurrencyAnimator lets fly are held back until their flight arrives here; the amount then
-  /// grows and the view plays its tween.
+  /// grows and the view plays its tween. A tap opens the store's shop.
   /// </summary>
   public class HUDCurrencyView : CurrencyTweenHelper
   {
@@ -14,6 +14,7 @@ namespace PELNEZA
     [SerializeField] private LocalizedText _amountLabel;
 
     private Balance          _balance;
+    private PopupManager     _popupManager;
     private CurrencyAnimator _animator;
     private long             _inFlight;
 
@@ -39,11 +40,21 @@ namespace PELNEZA
     public void Init(Balance balance, PopupManager popupManager)
     {
       _balance = balance;
+      _popupManager = popupManager;
       _balance.BalanceChangedEvent += OnBalanceChanged;
       _animator = SingletonMonobehaviour<CurrencyAnimator>.Instance;
       _animator.AddTarget(CurrencyName, this);
       _inFlight = 0;
       UpdateAmount();
+    }
+
+    public void OnCurrencyClicked()
+    {
+      if (_popupManager != null)
+      {
+        AudioPlayer.Instance.Play(Clip.Click);
+        _popupManager.RequestPopup(new IAPShopPopupRequest());
+      }
     }
 
     public override void FlyingCurrencyFinishedPlaying(Currency earnedCurrency)
