@@ -26,6 +26,7 @@ namespace PELNEZA
 
             _popupManager = game.PopupManager;
             _rewardManager = game.RewardManager;
+            _gridLayout.ItemPrefab = _rewardItemPrefab.gameObject;
         }
 
         public override void Open(PopupRequest request)

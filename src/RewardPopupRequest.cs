@@ -12,7 +12,7 @@ namespace PELNEZA
 
         }
 
-        public RewardPopupRequest(RewardProgress rewardProgress, bool enqueue) : base(typeof(RewardPopup), enqueue, true)
+        public RewardPopupRequest(RewardProgress rewardProgress, bool enqueue) : base(typeof(RewardPopup), true, enqueue)
         {
             Progress = rewardProgress;
         }

@@ -1,4 +1,5 @@
 using System;
+using PELNEZA.Translation;
 using UnityEngine;
 
 namespace PELNEZA

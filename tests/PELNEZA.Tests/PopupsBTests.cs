@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PELNEZA;
+using PELNEZA.Translation;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class PopupsBTests
+{
+    // A new game in a fresh data folder, shown by the popup view of a scene (wired as
+    // GameSceneBootstrapper wires it).
+    static PopupManagerView Start(out CityIsland island)
+    {
+        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-popupsB-" + Guid.NewGuid()));
+        island = new CityIsland();
+        island.LoadGame();
+        SceneManager.Register("PopupsBTests", typeof(PopupManagerView));
+        SceneManager.LoadScene("PopupsBTests");
+        PopupManagerView view = UnityEngine.Object.FindObjectOfType<PopupManagerView>();
+        PurchaseHandler purchaseHandler = new GameObject("PurchaseHandler").AddComponent<PurchaseHandler>();
+        view.GetPopup<NotEnoughCurrencyPopup>().Init(island, purchaseHandler);
+        view.Init(island.Game);
+        purchaseHandler.Init(island);
+        PlayerLoop.RunFrame(0.1f);
+        return view;
+    }
+
+    static string CurrentMessage(Game game)
+    {
+        return ((GenericPopupRequest)game.PopupManager.CurrentPopup).MessageText.ToString();
+    }
+
+    [Fact]
+    public void ReachedRewardIsClaimedFromTheListAndOneNotReachedPaysNothing()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        game.RoadBuilder.EnableBuildMode(RoadType.Road);
+        game.RoadBuilder.PlaceRoad(new GridIndex(8, 12));
+        RewardProgress roads = game.RewardManager.GetRewardProgress("rewardRoads");
+        long cash = game.Balance.GetValue(CurrencyType.Cash);
+
+        game.PopupManager.RequestPopup(new RewardListPopupRequest());
+        RewardListPopup list = view.GetPopup<RewardListPopup>();
+        RecyclerGridLayoutGroup grid = UnityEngine.Object.FindObjectOfType<RecyclerGridLayoutGroup>();
+        Func<RewardDisplay> shownRoads = () => Array.Find(grid.GetComponentsInChildren<RewardDisplay>(), d => d.RewardProgress == roads);
+        Assert.Null(shownRoads());
+        // Scrolled to the end, the grid hands its items to the last rewards.
+        UnityEngine.Object.FindObjectOfType<ScrollRect>().horizontalNormalizedPosition = 1f;
+        shownRoads().OpenRewardPopup();
+        RewardPopup popup = view.GetPopup<RewardPopup>();
+        Assert.True(popup.IsOpen);
+        Assert.False(list.gameObject.activeSelf);
+
+        popup.OnClaimClicked();
+        Assert.Equal(cash + 100, game.Balance.GetValue(CurrencyType.Cash));
+        Assert.Equal(1, roads.RewardLevel);
+        Assert.True(list.gameObject.activeSelf);
+        game.PopupManager.CloseAllOpenPopups();
+
+        RewardProgress population = game.RewardManager.GetRewardProgress("rewardPopulation");
+        game.PopupManager.RequestPopup(new RewardPopupRequest(population));
+        view.GetPopup<RewardPopup>().OnClaimClicked();
+        Assert.Equal(cash + 100, game.Balance.GetValue(CurrencyType.Cash));
+        Assert.Equal(0, population.RewardLevel);
+        Assert.False(game.PopupManager.IsShowingPopup);
+    }
+
+    [Fact]
+    public void TimewarpIsPaidWithGoldAndRefusedWithout()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        long gold = game.Balance.GetValue(CurrencyType.Gold);
+        double time = game.Time.GameTime;
+
+        game.PopupManager.RequestPopup(new TimewarpPopupRequest());
+        view.GetPopup<TimewarpPopup>().OnYesClicked();
+        // The price and the time grow with each warp of the session: n gold buys n * 15 minutes.
+        long paid = gold - game.Balance.GetValue(CurrencyType.Gold);
+        Assert.True(paid >= 1);
+        Assert.Equal(paid * 900, game.Time.GameTime - time, 3);
+        Assert.Contains("timewarp_executed", CurrentMessage(game));
+        game.PopupManager.CloseAllOpenPopups();
+
+        game.Balance.SpendCurrencies(new Currency(CurrencyType.Gold, game.Balance.GetValue(CurrencyType.Gold)), false,
+            new TransactionTracking(TransactionType.Purchase, GameStats.Drain.None));
+        time = game.Time.GameTime;
+        game.PopupManager.RequestPopup(new TimewarpPopupRequest());
+        view.GetPopup<TimewarpPopup>().OnYesClicked();
+        Assert.IsType<NotEnoughCurrencyPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.Equal(time, game.Time.GameTime);
+        Assert.Equal(0, game.Balance.GetValue(CurrencyType.Gold));
+    }
+
+    [Fact]
+    public void GiftCodeIsSentFromTheSocialPopupAndAnEmptyOneIsRefused()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        game.PopupManager.RequestPopup(new SocialPopupRequest());
+        view.GetPopup<SocialPopup>().OnGiftsClicked();
+        GiftsPopup gifts = view.GetPopup<GiftsPopup>();
+        Assert.True(gifts.IsOpen);
+        InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
+
+        field.text = "   ";
+        gifts.OnRedeemClicked();
+        Assert.True(field.interactable);
+        Assert.True(gifts.IsOpen);
+
+        field.text = " ABCD2345 ";
+        gifts.OnRedeemClicked();
+        Assert.False(field.interactable);
+        // The server stand-in answers Error on the next frame: the popup closes and tells it.
+        PlayerLoop.RunFrame(0.1f);
+        Assert.True(field.interactable);
+        Assert.False(gifts.IsOpen);
+        Assert.Contains("social_code_error", CurrentMessage(game));
+    }
+
+    [Fact]
+    public void NewsletterAddressIsSentAndAnEmptyOneIsRefused()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        game.PopupManager.RequestPopup(new NewsletterPopupRequest());
+        NewsletterPopup newsletter = view.GetPopup<NewsletterPopup>();
+        InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
+
+        field.text = "";
+        newsletter.OnRegisterClicked();
+        Assert.Contains("register_newsletter_emailaddress_invalid", CurrentMessage(game));
+        view.GetPopup<GenericPopup>().OnOkClicked();
+        Assert.True(newsletter.gameObject.activeSelf);
+
+        field.text = "player@example.com ";
+        newsletter.OnRegisterClicked();
+        Assert.False(field.interactable);
+        PlayerLoop.RunFrame(0.1f);
+        Assert.False(newsletter.IsOpen);
+        Assert.Contains("register_error", CurrentMessage(game));
+        Assert.True(field.interactable);
+    }
+
+    [Fact]
+    public void SettingsToggleAndTheLanguageIsChosen()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        Settings settings = island.Forever.Settings;
+        game.PopupManager.RequestPopup(new SettingsPopupRequest(island, settings));
+        SettingsPopup popup = view.GetPopup<SettingsPopup>();
+
+        popup.OnMusicToggleClicked(false);
+        popup.OnNotificationsToggleClicked(false);
+        Assert.False(settings.MusicOn);
+        Assert.False(settings.NotificationsOn);
+        Assert.True(settings.SFXOn);
+
+        popup.OnFlagClicked();
+        LanguagePopup languages = view.GetPopup<LanguagePopup>();
+        Assert.True(languages.IsOpen);
+        Assert.False(popup.gameObject.activeSelf);
+        try
+        {
+            languages.OnLanguageClicked("de");
+            Assert.Equal("de", settings.CultureIdentifier);
+            Assert.Equal("de", Localization.Language);
+            Assert.False(languages.IsOpen);
+            Assert.True(popup.gameObject.activeSelf);
+        }
+        finally
+        {
+            settings.CultureIdentifier = Localization.DefaultLanguage;
+        }
+    }
+
+    [Fact]
+    public void MoreGamesListsTheGamesWithAnIconAndClosingEmptiesTheList()
+    {
+        WebClient.Served[WebClient.BannerPromoItemsKey] = new List<object>
+        {
+            new Dictionary<string, object> { { "name", "Harbour Town" }, { "packageName", "example.harbour" }, { "iconUrl", "https://cdn.example/harbour.png" } },
+            new Dictionary<string, object> { { "name", "Sky Farm" }, { "packageName", "example.skyfarm" }, { "iconUrl", "https://cdn.example/skyfarm.png" } },
+        };
+        WebClient.Served["https://cdn.example/harbour.png"] = true;
+        try
+        {
+            PopupManagerView view = Start(out CityIsland island);
+            island.Game.PopupManager.RequestPopup(new MoreGamesPopupRequest());
+            MoreGamesPopup popup = view.GetPopup<MoreGamesPopup>();
+            // The second game's icon did not arrive, so only the first is listed.
+            MoreGamesItem[] rows = popup.GetComponentsInChildren<MoreGamesItem>();
+            Assert.Single(rows);
+            Assert.Equal("Harbour Town", rows[0].GetComponentInChildren<Text>().text);
+
+            popup.OnCloseClicked();
+            Assert.Empty(popup.GetComponentsInChildren<MoreGamesItem>(true));
+        }
+        finally
+        {
+            WebClient.Served.Clear();
+        }
+    }
+
+    [Fact]
+    public void ReceivedCurrenciesAreCollectedOnceWhetherCollectedOrClosed()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        Currencies gift = new Currencies(new[] { new Currency(CurrencyType.Cash, 500), new Currency(CurrencyType.Gold, 5) });
+        long cash = game.Balance.GetValue(CurrencyType.Cash);
+        int collected = 0;
+        Action collect = () => { collected++; game.Balance.EarnCurrencies(gift, null); };
+
+        game.PopupManager.RequestPopup(new ReceiveCurrenciesPopupRequest(gift, collect));
+        ReceiveCurrenciesPopup popup = view.GetPopup<ReceiveCurrenciesPopup>();
+        Assert.Equal(gift.KeyCount, popup.GetComponentsInChildren<CollectCurrencyRowView>().Length);
+        popup.OnCollectClicked();
+        Assert.Equal(1, collected);
+        Assert.Equal(cash + 500, game.Balance.GetValue(CurrencyType.Cash));
+        Assert.False(game.PopupManager.IsShowingPopup);
+        Assert.Empty(popup.GetComponentsInChildren<CollectCurrencyRowView>(true));
+
+        // Closed without Collect: the currencies are still handed out, once.
+        game.PopupManager.RequestPopup(new ReceiveCurrenciesPopupRequest(gift, collect));
+        view.GetPopup<ReceiveCurrenciesPopup>().OnCloseClicked();
+        Assert.Equal(2, collected);
+    }
+}
