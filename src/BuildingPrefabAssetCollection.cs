@@ -20,7 +20,11 @@ namespace PELNEZA
             prefab.AddComponent<GridObjectView>();
             prefab.AddComponent<OverlayIconManager>();
             prefab.AddComponent<CurrencyAnimationSource>();
-            return buildingView;
+            // A prefab's fields name its own parts (its sprite ...): a copy, kept under the same
+            // inactive holder, has them filled.
+            BuildingView filled = Instantiate(buildingView, prefab.transform.parent);
+            Destroy(prefab);
+            return filled;
         }
     }
 }

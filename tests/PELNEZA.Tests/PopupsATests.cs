@@ -3,18 +3,30 @@ using System.IO;
 using PELNEZA;
 using PELNEZA.Translation;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PopupsATests
 {
-    // A new game in a fresh data folder, and the popups of a scene, wired as GameSceneBootstrapper
-    // wires them.
+    // The part of the game scene that the popups work with; a scene fills its fields and shares
+    // one object of each type between them.
+    class PopupsScene : MonoBehaviour
+    {
+        [SerializeField] public PopupManagerView Popups;
+        [SerializeField] public IslandView IslandView;
+        [SerializeField] public BuilderView BuilderView;
+        [SerializeField] public DemolisherView DemolisherView;
+        [SerializeField] public PurchaseHandler PurchaseHandler;
+    }
+
+    // A new game in a fresh data folder, and the scene wired as GameSceneBootstrapper wires it.
     class World
     {
         public CityIsland City;
         public Game Game;
         public PopupManagerView View;
+        public PopupsScene Scene;
 
         public World()
         {
@@ -22,14 +34,17 @@ public class PopupsATests
             City = new CityIsland();
             City.LoadGame();
             Game = City.Game;
-            SceneManager.Register("PopupsATests", typeof(PopupManagerView));
+            SceneManager.Register("PopupsATests", typeof(PopupsScene));
             SceneManager.LoadScene("PopupsATests");
-            View = UnityEngine.Object.FindObjectOfType<PopupManagerView>();
-            PurchaseHandler purchaseHandler = new GameObject("PurchaseHandler").AddComponent<PurchaseHandler>();
-            View.GetPopup<IAPShopPopup>().Init(City, purchaseHandler);
-            View.GetPopup<NotEnoughCurrencyPopup>().Init(City, purchaseHandler);
+            Scene = UnityEngine.Object.FindObjectOfType<PopupsScene>();
+            View = Scene.Popups;
+            View.GetPopup<IAPShopPopup>().Init(City, Scene.PurchaseHandler);
+            View.GetPopup<NotEnoughCurrencyPopup>().Init(City, Scene.PurchaseHandler);
             View.Init(Game);
-            purchaseHandler.Init(City);
+            Scene.IslandView.Init(Game.Island, Game.RoadBuilder, Game.Island.Expander);
+            Scene.BuilderView.Init(Game);
+            Scene.DemolisherView.Init(Game);
+            Scene.PurchaseHandler.Init(City);
             Frame();
         }
 
@@ -170,4 +185,78 @@ public class PopupsATests
         Assert.Equal(cash - house.Props.ConstructionUpgradeCost[1].Amount, w.Value(CurrencyType.Cash));
         Assert.False(info.IsOpen);
     }
+
+    [Fact]
+    public void ABuildingChosenInTheShopIsPreviewedThenPlacedOnConfirm()
+    {
+        var w = new World();
+        int buildings = w.Game.Island.BuildingCount;
+        long cash = w.Value(CurrencyType.Cash);
+        int confirmed = 0;
+
+        w.Open<ShopPopup>(new ShopPopupRequest()).OnCommercialClicked();
+        BuildingsShopPopup list = w.View.GetPopup<BuildingsShopPopup>();
+        Assert.Equal(ShopCategory.Commercial, list.Category);
+        var locked = w.Game.Props.CommercialBuildingProperties.Find(p => p.UnlockLevel > 1);
+        list.OnBuildingClicked(locked);
+        Assert.Same(list, w.View.GetPopup(w.Game.PopupManager.CurrentPopup.PopupType));
+
+        var kiosk = w.Game.Props.GetProperties<BuildingProperties>("kiosk");
+        list.OnBuildingClicked(kiosk);
+        w.View.GetPopup<PreviewBuildingInfoPopup>().OnBuildClicked();
+        BuildConfirmPopup confirm = w.View.GetPopup<BuildConfirmPopup>();
+        Assert.True(confirm.IsOpen);
+        Assert.False(list.IsOpen);
+        Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
+
+        confirm.BuildConfirmedEvent += p => confirmed++;
+        confirm.OnConfirmClicked();
+        Assert.Equal(1, confirmed);
+        Assert.Equal(buildings + 1, w.Game.Island.BuildingCount);
+        Assert.Equal(cash - kiosk.ConstructionCost.Amount, w.Value(CurrencyType.Cash));
+        Assert.False(w.Game.PopupManager.IsShowingPopup);
+        Assert.False(confirm.BuilderView.IsBuilding);
+    }
+
+    [Fact]
+    public void DemolitionCancelledKeepsTheMarkedRoadAndConfirmedDemolishesTheBuilding()
+    {
+        var w = new World();
+        Island island = w.Game.Island;
+        GridView grid = UnityEngine.Object.FindObjectOfType<GridView>();
+        Road road = island.GetRoad(0);
+        Building house = island.GetFirstBuilding(b => b.Residential != null);
+        Vector3 roadTile = grid.GridPointToWorldVector(new GridPoint(road.Area.Index.U + 0.5f, road.Area.Index.V + 0.5f));
+        Vector3 houseAt = grid.GetGridObjectView(house).transform.position;
+
+        DemolishConfirmPopup popup = w.Open<DemolishConfirmPopup>(new DemolishConfirmPopupRequest());
+        w.Scene.IslandView.OnPointerClick(TapAt(roadTile));
+        popup.OnCancelClicked();
+        Assert.False(w.Scene.DemolisherView.MarkingForDemolish);
+        Assert.Same(road, island.Grid.FindGridObject(road.Area.Index));
+
+        w.Open<DemolishConfirmPopup>(new DemolishConfirmPopupRequest());
+        w.Scene.IslandView.OnPointerClick(TapAt(houseAt));
+        popup.OnConfirmClicked();
+        Assert.Equal(ConstructionState.Demolishing, house.Construction.State);
+        Assert.Same(road, island.Grid.FindGridObject(road.Area.Index));
+        Assert.False(w.Game.PopupManager.IsShowingPopup);
+    }
+
+    [Fact]
+    public void AdvisorSuggestsJobsForTheNewIslandAndShowsTheBuilding()
+    {
+        var w = new World();
+        BigCityAdvisorPopup advisor = w.Open<BigCityAdvisorPopup>(new BigCityAdvisorPopupRequest(false));
+        Assert.True(advisor.IsOpen);
+
+        advisor.OnOkClicked();
+        Assert.False(advisor.IsOpen);
+        var preview = Assert.IsType<PreviewBuildingInfoPopupRequest>(w.Game.PopupManager.CurrentPopup);
+        Assert.IsType<CommercialBuildingProperties>(preview.BuildingProps);
+        Assert.False(preview.BuyWithGold);
+        Assert.True(w.View.GetPopup<PreviewBuildingInfoPopup>().IsOpen);
+    }
+
+    static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
 }
