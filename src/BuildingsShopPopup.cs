@@ -28,6 +28,7 @@ namespace PELNEZA
         {
             _popup = popup;
             BuildingProps = buildingProps;
+            name = "shop_" + buildingProps.BuildingName;
 
             _nameText.LocalizedString = Localization.Key(buildingProps.StringReference);
             BuildingView buildingView = BuildingPrefabAssetCollection.Instance.GetAsset(buildingProps.BuildingName);
