@@ -1,3 +1,4 @@
+using PELNEZA.Extensions;
 using UnityEngine;
 
 namespace PELNEZA
@@ -5,13 +6,22 @@ namespace PELNEZA
     /// <summary>
     /// Places buildings. The BuildConfirmPopup shows its request's building through it, from Open
     /// (StartPreview) to Close (EndPreview), as a PreviewBuilding: a new one chosen in the shop
-    /// where Island.FindFreeGridIndex puts it, or a placed one being moved where it stands. The
-    /// preview can be moved and flipped; Confirm buys and places a new building through
+    /// where Island.FindFreeGridIndex puts it near the middle of the screen, or a placed one being
+    /// moved where it stands (its own view hides meanwhile). The preview shows on the grid as a copy
+    /// of the building's view, tinted while it cannot be placed, over the buildable tiles. It can be
+    /// moved and flipped; Confirm buys and places a new building through
     /// Island.BuyAndPlaceBuilding, or moves the placed one.
     /// </summary>
     public class BuilderView : MonoBehaviour
     {
+        private static readonly Color BlockedTintColor = new Color(1.0f, 0.0f, 0.0f);
+
+        [SerializeField] private GridView _gridView;
+        [SerializeField] private GridColorManager _gridColorManager;
+        [SerializeField] private Camera _camera;
+
         private Game _game;
+        private BuildingView _previewView;
 
         public void Init(Game game)
         {
@@ -38,6 +48,43 @@ namespace PELNEZA
             {
                 return IsBuilding && _game.Island.IsOpenArea(PreviewBuilding.Area, PreviewBuilding.Props.SurfaceType, PreviewBuilding.Building);
             }
+        }
+
+        /// <summary>
+        /// Shows the building of the BuildConfirmPopup's request: a new one of the properties where
+        /// Island.FindFreeGridIndex puts it, or the placed building (not null) where it stands. The
+        /// camera scrolls to it.
+        /// </summary>
+        public void StartPreview(BuildingProperties buildingProps, Building building)
+        {
+            EndPreview();
+
+            Island island = _game.Island;
+            if (building != null)
+            {
+                PreviewBuilding = new PreviewBuilding(buildingProps, building.Area.Index, building.IsFlipped, building);
+                _gridView.HideGridObject(building);
+            }
+            else
+            {
+                GridSize size = buildingProps.BuildingSize;
+                GridPoint near = NearGridPoint();
+                GridIndex index = island.FindFreeGridIndex(near, size, buildingProps.SurfaceType);
+                // Nothing fits anywhere: the preview stands where it was looked for and cannot be
+                // placed.
+                if (index == null || !island.IsWithinBounds(index, size))
+                    index = new GridIndex(island.Grid.Area.Center - size.Half);
+                PreviewBuilding = new PreviewBuilding(buildingProps, index, false, null);
+            }
+
+            PreviewBuilding.MovedEvent += OnPreviewMoved;
+            _previewView = SingletonMonobehaviour<BuildingPrefabAssetCollection>.Instance.GetAsset(buildingProps.BuildingName).InstantiatePrefab<BuildingView>(_gridView);
+            _previewView.name = "PreviewBuilding";
+            _previewView.GetComponent<GridObjectView>().Init(_gridView, PreviewBuilding);
+            _gridColorManager.ShowBuildableTiles(buildingProps.SurfaceType);
+            UpdateTint();
+
+            island.CameraOperator.ScrollTo(PreviewBuilding.Area.Center);
         }
 
         /// <summary>
@@ -83,53 +130,47 @@ namespace PELNEZA
                 _game.Island.MoveBuilding(building, preview.Area.Index);
                 if (building.IsFlipped != preview.IsFlipped)
                     building.SetFlippedState(preview.IsFlipped);
+                SingletonMonobehaviour<AudioPlayer>.Instance.Play(Clip.Build);
             }
 
-            SingletonMonobehaviour<AudioPlayer>.Instance.Play(Clip.Build);
             EndPreview();
             return true;
         }
 
         /// <summary>
-        /// Shows the building of the BuildConfirmPopup's request: a new one of the properties where
-        /// Island.FindFreeGridIndex puts it near the middle of the grid, or the placed building
-        /// (not null) where it stands. The camera scrolls to it.
-        /// </summary>
-        public void StartPreview(BuildingProperties buildingProps, Building building)
-        {
-            Island island = _game.Island;
-            if (building != null)
-            {
-                PreviewBuilding = new PreviewBuilding(buildingProps, building.Area.Index, building.IsFlipped, building);
-            }
-            else
-            {
-                GridSize size = buildingProps.BuildingSize;
-                GridIndex index = island.FindFreeGridIndex(NearGridPoint(), size, buildingProps.SurfaceType);
-                // Nothing fits anywhere: the preview stands in the middle and cannot be placed.
-                if (index == null)
-                    index = new GridIndex(NearGridPoint() - size.Half);
-                PreviewBuilding = new PreviewBuilding(buildingProps, index, false, null);
-            }
-
-            island.CameraOperator.ScrollTo(PreviewBuilding.Area.Center);
-        }
-
-        /// <summary>
-        /// Drops the preview without placing it (the popup closed).
+        /// Drops the preview without placing it (the popup closed); a moved building shows again
+        /// where it stands.
         /// </summary>
         public void EndPreview()
         {
+            if (!IsBuilding)
+                return;
+
+            PreviewBuilding.MovedEvent -= OnPreviewMoved;
+            if (PreviewBuilding.Building != null && _game.Island.BuildingExists(b => b == PreviewBuilding.Building))
+                _gridView.ShowGridObject(PreviewBuilding.Building);
+            Destroy(_previewView.gameObject);
+            _previewView = null;
+            _gridColorManager.HideBuildableTiles();
             PreviewBuilding = null;
         }
 
+        private void OnPreviewMoved(IGridObject gridObject)
+        {
+            UpdateTint();
+        }
+
+        private void UpdateTint()
+        {
+            _previewView.SpriteRenderer.color = CanPlace ? Color.white : BlockedTintColor;
+        }
+
         /// <summary>
-        /// Where a new building is looked for: the middle of the island's grid.
+        /// Where a new building is looked for: the grid point in the middle of the screen.
         /// </summary>
         private GridPoint NearGridPoint()
         {
-            GridArea gridArea = _game.Island.Grid.Area;
-            return new GridPoint(gridArea.Size.U * 0.5f, gridArea.Size.V * 0.5f);
+            return _gridView.WorldVectorToGridPoint(_camera.transform.position);
         }
     }
 }

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using PELNEZA;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ScenesTests
 {
@@ -19,13 +21,23 @@ public class ScenesTests
         return new Game(new Properties(null, 0), new GameServer(), new Settings());
     }
 
+    // A scene whose root is the builder, on the grid's view of a new game.
+    private static BuilderView ShowBuilder(Game game)
+    {
+        SceneManager.Register("BuilderTest", typeof(BuilderView));
+        SceneManager.LoadScene("BuilderTest");
+        Object.FindObjectOfType<GridView>().Init(game.Island);
+        BuilderView builder = Object.FindObjectOfType<BuilderView>();
+        builder.Init(game);
+        return builder;
+    }
+
     // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
     [Fact]
     public void BuilderViewPlacesTheChosenBuildingWhereItWasMoved()
     {
         Game game = NewGame();
-        BuilderView builder = new GameObject("BuilderView").AddComponent<BuilderView>();
-        builder.Init(game);
+        BuilderView builder = ShowBuilder(game);
         BuildingProperties props = game.Props.GetProperties<BuildingProperties>("smallHouse", 1);
         int buildings = game.Island.BuildingCount;
 
@@ -33,11 +45,14 @@ public class ScenesTests
         Assert.True(builder.CanPlace);
         builder.MovePreview(new GridIndex(9, 9));
         Assert.False(builder.CanPlace);
+        Assert.Equal(Color.red, GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color);
         Assert.False(builder.Confirm());
         builder.MovePreview(new GridIndex(16, 8));
         Assert.True(builder.Confirm());
+        PlayerLoop.RunFrame(0.1f);
 
         Assert.Null(builder.PreviewBuilding);
+        Assert.Null(GameObject.Find("PreviewBuilding"));
         Assert.Equal(buildings + 1, game.Island.BuildingCount);
         Building bought = (Building)game.Island.Grid.FindGridObject(new GridIndex(16, 8));
         Assert.Equal("smallHouse", bought.Props.BuildingName);
@@ -49,8 +64,7 @@ public class ScenesTests
     public void BuilderViewMovesAPlacedBuilding()
     {
         Game game = NewGame();
-        BuilderView builder = new GameObject("BuilderView").AddComponent<BuilderView>();
-        builder.Init(game);
+        BuilderView builder = ShowBuilder(game);
         Building house = (Building)game.Island.Grid.FindGridObject(new GridIndex(9, 9));
         long cash = game.Balance.GetValue(CurrencyType.Cash);
 
