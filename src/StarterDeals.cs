@@ -93,11 +93,12 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// Pays a bought deal and ends the offer.
+        /// Pays a bought deal's bonus and ends the offer; the deal's own currencies are paid with
+        /// every bought store product (IAPShopProductConsumer).
         /// </summary>
         public void Consume(StarterDealProperties deal)
         {
-            Currencies bought = deal.Currencies + deal.Currencies * deal.BonusPercentage / 100m;
+            Currencies bought = deal.Currencies * deal.BonusPercentage / 100m;
             _balance.EarnCurrencies(bought, this);
             _gameStats.LevelStats.CountIAPCurrencies(bought);
 

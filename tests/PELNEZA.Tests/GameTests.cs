@@ -125,7 +125,7 @@ public class GameTests
     }
 
     [Fact]
-    public void BoughtStarterDealPaysItsCurrenciesWithBonusAndEndsTheOffer()
+    public void BoughtStarterDealPaysItsBonusAndEndsTheOffer()
     {
         CityIsland city = NewCity();
         city.LoadGame();
@@ -136,7 +136,8 @@ public class GameTests
 
         game.StarterDeals.Consume(deal);
 
-        long bought = deal.Currencies.GetValue(CurrencyType.Cash) * (100 + deal.BonusPercentage) / 100;
+        // The deal's own currencies come with the store product (IAPShopProductConsumer).
+        long bought = deal.Currencies.GetValue(CurrencyType.Cash) * deal.BonusPercentage / 100;
         Assert.Equal(cash + bought, game.Balance.GetValue(CurrencyType.Cash));
         Assert.Equal(bought, game.GameStats.LevelStats.IAPCurrencies.GetValue(CurrencyType.Cash));
         Assert.False(game.StarterDeals.IsOfferAvailable);
