@@ -134,7 +134,11 @@ namespace PELNEZA
                     }
             }
 
-            eventData.Use();
+            // A tap typed into the host example carries no pointer data.
+            if (eventData != null)
+            {
+                eventData.Use();
+            }
         }
 
         private void OnMoved(IGridObject gridObject)
