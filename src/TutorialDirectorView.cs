@@ -21,7 +21,8 @@ namespace PELNEZA
             ShopMenu,
             ShopMenuCommercialCategory,
             BuildingShopPopupFirstShopItem,
-            BuildConfirmPopupOKButton
+            BuildConfirmPopupOKButton,
+            AdvisorButton
         }
 
         public enum MaskType

@@ -10,22 +10,35 @@ using Xunit;
 
 public class PopupsBTests
 {
-    // A new game in a fresh data folder, shown by the popup view of a scene (wired as
-    // GameSceneBootstrapper wires it).
+    // The part of the game scene that the popups and the tutorials work with.
+    class PopupsBScene : MonoBehaviour
+    {
+        [SerializeField] public PopupManagerView Popups;
+        [SerializeField] public IslandView IslandView;
+        [SerializeField] public BuilderView BuilderView;
+        [SerializeField] public TutorialDirectorView TutorialDirectorView;
+        [SerializeField] public GridView GridView;
+        [SerializeField] public PurchaseHandler PurchaseHandler;
+    }
+
+    // A new game in a fresh data folder, and the scene wired as GameSceneBootstrapper wires it.
     static PopupManagerView Start(out CityIsland island)
     {
         Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-popupsB-" + Guid.NewGuid()));
         island = new CityIsland();
         island.LoadGame();
-        SceneManager.Register("PopupsBTests", typeof(PopupManagerView));
+        Game game = island.Game;
+        SceneManager.Register("PopupsBTests", typeof(PopupsBScene));
         SceneManager.LoadScene("PopupsBTests");
-        PopupManagerView view = UnityEngine.Object.FindObjectOfType<PopupManagerView>();
-        PurchaseHandler purchaseHandler = new GameObject("PurchaseHandler").AddComponent<PurchaseHandler>();
-        view.GetPopup<NotEnoughCurrencyPopup>().Init(island, purchaseHandler);
-        view.Init(island.Game);
-        purchaseHandler.Init(island);
+        PopupsBScene scene = UnityEngine.Object.FindObjectOfType<PopupsBScene>();
+        scene.Popups.GetPopup<NotEnoughCurrencyPopup>().Init(island, scene.PurchaseHandler);
+        scene.Popups.Init(game);
+        scene.IslandView.Init(game.Island, game.RoadBuilder, game.Island.Expander);
+        scene.BuilderView.Init(game);
+        scene.TutorialDirectorView.Init(game.TutorialDirector, scene.GridView, scene.Popups);
+        scene.PurchaseHandler.Init(island);
         PlayerLoop.RunFrame(0.1f);
-        return view;
+        return scene.Popups;
     }
 
     static string CurrentMessage(Game game)
@@ -230,5 +243,47 @@ public class PopupsBTests
         game.PopupManager.RequestPopup(new ReceiveCurrenciesPopupRequest(gift, collect));
         view.GetPopup<ReceiveCurrenciesPopup>().OnCloseClicked();
         Assert.Equal(2, collected);
+    }
+
+    [Fact]
+    public void TutorialsLeadThroughTheShopToTheBuildingAndThenToTheAdvisor()
+    {
+        PopupManagerView view = Start(out CityIsland island);
+        Game game = island.Game;
+        TutorialDirectorView guide = UnityEngine.Object.FindObjectOfType<TutorialDirectorView>();
+        game.TutorialDirector.TryStartingATutorial();
+        var tutorial = (CommercialBuildingTutorial)game.TutorialDirector.CurrentTutorial;
+        Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, guide.Pointer);
+
+        game.PopupManager.RequestPopup(new ShopPopupRequest());
+        guide.OnScreenClicked();
+        Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
+        // The wrong category: the pointer hides, and shows again once that list closes.
+        view.GetPopup<ShopPopup>().OnResidentialClicked();
+        Assert.Null(guide.Pointer);
+        view.GetPopup<BuildingsShopPopup>().OnCloseClicked();
+        Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
+
+        view.GetPopup<ShopPopup>().OnCommercialClicked();
+        Assert.Equal(TutorialDirectorView.PointerType.BuildingShopPopupFirstShopItem, guide.Pointer);
+        view.GetPopup<BuildingsShopPopup>().OnBuildingClicked(tutorial.BuildingProperties);
+        view.GetPopup<PreviewBuildingInfoPopup>().OnBuildClicked();
+        Assert.Equal(TutorialDirectorView.PointerType.BuildConfirmPopupOKButton, guide.Pointer);
+        BuildConfirmPopup confirm = view.GetPopup<BuildConfirmPopup>();
+        // The preview was moved to where the tutorial builds.
+        Assert.Equal(new GridIndex(17, 9).ToString(), confirm.BuilderView.PreviewBuilding.Area.Index.ToString());
+        confirm.OnConfirmClicked();
+        Assert.Equal(CommercialBuildingTutorial.TutorialStep.BuildingPlaced, tutorial.Step);
+
+        game.Time.TickGame(60);
+        PlayerLoop.RunFrame(0.1f);
+        Assert.IsType<WrapUpTutorial>(game.TutorialDirector.CurrentTutorial);
+        guide.OnScreenClicked();
+        Assert.Equal(TutorialDirectorView.PointerType.AdvisorButton, guide.Pointer);
+        // The HUD's advisor button asks for the big advisor; the tutorial shows the small one.
+        game.PopupManager.RequestPopup(new BigCityAdvisorPopupRequest(false));
+        Assert.IsType<CityAdvisorPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.True(game.TutorialDirector.CompletedAllTutorials);
+        Assert.Null(guide.Pointer);
     }
 }
