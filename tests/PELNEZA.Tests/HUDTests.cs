@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using PELNEZA;
@@ -10,14 +11,19 @@ using Xunit;
 
 public class HUDTests
 {
-    private static object Get(object target, string field)
+    private static FieldInfo Field(object target, string field)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(target);
+            if (f != null) return f;
         }
         throw new MissingFieldException(field);
+    }
+
+    private static object Get(object target, string field)
+    {
+        return Field(target, field).GetValue(target);
     }
 
     private static string Label(object view, string field)
@@ -25,36 +31,88 @@ public class HUDTests
         return ((LocalizedText)Get(view, field)).GetComponent<Text>().text;
     }
 
-    private static CityIsland NewCity()
+    private static string Integer(long value)
+    {
+        return Localization.Integer(value).Translate();
+    }
+
+    // The HUD as the game scene holds it, initialised with a new game's city.
+    private static HUDView LoadHUD(out Game game)
     {
         Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "PELNEZA-hud-" + Guid.NewGuid().ToString("N")));
         CityIsland city = new CityIsland();
         city.LoadGame();
-        return city;
+        game = city.Game;
+        SceneManager.Register("HUD", typeof(HUDView));
+        SceneManager.LoadScene("HUD");
+        HUDView hud = UnityEngine.Object.FindObjectOfType<HUDView>();
+        // A saved scene gives each view's label an object of its own; the stand-in's scene shares one.
+        object[] views = { ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0], Get(hud, "_xpLevelView"), Get(hud, "_happinessView"), Get(hud, "_populationview"), Get(hud, "_employeesView") };
+        string[] labels = { "_amountLabel", "_levelLabel", "_populationLabel", "_populationLabel", "_populationLabel" };
+        for (int i = 0; i < views.Length; i++)
+            Field(views[i], labels[i]).SetValue(views[i], new GameObject(labels[i]).AddComponent<LocalizedText>());
+        hud.Init(city, UnityEngine.Object.FindObjectOfType<GridView>(), UnityEngine.Object.FindObjectOfType<CameraOperator2DView>());
+        PlayerLoop.RunFrame(0.1f);
+        return hud;
     }
 
-    private static T Load<T>() where T : Component
+    [Fact]
+    public void HUDButtonsOpenTheirPopups()
     {
-        SceneManager.Register("HUD-" + typeof(T).Name, typeof(T));
-        SceneManager.LoadScene("HUD-" + typeof(T).Name);
-        return UnityEngine.Object.FindObjectOfType<T>();
+        HUDView hud = LoadHUD(out Game game);
+        List<Type> requested = new List<Type>();
+        game.PopupManager.PopupRequestedEvent += request => requested.Add(request.PopupType);
+
+        foreach (string button in new[] { "OnShopButtonClicked", "OnRoadButtonClicked", "OnSettingsButtonClicked", "OnDemolishButtonClicked",
+            "OnRewardsButtonClicked", "OnTimewarpButtonClicked", "OnSocialButtonClicked", "OnAdvisorButtonClicked" })
+            hud.gameObject.SendMessage(button);
+
+        Assert.Equal(new[] { typeof(ShopPopup), typeof(RoadConfirmPopup), typeof(SettingsPopup), typeof(DemolishConfirmPopup),
+            typeof(RewardListPopup), typeof(TimewarpPopup), typeof(SocialPopup), typeof(BigCityAdvisorPopup) }, requested);
+    }
+
+    [Fact]
+    public void HUDShowsTheBalanceAndFollowsItsChanges()
+    {
+        HUDView hud = LoadHUD(out Game game);
+        HUDCurrencyView cash = ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0];
+        object xp = Get(hud, "_xpLevelView"), population = Get(hud, "_populationview");
+        object happiness = Get(hud, "_happinessView"), employees = Get(hud, "_employeesView");
+        Population residents = game.Island.Population;
+        Func<string> happinessText = () => Localization.Percentage(Mathf.RoundToInt(100f * residents.CurrentHappiness / residents.PopulationCap)).Translate();
+        Assert.Equal(Integer(game.Balance.GetValue(CurrencyType.Cash)), Label(cash, "_amountLabel"));
+        Assert.Equal("1", Label(xp, "_levelLabel"));
+        Assert.Equal("0/5", Label(population, "_populationLabel"));
+        Assert.Equal(happinessText(), Label(happiness, "_populationLabel"));
+        Assert.Equal("0/" + residents.TotalJobs, Label(employees, "_populationLabel"));
+
+        // An upgrade is paid, then raises the cap; residents and staff arrive as time passes.
+        game.Island.GetFirstBuilding(b => b.Residential != null).UpgradeLevel.StartUpgrade();
+        for (int i = 0; i < 60; i++)
+            game.Time.Tick(1);
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.XP, game.Props.GameProperties.NextLevelProperties.XP), null);
+
+        Assert.Equal(Integer(game.Balance.GetValue(CurrencyType.Cash)), Label(cash, "_amountLabel"));
+        Assert.Equal("2", Label(xp, "_levelLabel"));
+        Assert.Equal("8/8", Label(population, "_populationLabel"));
+        Assert.Equal(happinessText(), Label(happiness, "_populationLabel"));
+        Assert.Equal(residents.CurrentEmployees + "/" + residents.TotalJobs, Label(employees, "_populationLabel"));
+        Assert.NotEqual(0, residents.CurrentEmployees);
     }
 
     [Fact]
     public void CurrencyEarnedWithAFlyingSourceCountsOnceItArrives()
     {
-        CityIsland city = NewCity();
-        Balance balance = city.Game.Balance;
-        HUDCurrencyView cash = Load<HUDCurrencyView>();
-        cash.Init(balance, city.Game.PopupManager);
-        CurrencyAnimator.Instance.Init(balance);
+        HUDView hud = LoadHUD(out Game game);
+        HUDCurrencyView cash = ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0];
+        CurrencyAnimator.Instance.Init(game.Balance);
         object kiosk = new object();
         new GameObject("Kiosk").AddComponent<CurrencyAnimationSource>().Init(kiosk);
-        long held = balance.GetValue(CurrencyType.Cash);
+        long held = game.Balance.GetValue(CurrencyType.Cash);
 
-        balance.EarnCurrencies(new Currency(CurrencyType.Cash, 20), kiosk);
-        Assert.Equal(Localization.Integer(held).Translate(), Label(cash, "_amountLabel"));
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, 20), kiosk);
+        Assert.Equal(Integer(held), Label(cash, "_amountLabel"));
         PlayerLoop.RunFor(1f);
-        Assert.Equal(Localization.Integer(held + 20).Translate(), Label(cash, "_amountLabel"));
+        Assert.Equal(Integer(held + 20), Label(cash, "_amountLabel"));
     }
 }
