@@ -89,7 +89,24 @@ namespace UnityEngine
             c.IsDestroyed = true;
         }
 
-        internal void DestroyNow()
+        /// <summary>Objects that Destroy took out this frame; as in Unity, they stay their parent's
+        /// children until the frame ends.</summary>
+        private static readonly List<GameObject> Destroyed = new List<GameObject>();
+
+        internal static void DetachDestroyed()
+        {
+            foreach (GameObject go in Destroyed) go.transform.SetParent(null);
+            Destroyed.Clear();
+        }
+
+        internal void DestroyAtFrameEnd()
+        {
+            if (IsDestroyed) return;
+            Destroyed.Add(this);
+            DestroyNow(false);
+        }
+
+        internal void DestroyNow(bool detach = true)
         {
             if (IsDestroyed) return;
             foreach (Transform child in transform.Children.ToArray()) child.gameObject.DestroyNow();
@@ -97,7 +114,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) mb.Teardown();
             foreach (Component c in Components) c.IsDestroyed = true;
             IsDestroyed = true;
-            transform.SetParent(null);
+            if (detach) transform.SetParent(null);
             All.Remove(this);
         }
 
@@ -133,7 +150,7 @@ namespace UnityEngine
 
         private void Collect<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (IsDestroyed || !includeInactive && !activeInHierarchy) return;
             list.AddRange(GetComponents<T>());
             foreach (Transform child in transform.Children) child.gameObject.Collect(list, includeInactive);
         }

@@ -28,13 +28,17 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go) go.DestroyNow();
+            if (obj is GameObject go) go.DestroyAtFrameEnd();
             else if (obj is Component c) c.gameObject.RemoveComponent(c);
             else if (!ReferenceEquals(obj, null)) obj.IsDestroyed = true;
         }
 
         public static void Destroy(Object obj, float delay) { Destroy(obj); }
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj is GameObject go) go.DestroyNow();
+            else Destroy(obj);
+        }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;

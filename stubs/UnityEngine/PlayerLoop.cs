@@ -16,6 +16,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live) if (mb.Runs && mb.Started) mb.RunUpdate();
             foreach (MonoBehaviour mb in live) if (mb.Runs) mb.StepCoroutines();
             foreach (MonoBehaviour mb in live) if (mb.Runs && mb.Started) mb.RunLateUpdate();
+            GameObject.DetachDestroyed();
         }
 
         /// <summary>Runs frames of the given length until the given game seconds have passed.</summary>
