@@ -13,7 +13,7 @@ public static class Program
     {
         SceneManager.Register("First", typeof(FirstSceneBootstrapper));
         SceneManager.Register("Welcome", typeof(WelcomeSceneBootstrapper));
-        SceneManager.Register("Game", null);
+        SceneManager.Register("Game", typeof(GameSceneBootstrapper));
         SceneManager.LoadScene("First");
         PlayerLoop.RunFor(1f, FrameSeconds);
 
@@ -27,5 +27,8 @@ public static class Program
             else target.SendMessage(parts[1]);
             PlayerLoop.RunFor(1f, FrameSeconds);
         }
+
+        // The player closes the game: OnApplicationQuit reaches every object, as in Unity.
+        Application.Quit();
     }
 }

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using IXBERO.Storage;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -30,6 +33,108 @@ public class ScenesTests
         BuilderView builder = Object.FindObjectOfType<BuilderView>();
         builder.Init(game);
         return builder;
+    }
+
+    // The start as the host example runs it: the first scene, then the welcome scene.
+    private static void LoadFirstScene()
+    {
+        SceneManager.Register("First", typeof(FirstSceneBootstrapper));
+        SceneManager.Register("Welcome", typeof(WelcomeSceneBootstrapper));
+        SceneManager.Register("Game", typeof(GameSceneBootstrapper));
+        SceneManager.LoadScene("First");
+        PlayerLoop.RunFor(1f);
+    }
+
+    // The typed line "WelcomeView OnPlayClicked", then some frames of the game scene.
+    private static CityIsland Play()
+    {
+        GameObject.Find("WelcomeView").SendMessage("OnPlayClicked");
+        PlayerLoop.RunFor(1f);
+        return ((GameSceneRequest)Loader.LastSceneRequest).CityIsland;
+    }
+
+    // Errors and exceptions, but the notifier's: it has no Java VM here and logs its fallback.
+    private static string[] Faults(CapturedLog log)
+    {
+        return log.Lines.Where(l => (l.StartsWith("Error") || l.StartsWith("Exception")) && !l.Contains("[AndroidNotifier]")).ToArray();
+    }
+
+    // A building bought from the shop: the build confirm popup's OK.
+    private static Building BuyThroughTheBuilder(CityIsland city, string buildingName)
+    {
+        city.Game.PopupManager.RequestPopup(new BuildConfirmPopupRequest(city.Game.Props.GetProperties<BuildingProperties>(buildingName)));
+        GridIndex at = Object.FindObjectOfType<BuilderView>().PreviewBuilding.Area.Index;
+        GameObject.Find("BuildConfirmPopup").SendMessage("OnConfirmClicked");
+        PlayerLoop.RunFrame(0.1f);
+        return (Building)city.Game.Island.Grid.FindGridObject(at);
+    }
+
+    [Fact]
+    public void StartShowsTheWelcomeScreenAndPlayWiresTheGameScene()
+    {
+        FreshDataFolder();
+        using (CapturedLog log = new CapturedLog())
+        {
+            LoadFirstScene();
+            Assert.Equal("Welcome", SceneManager.GetActiveScene().name);
+            string[] welcomeTexts = Object.FindObjectsOfType<Text>().Select(t => t.text).ToArray();
+
+            CityIsland city = Play();
+
+            Assert.Contains("Version 1.0.6(18727)", welcomeTexts);
+            Assert.Contains("Your friend code: " + city.Forever.GameServer.EdwinServer.User.Key, welcomeTexts);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.Null(GameObject.Find("WelcomeView"));
+            // The island's views show the start buildings; the first tutorial points at the shop.
+            Assert.NotNull(GameObject.Find("smallHouse"));
+            Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, Object.FindObjectOfType<TutorialDirectorView>().Pointer);
+            // The popup manager's view opens what the HUD asks for.
+            GameObject.Find("HUDView").SendMessage("OnShopButtonClicked");
+            Assert.True(GameObject.Find("ShopPopup").GetComponent<ShopPopup>().IsOpen);
+            Assert.Empty(Faults(log));
+        }
+    }
+
+    // The game clock follows the frames: a construction runs to its end and its view follows.
+    [Fact]
+    public void TimePassesInTheGameSceneAndAConstructionFinishes()
+    {
+        FreshDataFolder();
+        LoadFirstScene();
+        CityIsland city = Play();
+        double start = city.Game.Time.GameTime;
+
+        Building house = BuyThroughTheBuilder(city, "smallHouse");
+        Assert.Equal(ConstructionState.Constructing, house.Construction.State);
+        PlayerLoop.RunFor(11f);
+
+        Assert.InRange(city.Game.Time.GameTime - start, 11d, 13d);
+        Assert.NotEqual(ConstructionState.Constructing, house.Construction.State);
+        Assert.True(Object.FindObjectOfType<GridView>().GetGridObjectView(house).activeSelf);
+    }
+
+    // AutoSaver saves on its own; a restart (the files read again) plays the same city, and the
+    // time of the session that was saved is not counted again.
+    [Fact]
+    public void AutoSaverSavesAndARestartLoadsTheSameCity()
+    {
+        FreshDataFolder();
+        LoadFirstScene();
+        CityIsland city = Play();
+        Building house = BuyThroughTheBuilder(city, "smallHouse");
+        PlayerLoop.RunFor(31f);
+        double savedTime = city.Game.Time.GameTime;
+
+        Storage.Unload();
+        LoadFirstScene();
+        CityIsland restarted = Play();
+
+        Assert.NotSame(city, restarted);
+        Assert.Equal(city.Game.Island.BuildingCount, restarted.Game.Island.BuildingCount);
+        Building loaded = (Building)restarted.Game.Island.Grid.FindGridObject(house.Area.Index);
+        Assert.Equal("smallHouse", loaded.Props.BuildingName);
+        Assert.Equal(city.Game.Balance.GetValue(CurrencyType.Cash), restarted.Game.Balance.GetValue(CurrencyType.Cash));
+        Assert.InRange(restarted.Game.Time.GameTime, savedTime - 2d, savedTime + 5d);
     }
 
     // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
