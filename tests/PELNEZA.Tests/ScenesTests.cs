@@ -137,6 +137,46 @@ public class ScenesTests
         Assert.InRange(restarted.Game.Time.GameTime, savedTime - 2d, savedTime + 5d);
     }
 
+    // The settings' new game: the game scene loads again with a new game of the same island.
+    [Fact]
+    public void NewGameFromTheSettingsReloadsTheSceneWithANewGame()
+    {
+        FreshDataFolder();
+        LoadFirstScene();
+        CityIsland city = Play();
+        Game old = city.Game;
+        BuyThroughTheBuilder(city, "smallHouse");
+
+        using (CapturedLog log = new CapturedLog())
+        {
+            GameObject.Find("HUDView").SendMessage("OnSettingsButtonClicked");
+            GameObject.Find("SettingsPopup").SendMessage("OnNewGameClicked");
+            GameObject.Find("GenericPopup").SendMessage("OnOkClicked");
+            PlayerLoop.RunFor(1f);
+
+            Assert.NotSame(old, city.Game);
+            Assert.Equal(2, city.Game.Island.BuildingCount);
+            Assert.Same(city, ((GameSceneRequest)Loader.LastSceneRequest).CityIsland);
+            Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, Object.FindObjectOfType<TutorialDirectorView>().Pointer);
+            Assert.Empty(Faults(log));
+        }
+    }
+
+    // The back button closes the top popup first.
+    [Fact]
+    public void BackButtonClosesTheTopPopup()
+    {
+        FreshDataFolder();
+        LoadFirstScene();
+        CityIsland city = Play();
+        GameObject.Find("HUDView").SendMessage("OnSettingsButtonClicked");
+
+        GameObject.Find("GameQuitter").SendMessage("OnBackPressed");
+
+        Assert.False(city.Game.PopupManager.IsShowingPopup);
+        Assert.False(Application.HasQuit);
+    }
+
     // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
     [Fact]
     public void BuilderViewPlacesTheChosenBuildingWhereItWasMoved()
