@@ -88,6 +88,9 @@ public class ScenesTests
             // The island's views show the start buildings; the first tutorial points at the shop.
             Assert.NotNull(GameObject.Find("smallHouse"));
             Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, Object.FindObjectOfType<TutorialDirectorView>().Pointer);
+            // The services asked the server (which cannot be reached here).
+            Assert.Contains(log.Lines, l => l.Contains("GameServer: sync failed"));
+            Assert.Contains(log.Lines, l => l.Contains("GameServer: consume gifts failed"));
             // The popup manager's view opens what the HUD asks for.
             GameObject.Find("HUDView").SendMessage("OnShopButtonClicked");
             Assert.True(GameObject.Find("ShopPopup").GetComponent<ShopPopup>().IsOpen);
