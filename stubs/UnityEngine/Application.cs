@@ -6,7 +6,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
-    public enum SystemLanguage { English, German, French, Spanish, Italian, Portuguese, Russian, Dutch, Unknown }
 
     public static class Application
     {
@@ -16,9 +15,6 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "";
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool HasQuit { get; private set; }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
         public GameObject gameObject { get; private set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject != null ? gameObject.name : base.name; } set { if (gameObject != null) gameObject.name = value; else base.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         internal void Attach(GameObject go) { gameObject = go; }
 

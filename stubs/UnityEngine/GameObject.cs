@@ -13,7 +13,6 @@ namespace UnityEngine
         private bool _activeSelf = true;
 
         public Transform transform { get; private set; }
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public GameObject gameObject { get { return this; } }
 

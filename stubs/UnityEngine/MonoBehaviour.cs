@@ -119,7 +119,6 @@ namespace UnityEngine
             Call(methodName);
         }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>A running IEnumerator, stepped once a frame; yields of null, waits, nested routines and

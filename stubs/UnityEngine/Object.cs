@@ -34,11 +34,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj, float delay) { Destroy(obj); }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj is GameObject go) go.DestroyNow();
-            else Destroy(obj);
-        }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
@@ -55,14 +50,6 @@ namespace UnityEngine
             GameObject copy = SceneBuilder.Copy(source, parent);
             if (original is GameObject) return copy as T;
             return copy.GetComponent(original.GetType()) as T;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T result = Instantiate(original, null);
-            Transform t = result is Component c ? c.transform : (result as GameObject)?.transform;
-            if (t != null) t.position = position;
-            return result;
         }
 
         public static T FindObjectOfType<T>() where T : Object

@@ -33,9 +33,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float seconds)
         {
@@ -43,7 +41,6 @@ namespace UnityEngine
             deltaTime = seconds * timeScale;
             time += deltaTime;
             unscaledTime += seconds;
-            frameCount++;
         }
     }
 }

@@ -12,10 +12,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-        public Vector3 localEulerAngles { get; set; }
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
@@ -28,7 +24,6 @@ namespace UnityEngine
             set { localPosition = _parent == null ? value : value - _parent.position; }
         }
 
-        public Vector3 lossyScale { get { return localScale; } }
 
         /// <summary>A local point in world space (positions are plain sums here).</summary>
         public Vector3 TransformPoint(Vector3 point) { return position + point; }
@@ -53,7 +48,6 @@ namespace UnityEngine
 
         internal void HandOver(Transform other)
         {
-            other.localPosition = localPosition; other.localScale = localScale; other.localRotation = localRotation; other.localEulerAngles = localEulerAngles;
             other._parent = _parent;
             if (_parent != null) _parent.Children[_parent.Children.IndexOf(this)] = other;
             other.Children.AddRange(Children);
@@ -63,7 +57,6 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(0, this); } }
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.Children.IndexOf(this); }
         public void SetSiblingIndex(int index) { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(System.Math.Min(index, _parent.Children.Count), this); } }
 
