@@ -1,8 +1,8 @@
 namespace PELNEZA
 {
     /// <summary>
-    /// The large form of the city advisor that the HUD's advisor button opens: the same advice as
-    /// CityAdvisorPopup, laid out over the whole screen.
+    /// The large form of the city advisor, which the HUD's advisor button opens: the same advice as
+    /// CityAdvisorPopup.
     /// </summary>
     public class BigCityAdvisorPopup : CityAdvisorPopup
     {

@@ -42,15 +42,14 @@ namespace PELNEZA
 
         public override void Close()
         {
-            if (_builderView.IsBuilding)
-                _builderView.EndPreview();
+            _builderView.EndPreview();
 
             base.Close();
         }
 
         public void OnConfirmClicked()
         {
-            if (!IsOpen || !_builderView.Confirm())
+            if (!_builderView.Confirm())
                 return;
 
             FireBuildConfirmedEvent();

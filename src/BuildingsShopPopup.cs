@@ -77,7 +77,6 @@ namespace PELNEZA
 
         void Awake()
         {
-            _itemPrefab.gameObject.SetActive(false);
             _scrollRect.onValueChanged.AddListener(FireScrollPositionChangedEvent);
         }
 
@@ -99,7 +98,6 @@ namespace PELNEZA
                 bool unlocked = props.UnlockLevel <= level;
 
                 BuildingsShopItemView item = _itemPrefab.InstantiatePrefab(_itemsParent);
-                item.gameObject.SetActive(true);
                 item.Init(this, props, unlocked, BuyWithGold(props), unlocked && unseenBuildings.IsUnseenBuilding(viewType, props));
                 _items.Add(item);
 

@@ -1,21 +1,17 @@
 using PELNEZA.Translation;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace PELNEZA
 {
     /// <summary>
-    /// Offers a locked expansion for cash or for gold, with the XP it gives. Cash buys it once the
-    /// island has the population that the expansion requires; gold buys it at any time. Missing
-    /// currency opens the not-enough-currency popup over this one.
+    /// Offers a locked expansion for cash or for gold, with the XP it gives. Missing currency opens
+    /// the not-enough-currency popup over this one.
     /// </summary>
     public class BuyExpansionPopup : Popup
     {
         [SerializeField] LocalizedText _cashCostText = null;
         [SerializeField] LocalizedText _goldCostText = null;
-        [SerializeField] LocalizedText _requiredPopulationText = null;
         [SerializeField] LocalizedText _rewardText = null;
-        [SerializeField] Button _cashButton = null;
 
         Expansion _expansion;
 
@@ -24,17 +20,9 @@ namespace PELNEZA
             base.Open(request);
 
             _expansion = GetRequest<BuyExpansionPopupRequest>().Expansion;
-            ExpansionProperties props = _expansion.Props;
-
             _cashCostText.LocalizedString = Localization.Currency(_expansion.GetCost(CurrencyType.Cash));
             _goldCostText.LocalizedString = Localization.Currency(_expansion.GetCost(CurrencyType.Gold));
-            _requiredPopulationText.LocalizedString = Localization.Format(Localization.Key("expansion_required_population"),
-                Localization.Integer(props.RequiredPopulation));
-            _rewardText.LocalizedString = Localization.Currency(props.Rewards);
-
-            bool populationReached = HasRequiredPopulation();
-            _requiredPopulationText.gameObject.SetActive(!populationReached);
-            _cashButton.interactable = populationReached;
+            _rewardText.LocalizedString = Localization.Currency(_expansion.Props.Rewards);
         }
 
         public void OnBuyWithCashClicked()
@@ -47,17 +35,8 @@ namespace PELNEZA
             Buy(CurrencyType.Gold);
         }
 
-        bool HasRequiredPopulation()
-        {
-            return _game.Island.Population.CurrentPopulation >= _expansion.Props.RequiredPopulation;
-        }
-
         void Buy(CurrencyType currencyType)
         {
-            if (_expansion.State != ExpansionState.Locked ||
-                (currencyType == CurrencyType.Cash && !HasRequiredPopulation()))
-                return;
-
             SingletonMonobehaviour<AudioPlayer>.Instance.Play(Clip.Click);
 
             Currency cost = _expansion.GetCost(currencyType);

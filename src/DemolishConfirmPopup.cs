@@ -24,8 +24,7 @@ namespace PELNEZA
 
         public override void Close()
         {
-            if (_demolisherView.MarkingForDemolish)
-                _demolisherView.CancelProcess();
+            _demolisherView.CancelProcess();
 
             base.Close();
         }

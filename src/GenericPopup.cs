@@ -59,7 +59,7 @@ namespace PELNEZA
         /// </summary>
         public override void OnCloseClicked()
         {
-            if (IsOpen && _req.Closeable)
+            if (_req.Closeable)
             {
                 Choose(_req.CloseAction);
             }
@@ -71,9 +71,6 @@ namespace PELNEZA
         /// </summary>
         void Choose(Action action)
         {
-            if (!IsOpen)
-                return;
-
             base.OnCloseClicked();
             if (action != null)
                 action();

@@ -14,63 +14,48 @@ namespace PELNEZA
         [SerializeField] LocalizedText _priceText = null;
 
         IAPShopPopup _popup;
-
-        public SNOTStoreProduct Product { get; private set; }
+        SNOTStoreProduct _product;
 
         public void Init(IAPShopPopup popup, SNOTStoreProduct product)
         {
             _popup = popup;
-            Product = product;
+            _product = product;
             name = product.ProductId;
 
-            var parts = new List<ILocalizedString>();
-            for (int i = 0; i < product.Currencies.KeyCount; i++)
-            {
-                if (i > 0)
-                    parts.Add(Localization.Literal(", "));
-                parts.Add(Localization.Currency(product.Currencies.GetCurrency(i)));
-            }
-            _currenciesText.LocalizedString = Localization.Concat(parts.ToArray());
+            _currenciesText.LocalizedString = CurrenciesText(product.Currencies);
             _priceText.LocalizedString = Localization.Literal(product.Price);
         }
 
         public void OnBuyClicked()
         {
-            _popup.OnBuyClicked(Product);
+            _popup.Purchase(_product);
+        }
+
+        /// <summary>
+        /// What a product gives, as "5000 cash, 50 gold".
+        /// </summary>
+        public static ILocalizedString CurrenciesText(Currencies currencies)
+        {
+            var parts = new List<ILocalizedString>();
+            for (int i = 0; i < currencies.KeyCount; i++)
+            {
+                if (i > 0)
+                    parts.Add(Localization.Literal(", "));
+                parts.Add(Localization.Currency(currencies.GetCurrency(i)));
+            }
+            return Localization.Concat(parts.ToArray());
         }
     }
 
     /// <summary>
-    /// The store's products. Buying one goes through the PurchaseHandler; once the store reports
-    /// it paid (the handler has paid it into the balance), the shop closes. An unpaid purchase
-    /// leaves the shop open.
+    /// The store's products, each with a buy button; the shop closes once a bought one is paid.
     /// </summary>
-    public class IAPShopPopup : Popup
+    public class IAPShopPopup : StorePopup
     {
         [SerializeField] IAPShopItemView _itemPrefab = null;
         [SerializeField] Transform _itemsParent = null;
 
-        CityIsland _cityIsland;
-        PurchaseHandler _purchaseHandler;
         List<IAPShopItemView> _items = new List<IAPShopItemView>();
-
-        void Awake()
-        {
-            _itemPrefab.gameObject.SetActive(false);
-        }
-
-        void OnDestroy()
-        {
-            if (_purchaseHandler != null)
-                _purchaseHandler.PurchaseFinishedEvent -= OnPurchaseFinished;
-        }
-
-        public void Init(CityIsland cityIsland, PurchaseHandler purchaseHandler)
-        {
-            _cityIsland = cityIsland;
-            _purchaseHandler = purchaseHandler;
-            _purchaseHandler.PurchaseFinishedEvent += OnPurchaseFinished;
-        }
 
         public override void Open(PopupRequest request)
         {
@@ -80,7 +65,6 @@ namespace PELNEZA
             for (int i = 0; i < store.ProductCount; i++)
             {
                 IAPShopItemView item = _itemPrefab.InstantiatePrefab(_itemsParent);
-                item.gameObject.SetActive(true);
                 item.Init(this, store.GetProduct(i));
                 _items.Add(item);
             }
@@ -97,16 +81,9 @@ namespace PELNEZA
             base.Close();
         }
 
-        public void OnBuyClicked(SNOTStoreProduct product)
+        protected override bool Offers(SNOTStoreProduct product)
         {
-            if (IsOpen)
-                _purchaseHandler.Purchase(product);
-        }
-
-        void OnPurchaseFinished(SNOTStoreProduct product, bool success)
-        {
-            if (success && IsOpen)
-                OnCloseClicked();
+            return true;
         }
     }
 }

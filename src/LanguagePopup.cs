@@ -1,6 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 namespace PELNEZA
 {
     /// <summary>
@@ -10,32 +7,11 @@ namespace PELNEZA
     /// </summary>
     public class LanguagePopup : Popup
     {
-        [SerializeField] private Image _selectedLanguageImage;
-
-        private LanguagePopupRequest _req;
-
-        public override void Open(PopupRequest request)
-        {
-            base.Open(request);
-
-            _req = GetRequest<LanguagePopupRequest>();
-            ShowSelectedLanguage();
-        }
-
         public void OnLanguageClicked(string cultureIdentifier)
         {
             AudioPlayer.Instance.Play(Clip.Click);
-
-            // Settings passes a new language on to Localization; the same one changes nothing.
-            _req.Settings.CultureIdentifier = cultureIdentifier;
-            ShowSelectedLanguage();
-
+            GetRequest<LanguagePopupRequest>().Settings.CultureIdentifier = cultureIdentifier;
             OnCloseClicked();
-        }
-
-        private void ShowSelectedLanguage()
-        {
-            _selectedLanguageImage.sprite = FlagsAssetCollection.Instance.GetAsset(_req.Settings.CultureIdentifier);
         }
     }
 }

@@ -5,31 +5,16 @@ namespace PELNEZA
 {
     /// <summary>
     /// Tells what currency is missing and offers the way to get it: the first store product that
-    /// gives at least that much, bought at once through the PurchaseHandler, or the IAP shop.
-    /// Once the offered product is paid, the popup closes and the one that asked is shown again.
+    /// gives at least that much, bought at once, or the IAP shop. Once the offered product is paid,
+    /// the popup closes and the one that asked is shown again.
     /// </summary>
-    public class NotEnoughCurrencyPopup : Popup
+    public class NotEnoughCurrencyPopup : StorePopup
     {
         [SerializeField] LocalizedText _missingText = null;
         [SerializeField] LocalizedText _offerText = null;
         [SerializeField] GameObject _offerButton = null;
 
-        CityIsland _cityIsland;
-        PurchaseHandler _purchaseHandler;
         SNOTStoreProduct _offer;
-
-        void OnDestroy()
-        {
-            if (_purchaseHandler != null)
-                _purchaseHandler.PurchaseFinishedEvent -= OnPurchaseFinished;
-        }
-
-        public void Init(CityIsland cityIsland, PurchaseHandler purchaseHandler)
-        {
-            _cityIsland = cityIsland;
-            _purchaseHandler = purchaseHandler;
-            _purchaseHandler.PurchaseFinishedEvent += OnPurchaseFinished;
-        }
 
         public override void Open(PopupRequest request)
         {
@@ -49,8 +34,7 @@ namespace PELNEZA
 
         public void OnOfferClicked()
         {
-            if (IsOpen && _offer != null)
-                _purchaseHandler.Purchase(_offer);
+            Purchase(_offer);
         }
 
         /// <summary>
@@ -63,10 +47,9 @@ namespace PELNEZA
             _game.PopupManager.RequestPopup(new IAPShopPopupRequest());
         }
 
-        void OnPurchaseFinished(SNOTStoreProduct product, bool success)
+        protected override bool Offers(SNOTStoreProduct product)
         {
-            if (success && IsOpen && product == _offer)
-                OnCloseClicked();
+            return product == _offer;
         }
 
         SNOTStoreProduct FindOffer(Currency missing)

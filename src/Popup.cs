@@ -5,8 +5,7 @@ namespace PELNEZA
     /// <summary>
     /// The base of every popup. PopupManagerView calls Init once, then Open with each request that
     /// names the popup and Close when the PopupManager closes it. The popup shows itself (its
-    /// GameObject is active) while it is open and not hidden behind a later popup. A close that
-    /// starts here (OnCloseClicked, or Close called directly) is told to the PopupManager.
+    /// GameObject is active) while it is open and not hidden behind a later popup.
     /// </summary>
     public abstract class Popup : MonoBehaviour
     {
@@ -57,18 +56,9 @@ namespace PELNEZA
 
         public virtual void Close()
         {
-            if (!IsOpen)
-                return;
-
             IsOpen = false;
             gameObject.SetActive(false);
-
-            PopupRequest request = _request;
             _request = null;
-            // Closed here rather than by the manager: the manager is told, so the popups behind
-            // this one come back.
-            if (_game != null && _game.PopupManager.IsOpen(request))
-                _game.PopupManager.ClosePopup(request);
         }
 
         /// <summary>
@@ -89,8 +79,7 @@ namespace PELNEZA
         /// </summary>
         public virtual void OnCloseClicked()
         {
-            if (IsOpen)
-                _game.PopupManager.ClosePopup(_request);
+            _game.PopupManager.ClosePopup(_request);
         }
 
         protected T GetRequest<T>() where T : PopupRequest

@@ -6,11 +6,10 @@ namespace PELNEZA
 {
     /// <summary>
     /// Shows the game's PopupManager on screen. It follows the manager's events: the popup that a
-    /// request names opens, closes, hides behind a later popup, shows again and refreshes. There is
-    /// one popup of each type: the scene's own, or else one made on its first request as a prefab
-    /// of it would be. Each popup gets Init once, before it first opens. While a popup shows, the
-    /// modal background lies behind it (if it is modal), the island's objects and the HUD take no
-    /// taps and the HUD regions that its request names are hidden.
+    /// request names opens, closes, hides behind a later popup, shows again and refreshes. The
+    /// scene holds one popup of each type; each gets Init once, before it first opens. While a
+    /// popup shows, the modal background lies behind it (if it is modal), the island's objects and
+    /// the HUD take no taps and the HUD regions that its request names are hidden.
     /// </summary>
     public class PopupManagerView : MonoBehaviour
     {
@@ -45,17 +44,10 @@ namespace PELNEZA
         /// </summary>
         private void Awake()
         {
-            if (_popups == null)
-                return;
-
             for (int i = 0; i < _popups.Length; i++)
             {
-                Popup popup = _popups[i];
-                if (popup != null && !_popupsByType.ContainsKey(popup.GetType()))
-                {
-                    _popupsByType[popup.GetType()] = popup;
-                    popup.gameObject.SetActive(false);
-                }
+                _popupsByType[_popups[i].GetType()] = _popups[i];
+                _popups[i].gameObject.SetActive(false);
             }
         }
 
@@ -84,47 +76,9 @@ namespace PELNEZA
             popupManager.PopupRefreshedEvent += OnPopupRefreshed;
         }
 
-        public T GetPopup<T>() where T : Popup
-        {
-            return (T)GetPopup(typeof(T));
-        }
-
-        /// <summary>
-        /// The popup of the type, made if the scene has none yet.
-        /// </summary>
-        public Popup GetPopup(Type popupType)
-        {
-            Popup popup;
-            if (!_popupsByType.TryGetValue(popupType, out popup) || popup == null)
-            {
-                popup = MakePopup(popupType);
-                _popupsByType[popupType] = popup;
-            }
-            return popup;
-        }
-
-        /// <summary>
-        /// An instance of a prefab that carries only the popup: the prefab sits under an inactive
-        /// holder, so it never runs itself, and is dropped once copied.
-        /// </summary>
-        private Popup MakePopup(Type popupType)
-        {
-            GameObject holder = new GameObject(popupType.Name + "Prefab");
-            holder.SetActive(false);
-            GameObject prefab = new GameObject(popupType.Name);
-            prefab.transform.SetParent(holder.transform, false);
-            prefab.AddComponent(popupType);
-            prefab.SetActive(false);
-
-            GameObject instance = Instantiate(prefab, transform);
-            instance.SetActive(false);
-            Destroy(holder);
-            return (Popup)instance.GetComponent(popupType);
-        }
-
         private void OnPopupOpened(PopupRequest request)
         {
-            Popup popup = GetPopup(request.PopupType);
+            Popup popup = _popupsByType[request.PopupType];
             if (_initialized.Add(popup))
             {
                 popup.Init(_game);
@@ -141,9 +95,7 @@ namespace PELNEZA
                 return;
             _openPopups.Remove(request);
 
-            // A popup that closed itself has run Close already.
-            if (popup.IsOpen && popup.Request == request)
-                popup.Close();
+            popup.Close();
             HidePopup(popup, request);
         }
 
@@ -172,7 +124,7 @@ namespace PELNEZA
         /// </summary>
         private void OnPopupRefreshed(PopupRequest request)
         {
-            Popup popup = GetPopup(request.PopupType);
+            Popup popup = _popupsByType[request.PopupType];
             PopupRequest oldRequest = popup.Request;
             if (oldRequest != null)
             {

@@ -5,8 +5,8 @@ namespace PELNEZA
     public class ReceiveCurrenciesPopupRequest : PopupRequest
     {
         /// <summary>
-        /// Currencies that arrive (gifts, purchases) wait in the blocking queue. The popup calls
-        /// collectCallback once when they are collected; it must not be null.
+        /// The currencies to hand out wait in the blocking queue. The popup calls collectCallback
+        /// once when they are collected; it must not be null.
         /// </summary>
         public ReceiveCurrenciesPopupRequest(Currencies toReceive, Action collectCallback)
             : base(typeof(ReceiveCurrenciesPopup), addToHistory: true, addToBlockingQueue: true)

@@ -11,7 +11,6 @@ namespace PELNEZA
     public class RoadConfirmPopup : Popup
     {
         RoadBuilder _builder;
-        Island _island;
 
         // The roads placed (true) and removed (false) since the popup opened, in order.
         List<KeyValuePair<Road, bool>> _changes = new List<KeyValuePair<Road, bool>>();
@@ -21,43 +20,31 @@ namespace PELNEZA
             get { return false; }
         }
 
-        public override void Init(Game game)
-        {
-            base.Init(game);
-            _island = game.Island;
-        }
-
         public override void Open(PopupRequest request)
         {
             base.Open(request);
 
             _builder = GetRequest<RoadConfirmPopupRequest>().Builder;
-            _changes.Clear();
-            _island.RoadAddedEvent += OnRoadAdded;
-            _island.RoadRemovedEvent += OnRoadRemoved;
+            _game.Island.RoadAddedEvent += OnRoadAdded;
+            _game.Island.RoadRemovedEvent += OnRoadRemoved;
             _builder.EnableBuildMode(RoadType.Road);
         }
 
         public override void Close()
         {
-            if (_builder != null)
+            _game.Island.RoadAddedEvent -= OnRoadAdded;
+            _game.Island.RoadRemovedEvent -= OnRoadRemoved;
+
+            // Taken back newest first, so a tile changed twice ends as it was.
+            for (int i = _changes.Count - 1; i >= 0; i--)
             {
-                _island.RoadAddedEvent -= OnRoadAdded;
-                _island.RoadRemovedEvent -= OnRoadRemoved;
-
-                // Taken back newest first, so a tile changed twice ends as it was.
-                for (int i = _changes.Count - 1; i >= 0; i--)
-                {
-                    if (_changes[i].Value)
-                        _island.RemoveRoad(_changes[i].Key);
-                    else
-                        _island.PlaceRoad(_changes[i].Key);
-                }
-                _changes.Clear();
-
-                _builder.DisableBuildMode();
-                _builder = null;
+                if (_changes[i].Value)
+                    _game.Island.RemoveRoad(_changes[i].Key);
+                else
+                    _game.Island.PlaceRoad(_changes[i].Key);
             }
+            _changes.Clear();
+            _builder.DisableBuildMode();
 
             base.Close();
         }

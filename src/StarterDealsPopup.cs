@@ -26,7 +26,7 @@ namespace PELNEZA
             _deal = _req.StarterDeals.Deals[0];
             _product = FindProduct(_req.Store, _deal.Currencies);
 
-            _currenciesText.LocalizedString = CurrenciesString(_deal.Currencies);
+            _currenciesText.LocalizedString = IAPShopItemView.CurrenciesText(_deal.Currencies);
             _bonusText.LocalizedString = Localization.Percentage(_deal.BonusPercentage);
             _priceText.LocalizedString = Localization.Literal(_product != null ? _product.Price : string.Empty);
 
@@ -60,18 +60,6 @@ namespace PELNEZA
 
             _req.StarterDeals.Consume(_deal);
             OnCloseClicked();
-        }
-
-        static ILocalizedString CurrenciesString(Currencies currencies)
-        {
-            var parts = new System.Collections.Generic.List<ILocalizedString>();
-            for (int i = 0; i < currencies.KeyCount; i++)
-            {
-                if (i > 0)
-                    parts.Add(Localization.Literal(", "));
-                parts.Add(Localization.Currency(currencies.GetCurrency(i)));
-            }
-            return Localization.Concat(parts.ToArray());
         }
 
         static SNOTStoreProduct FindProduct(IAPStore<SNOTStoreProduct> store, Currencies currencies)

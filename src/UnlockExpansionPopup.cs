@@ -5,7 +5,7 @@ namespace PELNEZA
 {
     /// <summary>
     /// A bought expansion waits to be unlocked: the popup shows the XP that unlocking gives and
-    /// runs the request's unlock action when the player confirms.
+    /// runs the request's unlock action (which closes it) when the player confirms.
     /// </summary>
     public class UnlockExpansionPopup : Popup
     {
@@ -18,19 +18,12 @@ namespace PELNEZA
             base.Open(request);
 
             _req = GetRequest<UnlockExpansionPopupRequest>();
-            ExpansionProperties props = _req.Expansion.Props;
-            _rewardText.LocalizedString = props != null ? Localization.Currency(props.Rewards) : null;
+            _rewardText.LocalizedString = Localization.Currency(_req.Expansion.Props.Rewards);
         }
 
         public void OnUnlockClicked()
         {
-            if (!IsOpen)
-                return;
-
             _req.UnlockAction();
-
-            // The action may have closed the popup already.
-            OnCloseClicked();
         }
     }
 }

@@ -14,6 +14,8 @@ public class PopupsATests
     class PopupsScene : MonoBehaviour
     {
         [SerializeField] public PopupManagerView Popups;
+        [SerializeField] public IAPShopPopup IAPShop;
+        [SerializeField] public NotEnoughCurrencyPopup NotEnough;
         [SerializeField] public IslandView IslandView;
         [SerializeField] public BuilderView BuilderView;
         [SerializeField] public DemolisherView DemolisherView;
@@ -25,7 +27,6 @@ public class PopupsATests
     {
         public CityIsland City;
         public Game Game;
-        public PopupManagerView View;
         public PopupsScene Scene;
 
         public World()
@@ -37,10 +38,9 @@ public class PopupsATests
             SceneManager.Register("PopupsATests", typeof(PopupsScene));
             SceneManager.LoadScene("PopupsATests");
             Scene = UnityEngine.Object.FindObjectOfType<PopupsScene>();
-            View = Scene.Popups;
-            View.GetPopup<IAPShopPopup>().Init(City, Scene.PurchaseHandler);
-            View.GetPopup<NotEnoughCurrencyPopup>().Init(City, Scene.PurchaseHandler);
-            View.Init(Game);
+            Scene.IAPShop.Init(City, Scene.PurchaseHandler);
+            Scene.NotEnough.Init(City, Scene.PurchaseHandler);
+            Scene.Popups.Init(Game);
             Scene.IslandView.Init(Game.Island, Game.RoadBuilder, Game.Island.Expander);
             Scene.BuilderView.Init(Game);
             Scene.DemolisherView.Init(Game);
@@ -52,13 +52,16 @@ public class PopupsATests
         {
             Game.PopupManager.RequestPopup(request);
             Frame();
-            return View.GetPopup<T>();
+            return Shown<T>();
         }
 
         public long Value(CurrencyType type) => Game.Balance.GetValue(type);
 
         public void Frame() => PlayerLoop.RunFrame(0.1f);
     }
+
+    // The popup of the type that shows now.
+    static T Shown<T>() where T : Popup => UnityEngine.Object.FindObjectOfType<T>();
 
     [Fact]
     public void GenericPopupRunsItsChoiceAndKeepsANotCloseableOneOpen()
@@ -111,30 +114,27 @@ public class PopupsATests
     }
 
     [Fact]
-    public void ExpansionIsBoughtWithGoldAfterTheMissingGoldIsPaidForInTheStore()
+    public void ExpansionIsBoughtAndMissingGoldIsPaidForInTheStoreFirst()
     {
         var w = new World();
         Expander expander = w.Game.Island.Expander;
         Expansion first = expander.GetLockedExpansion(0);
         long cash = w.Value(CurrencyType.Cash), xp = w.Value(CurrencyType.XP);
+        long cashCost = first.GetCost(CurrencyType.Cash).Amount;
 
-        // Cash needs the expansion's population, which the new island lacks; gold does not.
         BuyExpansionPopup buy = w.Open<BuyExpansionPopup>(new BuyExpansionPopupRequest(first));
         buy.OnBuyWithCashClicked();
-        Assert.Equal(ExpansionState.Locked, first.State);
-        Assert.Equal(cash, w.Value(CurrencyType.Cash));
-        buy.OnBuyWithGoldClicked();
         Assert.Equal(ExpansionState.Unlocked, first.State);
-        Assert.Equal(0, w.Value(CurrencyType.Gold));
+        Assert.Equal(cash - cashCost, w.Value(CurrencyType.Cash));
         Assert.Equal(xp + 20, w.Value(CurrencyType.XP));
         Assert.False(buy.IsOpen);
 
-        // The next one's gold is missing: the not-enough popup offers a gold pack, which the
-        // store leaves unpaid until its own side completes the purchase.
+        // Gold is missing: the not-enough popup offers a gold pack, which the store leaves unpaid
+        // until its own side completes the purchase.
+        w.Game.Balance.SpendCurrencies(new Currency(CurrencyType.Gold, w.Value(CurrencyType.Gold)), false, new TransactionTracking(TransactionType.Purchase));
         Expansion next = expander.GetLockedExpansion(0);
-        var buyRequest = new BuyExpansionPopupRequest(next);
-        w.Open<BuyExpansionPopup>(buyRequest).OnBuyWithGoldClicked();
-        NotEnoughCurrencyPopup notEnough = w.View.GetPopup<NotEnoughCurrencyPopup>();
+        w.Open<BuyExpansionPopup>(new BuyExpansionPopupRequest(next)).OnBuyWithGoldClicked();
+        NotEnoughCurrencyPopup notEnough = w.Scene.NotEnough;
         Assert.True(notEnough.IsOpen);
         Assert.False(buy.gameObject.activeSelf);
         notEnough.OnOfferClicked();
@@ -151,16 +151,13 @@ public class PopupsATests
     }
 
     [Fact]
-    public void UnlockPopupRunsTheUnlockActionOnceAndCloses()
+    public void UnlockPopupRunsTheUnlockAction()
     {
         var w = new World();
         int unlocks = 0;
         Expansion expansion = w.Game.Island.Expander.GetLockedExpansion(0);
-        UnlockExpansionPopup popup = w.Open<UnlockExpansionPopup>(new UnlockExpansionPopupRequest(expansion, () => unlocks++));
-        popup.OnUnlockClicked();
-        popup.OnUnlockClicked();
+        w.Open<UnlockExpansionPopup>(new UnlockExpansionPopupRequest(expansion, () => unlocks++)).OnUnlockClicked();
         Assert.Equal(1, unlocks);
-        Assert.False(w.Game.PopupManager.IsShowingPopup);
     }
 
     [Fact]
@@ -173,7 +170,7 @@ public class PopupsATests
 
         BuildingInfoPopup info = w.Open<BuildingInfoPopup>(new BuildingInfoPopupRequest(house, null));
         info.OnUpgradeClicked();
-        NotEnoughCurrencyPopup notEnough = w.View.GetPopup<NotEnoughCurrencyPopup>();
+        NotEnoughCurrencyPopup notEnough = w.Scene.NotEnough;
         Assert.True(notEnough.IsOpen);
         Assert.Equal(UpgradeState.Completed, house.UpgradeLevel.State);
 
@@ -195,16 +192,16 @@ public class PopupsATests
         int confirmed = 0;
 
         w.Open<ShopPopup>(new ShopPopupRequest()).OnCommercialClicked();
-        BuildingsShopPopup list = w.View.GetPopup<BuildingsShopPopup>();
+        BuildingsShopPopup list = Shown<BuildingsShopPopup>();
         Assert.Equal(ShopCategory.Commercial, list.Category);
         var locked = w.Game.Props.CommercialBuildingProperties.Find(p => p.UnlockLevel > 1);
         list.OnBuildingClicked(locked);
-        Assert.Same(list, w.View.GetPopup(w.Game.PopupManager.CurrentPopup.PopupType));
+        Assert.IsType<BuildingsShopPopupRequest>(w.Game.PopupManager.CurrentPopup);
 
         var kiosk = w.Game.Props.GetProperties<BuildingProperties>("kiosk");
         list.OnBuildingClicked(kiosk);
-        w.View.GetPopup<PreviewBuildingInfoPopup>().OnBuildClicked();
-        BuildConfirmPopup confirm = w.View.GetPopup<BuildConfirmPopup>();
+        Shown<PreviewBuildingInfoPopup>().OnBuildClicked();
+        BuildConfirmPopup confirm = Shown<BuildConfirmPopup>();
         Assert.True(confirm.IsOpen);
         Assert.False(list.IsOpen);
         Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
@@ -255,7 +252,7 @@ public class PopupsATests
         var preview = Assert.IsType<PreviewBuildingInfoPopupRequest>(w.Game.PopupManager.CurrentPopup);
         Assert.IsType<CommercialBuildingProperties>(preview.BuildingProps);
         Assert.False(preview.BuyWithGold);
-        Assert.True(w.View.GetPopup<PreviewBuildingInfoPopup>().IsOpen);
+        Assert.True(Shown<PreviewBuildingInfoPopup>().IsOpen);
     }
 
     static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };

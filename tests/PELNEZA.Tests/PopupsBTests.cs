@@ -14,6 +14,7 @@ public class PopupsBTests
     class PopupsBScene : MonoBehaviour
     {
         [SerializeField] public PopupManagerView Popups;
+        [SerializeField] public NotEnoughCurrencyPopup NotEnough;
         [SerializeField] public IslandView IslandView;
         [SerializeField] public BuilderView BuilderView;
         [SerializeField] public TutorialDirectorView TutorialDirectorView;
@@ -22,7 +23,7 @@ public class PopupsBTests
     }
 
     // A new game in a fresh data folder, and the scene wired as GameSceneBootstrapper wires it.
-    static PopupManagerView Start(out CityIsland island)
+    static void Start(out CityIsland island)
     {
         Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-popupsB-" + Guid.NewGuid()));
         island = new CityIsland();
@@ -31,15 +32,17 @@ public class PopupsBTests
         SceneManager.Register("PopupsBTests", typeof(PopupsBScene));
         SceneManager.LoadScene("PopupsBTests");
         PopupsBScene scene = UnityEngine.Object.FindObjectOfType<PopupsBScene>();
-        scene.Popups.GetPopup<NotEnoughCurrencyPopup>().Init(island, scene.PurchaseHandler);
+        scene.NotEnough.Init(island, scene.PurchaseHandler);
         scene.Popups.Init(game);
         scene.IslandView.Init(game.Island, game.RoadBuilder, game.Island.Expander);
         scene.BuilderView.Init(game);
         scene.TutorialDirectorView.Init(game.TutorialDirector, scene.GridView, scene.Popups);
         scene.PurchaseHandler.Init(island);
         PlayerLoop.RunFrame(0.1f);
-        return scene.Popups;
     }
+
+    // The popup of the type that shows now.
+    static T Shown<T>() where T : Popup => UnityEngine.Object.FindObjectOfType<T>();
 
     static string CurrentMessage(Game game)
     {
@@ -49,7 +52,7 @@ public class PopupsBTests
     [Fact]
     public void ReachedRewardIsClaimedFromTheListAndOneNotReachedPaysNothing()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         game.RoadBuilder.EnableBuildMode(RoadType.Road);
         game.RoadBuilder.PlaceRoad(new GridIndex(8, 12));
@@ -57,14 +60,14 @@ public class PopupsBTests
         long cash = game.Balance.GetValue(CurrencyType.Cash);
 
         game.PopupManager.RequestPopup(new RewardListPopupRequest());
-        RewardListPopup list = view.GetPopup<RewardListPopup>();
+        RewardListPopup list = Shown<RewardListPopup>();
         RecyclerGridLayoutGroup grid = UnityEngine.Object.FindObjectOfType<RecyclerGridLayoutGroup>();
         Func<RewardDisplay> shownRoads = () => Array.Find(grid.GetComponentsInChildren<RewardDisplay>(), d => d.RewardProgress == roads);
         Assert.Null(shownRoads());
         // Scrolled to the end, the grid hands its items to the last rewards.
         UnityEngine.Object.FindObjectOfType<ScrollRect>().horizontalNormalizedPosition = 1f;
         shownRoads().OpenRewardPopup();
-        RewardPopup popup = view.GetPopup<RewardPopup>();
+        RewardPopup popup = Shown<RewardPopup>();
         Assert.True(popup.IsOpen);
         Assert.False(list.gameObject.activeSelf);
 
@@ -76,7 +79,7 @@ public class PopupsBTests
 
         RewardProgress population = game.RewardManager.GetRewardProgress("rewardPopulation");
         game.PopupManager.RequestPopup(new RewardPopupRequest(population));
-        view.GetPopup<RewardPopup>().OnClaimClicked();
+        Shown<RewardPopup>().OnClaimClicked();
         Assert.Equal(cash + 100, game.Balance.GetValue(CurrencyType.Cash));
         Assert.Equal(0, population.RewardLevel);
         Assert.False(game.PopupManager.IsShowingPopup);
@@ -85,13 +88,13 @@ public class PopupsBTests
     [Fact]
     public void TimewarpIsPaidWithGoldAndRefusedWithout()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         long gold = game.Balance.GetValue(CurrencyType.Gold);
         double time = game.Time.GameTime;
 
         game.PopupManager.RequestPopup(new TimewarpPopupRequest());
-        view.GetPopup<TimewarpPopup>().OnYesClicked();
+        Shown<TimewarpPopup>().OnYesClicked();
         // The price and the time grow with each warp of the session: n gold buys n * 15 minutes.
         long paid = gold - game.Balance.GetValue(CurrencyType.Gold);
         Assert.True(paid >= 1);
@@ -103,7 +106,7 @@ public class PopupsBTests
             new TransactionTracking(TransactionType.Purchase, GameStats.Drain.None));
         time = game.Time.GameTime;
         game.PopupManager.RequestPopup(new TimewarpPopupRequest());
-        view.GetPopup<TimewarpPopup>().OnYesClicked();
+        Shown<TimewarpPopup>().OnYesClicked();
         Assert.IsType<NotEnoughCurrencyPopupRequest>(game.PopupManager.CurrentPopup);
         Assert.Equal(time, game.Time.GameTime);
         Assert.Equal(0, game.Balance.GetValue(CurrencyType.Gold));
@@ -112,11 +115,11 @@ public class PopupsBTests
     [Fact]
     public void GiftCodeIsSentFromTheSocialPopupAndAnEmptyOneIsRefused()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         game.PopupManager.RequestPopup(new SocialPopupRequest());
-        view.GetPopup<SocialPopup>().OnGiftsClicked();
-        GiftsPopup gifts = view.GetPopup<GiftsPopup>();
+        Shown<SocialPopup>().OnGiftsClicked();
+        GiftsPopup gifts = Shown<GiftsPopup>();
         Assert.True(gifts.IsOpen);
         InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
 
@@ -138,16 +141,16 @@ public class PopupsBTests
     [Fact]
     public void NewsletterAddressIsSentAndAnEmptyOneIsRefused()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         game.PopupManager.RequestPopup(new NewsletterPopupRequest());
-        NewsletterPopup newsletter = view.GetPopup<NewsletterPopup>();
+        NewsletterPopup newsletter = Shown<NewsletterPopup>();
         InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
 
         field.text = "";
         newsletter.OnRegisterClicked();
         Assert.Contains("register_newsletter_emailaddress_invalid", CurrentMessage(game));
-        view.GetPopup<GenericPopup>().OnOkClicked();
+        Shown<GenericPopup>().OnOkClicked();
         Assert.True(newsletter.gameObject.activeSelf);
 
         field.text = "player@example.com ";
@@ -162,11 +165,11 @@ public class PopupsBTests
     [Fact]
     public void SettingsToggleAndTheLanguageIsChosen()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         Settings settings = island.Forever.Settings;
         game.PopupManager.RequestPopup(new SettingsPopupRequest(island, settings));
-        SettingsPopup popup = view.GetPopup<SettingsPopup>();
+        SettingsPopup popup = Shown<SettingsPopup>();
 
         popup.OnMusicToggleClicked(false);
         popup.OnNotificationsToggleClicked(false);
@@ -175,7 +178,7 @@ public class PopupsBTests
         Assert.True(settings.SFXOn);
 
         popup.OnFlagClicked();
-        LanguagePopup languages = view.GetPopup<LanguagePopup>();
+        LanguagePopup languages = Shown<LanguagePopup>();
         Assert.True(languages.IsOpen);
         Assert.False(popup.gameObject.activeSelf);
         try
@@ -203,9 +206,9 @@ public class PopupsBTests
         WebClient.Served["https://cdn.example/harbour.png"] = true;
         try
         {
-            PopupManagerView view = Start(out CityIsland island);
+            Start(out CityIsland island);
             island.Game.PopupManager.RequestPopup(new MoreGamesPopupRequest());
-            MoreGamesPopup popup = view.GetPopup<MoreGamesPopup>();
+            MoreGamesPopup popup = Shown<MoreGamesPopup>();
             // The second game's icon did not arrive, so only the first is listed.
             MoreGamesItem[] rows = popup.GetComponentsInChildren<MoreGamesItem>();
             Assert.Single(rows);
@@ -223,7 +226,7 @@ public class PopupsBTests
     [Fact]
     public void ReceivedCurrenciesAreCollectedOnceWhetherCollectedOrClosed()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         Currencies gift = new Currencies(new[] { new Currency(CurrencyType.Cash, 500), new Currency(CurrencyType.Gold, 5) });
         long cash = game.Balance.GetValue(CurrencyType.Cash);
@@ -231,7 +234,7 @@ public class PopupsBTests
         Action collect = () => { collected++; game.Balance.EarnCurrencies(gift, null); };
 
         game.PopupManager.RequestPopup(new ReceiveCurrenciesPopupRequest(gift, collect));
-        ReceiveCurrenciesPopup popup = view.GetPopup<ReceiveCurrenciesPopup>();
+        ReceiveCurrenciesPopup popup = Shown<ReceiveCurrenciesPopup>();
         Assert.Equal(gift.KeyCount, popup.GetComponentsInChildren<CollectCurrencyRowView>().Length);
         popup.OnCollectClicked();
         Assert.Equal(1, collected);
@@ -241,14 +244,14 @@ public class PopupsBTests
 
         // Closed without Collect: the currencies are still handed out, once.
         game.PopupManager.RequestPopup(new ReceiveCurrenciesPopupRequest(gift, collect));
-        view.GetPopup<ReceiveCurrenciesPopup>().OnCloseClicked();
+        Shown<ReceiveCurrenciesPopup>().OnCloseClicked();
         Assert.Equal(2, collected);
     }
 
     [Fact]
     public void TutorialsLeadThroughTheShopToTheBuildingAndThenToTheAdvisor()
     {
-        PopupManagerView view = Start(out CityIsland island);
+        Start(out CityIsland island);
         Game game = island.Game;
         TutorialDirectorView guide = UnityEngine.Object.FindObjectOfType<TutorialDirectorView>();
         game.TutorialDirector.TryStartingATutorial();
@@ -259,17 +262,17 @@ public class PopupsBTests
         guide.OnScreenClicked();
         Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
         // The wrong category: the pointer hides, and shows again once that list closes.
-        view.GetPopup<ShopPopup>().OnResidentialClicked();
+        Shown<ShopPopup>().OnResidentialClicked();
         Assert.Null(guide.Pointer);
-        view.GetPopup<BuildingsShopPopup>().OnCloseClicked();
+        Shown<BuildingsShopPopup>().OnCloseClicked();
         Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
 
-        view.GetPopup<ShopPopup>().OnCommercialClicked();
+        Shown<ShopPopup>().OnCommercialClicked();
         Assert.Equal(TutorialDirectorView.PointerType.BuildingShopPopupFirstShopItem, guide.Pointer);
-        view.GetPopup<BuildingsShopPopup>().OnBuildingClicked(tutorial.BuildingProperties);
-        view.GetPopup<PreviewBuildingInfoPopup>().OnBuildClicked();
+        Shown<BuildingsShopPopup>().OnBuildingClicked(tutorial.BuildingProperties);
+        Shown<PreviewBuildingInfoPopup>().OnBuildClicked();
         Assert.Equal(TutorialDirectorView.PointerType.BuildConfirmPopupOKButton, guide.Pointer);
-        BuildConfirmPopup confirm = view.GetPopup<BuildConfirmPopup>();
+        BuildConfirmPopup confirm = Shown<BuildConfirmPopup>();
         // The preview was moved to where the tutorial builds.
         Assert.Equal(new GridIndex(17, 9).ToString(), confirm.BuilderView.PreviewBuilding.Area.Index.ToString());
         confirm.OnConfirmClicked();
