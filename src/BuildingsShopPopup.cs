@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using PELNEZA.Extensions;
 using PELNEZA.Translation;
 using UnityEngine;
@@ -47,7 +46,7 @@ namespace PELNEZA
     }
 
     /// <summary>
-    /// The buildings of one shop category, cheapest to unlock first: the unlocked ones with their
+    /// The buildings of one shop category in the balance's order: the unlocked ones with their
     /// price, the others with their unlock level. Choosing an unlocked building previews it. Opening
     /// the list marks its buildings seen.
     /// </summary>
@@ -186,8 +185,7 @@ namespace PELNEZA
             {
                 buildings.Add(_game.Props.GetProperties<BuildingProperties>(names[i]));
             }
-            // Stable: buildings of one unlock level keep the balance's order.
-            return buildings.OrderBy(b => b.UnlockLevel).ToList();
+            return buildings;
         }
     }
 }

@@ -35,12 +35,7 @@ namespace PELNEZA
 
         public override void Close()
         {
-            if (_req != null)
-            {
-                _req.Store.PurchaseFinishedEvent -= OnPurchaseFinished;
-                _req = null;
-            }
-
+            _req.Store.PurchaseFinishedEvent -= OnPurchaseFinished;
             base.Close();
         }
 
