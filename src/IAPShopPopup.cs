@@ -32,7 +32,7 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// What a product gives, as "5000 cash, 50 gold".
+        /// What a product gives: its currencies, separated by commas.
         /// </summary>
         public static ILocalizedString CurrenciesText(Currencies currencies)
         {

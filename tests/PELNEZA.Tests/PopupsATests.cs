@@ -161,12 +161,11 @@ public class PopupsATests
     }
 
     [Fact]
-    public void UpgradeFromBuildingInfoAsksForTheMissingCashFirst()
+    public void UpgradeFromBuildingInfoAsksForTheMissingCashWhichTheIAPShopSells()
     {
         var w = new World();
         Building house = w.Game.Island.GetFirstBuilding(b => b.Residential != null);
-        long cash = w.Value(CurrencyType.Cash);
-        w.Game.Balance.SpendCurrencies(new Currency(CurrencyType.Cash, cash), false, new TransactionTracking(TransactionType.Purchase));
+        w.Game.Balance.SpendCurrencies(new Currency(CurrencyType.Cash, w.Value(CurrencyType.Cash)), false, new TransactionTracking(TransactionType.Purchase));
 
         BuildingInfoPopup info = w.Open<BuildingInfoPopup>(new BuildingInfoPopupRequest(house, null));
         info.OnUpgradeClicked();
@@ -174,12 +173,17 @@ public class PopupsATests
         Assert.True(notEnough.IsOpen);
         Assert.Equal(UpgradeState.Completed, house.UpgradeLevel.State);
 
-        w.Game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, cash), null);
-        notEnough.OnCloseClicked();
+        // The IAP shop opens over the info; a pack bought there closes it once the store has it paid.
+        notEnough.OnShopClicked();
+        Assert.True(w.Scene.IAPShop.IsOpen);
+        GameObject.Find("cash_pack").SendMessage("OnBuyClicked");
+        Assert.True(w.Scene.IAPShop.IsOpen);
+        w.City.Store.CompletePurchase(w.City.Store.GetProduct("cash_pack"));
+        Assert.False(w.Scene.IAPShop.IsOpen);
         Assert.True(info.gameObject.activeSelf);
         info.OnUpgradeClicked();
         Assert.Equal(UpgradeState.Upgrading, house.UpgradeLevel.State);
-        Assert.Equal(cash - house.Props.ConstructionUpgradeCost[1].Amount, w.Value(CurrencyType.Cash));
+        Assert.Equal(5000 - house.Props.ConstructionUpgradeCost[1].Amount, w.Value(CurrencyType.Cash));
         Assert.False(info.IsOpen);
     }
 
