@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using PELNEZA.Extensions;
 using PELNEZA.Translation;
 using UnityEngine;
@@ -47,7 +46,7 @@ namespace PELNEZA
     }
 
     /// <summary>
-    /// The buildings of one shop category, cheapest to unlock first: the unlocked ones with their
+    /// The buildings of one shop category in the balance's order: the unlocked ones with their
     /// price, the others with their unlock level. Choosing an unlocked building previews it. Opening
     /// the list marks its buildings seen.
     /// </summary>
@@ -77,7 +76,6 @@ namespace PELNEZA
 
         void Awake()
         {
-            _itemPrefab.gameObject.SetActive(false);
             _scrollRect.onValueChanged.AddListener(FireScrollPositionChangedEvent);
         }
 
@@ -99,7 +97,6 @@ namespace PELNEZA
                 bool unlocked = props.UnlockLevel <= level;
 
                 BuildingsShopItemView item = _itemPrefab.InstantiatePrefab(_itemsParent);
-                item.gameObject.SetActive(true);
                 item.Init(this, props, unlocked, BuyWithGold(props), unlocked && unseenBuildings.IsUnseenBuilding(viewType, props));
                 _items.Add(item);
 
@@ -188,8 +185,7 @@ namespace PELNEZA
             {
                 buildings.Add(_game.Props.GetProperties<BuildingProperties>(names[i]));
             }
-            // Stable: buildings of one unlock level keep the balance's order.
-            return buildings.OrderBy(b => b.UnlockLevel).ToList();
+            return buildings;
         }
     }
 }
