@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,20 +14,10 @@ namespace PELNEZA
         public override void FillItemList()
         {
             WebClient.DownloadBannerPromoItems((result) => {
-                Func<object, AppPromoItem> factory = (o) =>
-                    { return new AppPromoItem(o as Dictionary<string, object>); };
-                FillItemList(result, factory);
+                FillItemList(result, (o) => new AppPromoItem((Dictionary<string, object>)o));
+                if (ItemListDownloaded)
+                    StartDownloadingItems();
             }, 1);
-        }
-
-        protected override void FillItemList(WWWResult result, Func<object, AppPromoItem> factoryMethod)
-        {
-            base.FillItemList(result, factoryMethod);
-
-            if (ItemListDownloaded)
-            {
-                StartDownloadingItems();
-            }
         }
 
         protected override void DownloadItems()

@@ -1,7 +1,7 @@
 namespace PELNEZA
 {
 	/// <summary>
-	/// A reward riding on a road agent. It ends once: collected (the reward is paid), expired, or
+	/// A reward riding on a road agent. It ends collected (the reward is paid), expired, or
 	/// dismissed when its road agent is removed.
 	/// </summary>
 	public class Balloon
@@ -19,7 +19,6 @@ namespace PELNEZA
 		}
 
 		private Balance _balance;
-		private bool _ended;
 
 		public Balloon(Currency reward, Balance balance, Properties props, RoadAgent roadAgent)
 		{
@@ -36,41 +35,18 @@ namespace PELNEZA
 
 		public void Collect()
 		{
-			if (!End())
-				return;
-
 			_balance.EarnCurrencies(Reward, this);
 			FireEvent(BalloonCollectedEvent);
 		}
 
 		public void Expire()
 		{
-			if (End())
-				FireEvent(BalloonExpiredEvent);
-		}
-
-		public void Dismiss()
-		{
-			if (End())
-				FireEvent(BalloonDismissedEvent);
+			FireEvent(BalloonExpiredEvent);
 		}
 
 		private void OnRoadAgentRemoved(RoadAgent roadAgent)
 		{
-			Dismiss();
-		}
-
-		/// <summary>
-		/// False when the balloon has already ended.
-		/// </summary>
-		private bool End()
-		{
-			if (_ended)
-				return false;
-
-			_ended = true;
-			RoadAgent.RemovedEvent -= OnRoadAgentRemoved;
-			return true;
+			FireEvent(BalloonDismissedEvent);
 		}
 	}
 }

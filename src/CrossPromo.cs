@@ -9,12 +9,9 @@ namespace PELNEZA
     {
         public CrossPromo(CrossPromoProperties props)
         {
-            Props = props;
             AdItemProvider = new BannerPromoItemProvider(props.ShowInstalledGames);
             AppItemProvider = new AppPromoItemProvider(true);
         }
-
-        public CrossPromoProperties Props { get; private set; }
 
         public BannerPromoItemProvider AdItemProvider { get; private set; }
 

@@ -51,15 +51,12 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// The entry's value under the key, or the type's default when it is missing or of another
-        /// type.
+        /// The entry's value under the key, or the type's default when it is missing.
         /// </summary>
         protected static T GetValue<T>(Dictionary<string, object> jsonDict, string key)
         {
             object value;
-            if (jsonDict != null && jsonDict.TryGetValue(key, out value) && value is T)
-                return (T)value;
-            return default(T);
+            return jsonDict.TryGetValue(key, out value) ? (T)value : default(T);
         }
     }
 }

@@ -53,21 +53,15 @@ namespace PELNEZA
         protected virtual void FillItemList(WWWResult result, Func<object, T> factoryMethod)
         {
             if (!result.Success)
-            {
-                UnityEngine.Debug.LogWarningFormat("Cross promotion list not downloaded: {0}", result.Error);
                 return;
-            }
 
             List<T> items = new List<T>();
-            List<object> entries = result.Data as List<object>;
-            if (entries != null)
+            List<object> entries = (List<object>)result.Data;
+            for (int i = 0; i < entries.Count; i++)
             {
-                for (int i = 0; i < entries.Count; i++)
-                {
-                    T item = factoryMethod(entries[i]);
-                    if (item != null && (_showInstalledGames || !item.IsInstalled))
-                        items.Add(item);
-                }
+                T item = factoryMethod(entries[i]);
+                if (_showInstalledGames || !item.IsInstalled)
+                    items.Add(item);
             }
 
             _items = items;

@@ -3,7 +3,7 @@ namespace PELNEZA
 	/// <summary>
 	/// Members of the grid's enums: turning and stepping by Direction, and the flags of RoadType.
 	/// </summary>
-	public static partial class EnumExtentions
+	public static class EnumExtentions
 	{
 		/// <summary>
 		/// Clockwise: NE, SE, SW, NW, then NE again.
@@ -34,7 +34,7 @@ namespace PELNEZA
 
 		public static bool IsOpposite(this Direction direction, Direction other)
 		{
-			return direction != Direction.None && direction.Opposite() == other;
+			return direction.Opposite() == other;
 		}
 
 		/// <summary>
@@ -73,11 +73,11 @@ namespace PELNEZA
 		}
 
 		/// <summary>
-		/// True when every flag of other is set in roadType; None is in no road type.
+		/// True when every flag of other is set in roadType.
 		/// </summary>
 		public static bool Contains(this RoadType roadType, RoadType other)
 		{
-			return other != RoadType.None && (roadType & other) == other;
+			return (roadType & other) == other;
 		}
 
 		/// <summary>

@@ -59,10 +59,5 @@ namespace PELNEZA
 		{
 			return GetEnumerator();
 		}
-
-		public override string ToString()
-		{
-			return string.Format("{0} {1}", Index, Size);
-		}
 	}
 }

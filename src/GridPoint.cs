@@ -1,5 +1,3 @@
-using System.Globalization;
-
 namespace PELNEZA
 {
 	/// <summary>
@@ -24,11 +22,6 @@ namespace PELNEZA
 		public static GridPoint operator -(GridPoint a, GridPoint b)
 		{
 			return new GridPoint(a.U - b.U, a.V - b.V);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", U, V);
 		}
 	}
 }

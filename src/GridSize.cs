@@ -26,10 +26,5 @@ namespace PELNEZA
 		/// The number of tiles covered.
 		/// </summary>
 		public int Magnitude { get { return U * V; } }
-
-		public override string ToString()
-		{
-			return string.Format("{0}x{1}", U, V);
-		}
 	}
 }

@@ -4,17 +4,12 @@ namespace PELNEZA
 {
     /// <summary>
     /// The parts of the HUD that a popup can hide while it is shown (PopupRequest.IgnoreRegions).
-    /// A set of regions is a combination of flags.
     /// </summary>
     [Flags]
     public enum HUDRegion
     {
         None    = 0,
-        Top     = 1 << 0,
-        Bottom  = 1 << 1,
-        Left    = 1 << 2,
-        Right   = 1 << 3,
-        All     = Top | Bottom | Left | Right
+        All     = 1
     }
 
     public static class HUDRegionExtensions

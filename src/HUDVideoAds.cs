@@ -12,7 +12,6 @@ namespace PELNEZA
         private VideoAdsProperties _props;
         private VideoAds _videoAds;
         private Balance _balance;
-        private PopupManager _popupManager;
         private TimeKeeper _time;
 
         private double _nextOfferRealTime;
@@ -47,40 +46,24 @@ namespace PELNEZA
             _props = props;
             _videoAds = videoAds;
             _balance = balance;
-            _popupManager = popupManager;
             _time = time;
 
             _videoAds.AvailabilityChangedEvent += OnVideoAvailabilityChanged;
         }
 
-        public Currencies Reward
-        {
-            get { return _props.Reward; }
-        }
-
-        /// <summary>
-        /// Real-time seconds until the next video is offered; 0 when the cooldown is over.
-        /// </summary>
-        public double CooldownRemainingSeconds
-        {
-            get { return System.Math.Max(0d, _nextOfferRealTime - _time.RealTime); }
-        }
-
         public bool IsAvailable
         {
-            get { return CooldownRemainingSeconds <= 0d && _videoAds.IsVideoAvailable; }
+            get { return _time.RealTime >= _nextOfferRealTime && _videoAds.IsVideoAvailable; }
         }
 
         /// <summary>
-        /// Plays a video when one is offered; returns whether it started. A video watched to the
-        /// end pays Reward and starts the cooldown.
+        /// Plays a video when one is offered. A video watched to the end pays the balance's video
+        /// reward and starts the cooldown.
         /// </summary>
-        public bool WatchVideo()
+        public void WatchVideo()
         {
-            if (!IsAvailable)
-                return false;
-
-            return _videoAds.ShowVideo(OnVideoFinished);
+            if (IsAvailable)
+                _videoAds.ShowVideo(OnVideoFinished);
         }
 
         public StorageDictionary Serialize()

@@ -10,8 +10,6 @@ namespace PELNEZA
 
         private StorageDictionary _storage;
         private TimeKeeper _time;
-        private GameServer _server;
-        private PopupManager _popupManager;
 
         // Real time at which the sale ends; 0 for no sale.
         private double _saleEndRealTime;
@@ -43,8 +41,6 @@ namespace PELNEZA
         public void ResolveDependencies(TimeKeeper time, GameServer server, PopupManager popupManager)
         {
             _time = time;
-            _server = server;
-            _popupManager = popupManager;
         }
 
         public bool IsSaleActive

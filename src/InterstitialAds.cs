@@ -14,26 +14,13 @@ namespace PELNEZA
         private const string LastShownSecondsPlayedKey = "LastShownSecondsPlayed";
 
         private StorageDictionary _storage;
-        private GameProperties _gameProperties;
         private InterstitialAdsProperties _interstitialAdsProperties;
-        private GameStats _gameStats;
         private SecondsPlayedCounter _secondsPlayedCounter;
         private List<AdProvider> _providers = new List<AdProvider>();
         private bool _caching;
-        private bool _showing;
 
         // Seconds played when the last interstitial was shown; -1 for never.
         private long _lastShownSecondsPlayed = -1;
-
-        public delegate void InterstitialShownEventHandler(InterstitialAds interstitialAds);
-
-        public event InterstitialShownEventHandler InterstitialShownEvent;
-
-        private void FireInterstitialShownEvent()
-        {
-            if (InterstitialShownEvent != null)
-                InterstitialShownEvent(this);
-        }
 
         public InterstitialAds(GameProperties gameProperties, InterstitialAdsProperties interstitialAdsProperties, GameStats gameStats, SecondsPlayedCounter secondsPlayedCounter)
         {
@@ -51,11 +38,9 @@ namespace PELNEZA
 
         public void ResolveDependencies(GameProperties gameProperties, InterstitialAdsProperties interstitialAdsProperties, GameStats gameStats, SecondsPlayedCounter secondsPlayedCounter)
         {
-            _gameProperties = gameProperties;
             _interstitialAdsProperties = interstitialAdsProperties;
-            _gameStats = gameStats;
             _secondsPlayedCounter = secondsPlayedCounter;
-            _providers = AdProvider.Create(_gameProperties.InterstitialAdProviderSequence, InterstitialPlacement);
+            _providers = AdProvider.Create(gameProperties.InterstitialAdProviderSequence, InterstitialPlacement);
         }
 
         public bool IsActive { get; private set; }
@@ -85,36 +70,31 @@ namespace PELNEZA
             get { return _lastShownSecondsPlayed < 0 ? long.MaxValue : _secondsPlayedCounter.SecondsPlayed - _lastShownSecondsPlayed; }
         }
 
-        public bool CanShowInterstitial
+        private bool CanShowInterstitial
         {
             get
             {
-                return IsActive && !_showing
-                    && _gameStats.SecondsPlayed >= _interstitialAdsProperties.MinimumSecondsPlayed
+                return IsActive
+                    && _secondsPlayedCounter.SecondsPlayed >= _interstitialAdsProperties.MinimumSecondsPlayed
                     && SecondsSinceLastInterstitial >= _interstitialAdsProperties.CooldownSeconds
                     && _providers.Exists(p => p.IsAdAvailable);
             }
         }
 
         /// <summary>
-        /// Shows an interstitial when the rules allow one and an ad is available; returns whether
-        /// one started.
+        /// Shows an interstitial when the rules allow one and an ad is available.
         /// </summary>
-        public bool TryShowInterstitial()
+        public void TryShowInterstitial()
         {
             if (!CanShowInterstitial)
-                return false;
+                return;
 
-            _showing = true;
             _lastShownSecondsPlayed = _secondsPlayedCounter.SecondsPlayed;
             _providers.Find(p => p.IsAdAvailable).Show(true, (completed) =>
             {
-                _showing = false;
                 if (_caching)
                     Cache();
             });
-            FireInterstitialShownEvent();
-            return true;
         }
 
         public StorageDictionary Serialize()
@@ -128,11 +108,7 @@ namespace PELNEZA
 
         private void Cache()
         {
-            for (int i = 0; i < _providers.Count; i++)
-            {
-                if (!_providers[i].IsAdAvailable)
-                    _providers[i].Cache();
-            }
+            AdProvider.Cache(_providers);
         }
     }
 }

@@ -8,13 +8,11 @@ namespace PELNEZA
     {
         private InterstitialAds _interstitialAds;
         private PopupManager _popupManager;
-        private FeatureFlagsProperties _featureFlagsProperties;
 
         public InterstitialAdsTriggers(InterstitialAds interstitialAds, PopupManager popupManager, FeatureFlagsProperties featureFlagsProperties)
         {
             _interstitialAds = interstitialAds;
             _popupManager = popupManager;
-            _featureFlagsProperties = featureFlagsProperties;
 
             _popupManager.PopupClosedEvent += OnPopupClosed;
         }

@@ -14,8 +14,6 @@ namespace PELNEZA
 
 		private ElementType[,] _elements;
 		private IGridObject[,] _objects;
-		// The area each object was put down on, so that it can be cleared after the object moved.
-		private Dictionary<IGridObject, GridArea> _placedAreas = new Dictionary<IGridObject, GridArea>();
 
 		public IsometricGrid(ElementType[,] elements) : this(elements, null)
 		{
@@ -49,23 +47,14 @@ namespace PELNEZA
 
 		public void AddGridObject(IGridObject gridObject)
 		{
-			if (_placedAreas.ContainsKey(gridObject))
-				return;
-
-			_placedAreas.Add(gridObject, gridObject.Area);
-			SetObject(gridObject.Area, gridObject);
+			SetObject(gridObject);
 			gridObject.MovedEvent += OnGridObjectMoved;
 		}
 
 		public void RemoveGridObject(IGridObject gridObject)
 		{
-			GridArea area;
-			if (!_placedAreas.TryGetValue(gridObject, out area))
-				return;
-
 			gridObject.MovedEvent -= OnGridObjectMoved;
-			ClearObject(area, gridObject);
-			_placedAreas.Remove(gridObject);
+			ClearObject(gridObject);
 		}
 
 		/// <summary>
@@ -73,7 +62,7 @@ namespace PELNEZA
 		/// </summary>
 		public IGridObject FindGridObject(GridIndex index)
 		{
-			if (index == null || !Area.IsOverlapping(index.U, index.V))
+			if (!Area.IsOverlapping(index.U, index.V))
 				return null;
 
 			return _objects[index.U, index.V];
@@ -102,12 +91,12 @@ namespace PELNEZA
 			return result;
 		}
 
-		public bool IsOpenArea(GridArea area, ElementType checkElement = ElementType.None, IGridObject ignoreObject = null)
+		public bool IsOpenArea(GridArea area, ElementType checkElement, IGridObject ignoreObject = null)
 		{
 			return IsOpenArea(area.Index.U, area.Index.V, area.Size, checkElement, ignoreObject);
 		}
 
-		public bool IsOpenArea(GridIndex index, GridSize size, ElementType checkElement = ElementType.None, IGridObject ignoreObject = null)
+		public bool IsOpenArea(GridIndex index, GridSize size, ElementType checkElement, IGridObject ignoreObject = null)
 		{
 			return IsOpenArea(index.U, index.V, size, checkElement, ignoreObject);
 		}
@@ -116,7 +105,7 @@ namespace PELNEZA
 		/// True when the area lies on the grid and each of its tiles is island ground (of the
 		/// checked element, unless that is None) with no object on it other than ignoreObject.
 		/// </summary>
-		public bool IsOpenArea(int u, int v, GridSize size, ElementType checkElement = ElementType.None, IGridObject ignoreObject = null)
+		public bool IsOpenArea(int u, int v, GridSize size, ElementType checkElement, IGridObject ignoreObject = null)
 		{
 			if (!Area.IsWithinBounds(u, v, size.U, size.V))
 				return false;
@@ -140,26 +129,25 @@ namespace PELNEZA
 
 		private void OnGridObjectMoved(IGridObject gridObject)
 		{
-			ClearObject(_placedAreas[gridObject], gridObject);
-			_placedAreas[gridObject] = gridObject.Area;
-			SetObject(gridObject.Area, gridObject);
+			ClearObject(gridObject);
+			SetObject(gridObject);
 		}
 
-		private void SetObject(GridArea area, IGridObject gridObject)
+		private void SetObject(IGridObject gridObject)
 		{
-			foreach (GridIndex index in area)
-			{
-				if (Area.IsOverlapping(index.U, index.V))
-					_objects[index.U, index.V] = gridObject;
-			}
+			foreach (GridIndex index in gridObject.Area)
+				_objects[index.U, index.V] = gridObject;
 		}
 
-		private void ClearObject(GridArea area, IGridObject gridObject)
+		private void ClearObject(IGridObject gridObject)
 		{
-			foreach (GridIndex index in area)
+			for (int u = 0; u < Area.Size.U; u++)
 			{
-				if (Area.IsOverlapping(index.U, index.V) && _objects[index.U, index.V] == gridObject)
-					_objects[index.U, index.V] = null;
+				for (int v = 0; v < Area.Size.V; v++)
+				{
+					if (_objects[u, v] == gridObject)
+						_objects[u, v] = null;
+				}
 			}
 		}
 	}

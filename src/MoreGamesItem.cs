@@ -22,8 +22,7 @@ namespace PELNEZA
 
         public void OnClicked()
         {
-            if (_item != null)
-                Application.OpenURL(_item.StoreUrl);
+            Application.OpenURL(_item.StoreUrl);
         }
     }
 }

@@ -1,18 +1,16 @@
 namespace PELNEZA
 {
     /// <summary>
-    /// A local notification to be shown Seconds from now with Text.
+    /// A local notification to be shown Seconds from now with Text. The group that the callers
+    /// name is not kept: nothing here sorts notifications by group.
     /// </summary>
     public class Notification
     {
         public Notification(NotificationGroup group, int seconds, string text)
         {
-            Group = group;
             Seconds = seconds;
             Text = text;
         }
-
-        public NotificationGroup Group { get; private set; }
 
         public int Seconds { get; private set; }
 

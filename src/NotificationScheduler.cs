@@ -13,7 +13,6 @@ namespace PELNEZA
 
         private StorageDictionary _storage;
         private NotificationProperties _props;
-        private PopupManager _popupManager;
         private Settings _settings;
         private List<IHaveNotifications> _bearers = new List<IHaveNotifications>();
         private bool _permissionsRequested;
@@ -36,14 +35,12 @@ namespace PELNEZA
         public void ResolveDependencies(NotificationProperties props, PopupManager popupManager, Settings settings)
         {
             _props = props;
-            _popupManager = popupManager;
             _settings = settings;
         }
 
         public void RegisterNotificationBearer(IHaveNotifications bearer)
         {
-            if (!_bearers.Contains(bearer))
-                _bearers.Add(bearer);
+            _bearers.Add(bearer);
         }
 
         public void UnregisterNotificationBearer(IHaveNotifications bearer)

@@ -68,11 +68,6 @@ namespace PELNEZA
             get { return _openPopups.Count > 0 ? _openPopups[_openPopups.Count - 1] : null; }
         }
 
-        public int QueuedPopupCount
-        {
-            get { return _blockingQueue.Count; }
-        }
-
         /// <summary>
         /// True while popups are hidden in the history or requests wait in the queue.
         /// </summary>

@@ -12,8 +12,8 @@ namespace PELNEZA
     /// the requests, when none is left; a popup without it opens at once.
     /// ignoreClosePopup: CloseAllOpenPopups leaves the popup open.
     /// ignoreRegions: the HUD regions hidden while the popup is shown.
-    /// resetPopupCameFromButtonFlag: opening the popup clears the views' popup-came-from-button
-    /// flag.
+    /// resetPopupCameFromButtonFlag is taken from the callers and not kept: no view here keeps
+    /// such a flag.
     /// </summary>
     public class PopupRequest
     {
@@ -25,7 +25,6 @@ namespace PELNEZA
             AddToBlockingQueue = addToBlockingQueue;
             IgnoreClosePopup = ignoreClosePopup;
             IgnoreRegions = ignoreRegions;
-            ResetPopupCameFromButtonFlag = resetPopupCameFromButtonFlag;
         }
 
         public Type PopupType { get; private set; }
@@ -37,8 +36,6 @@ namespace PELNEZA
         public bool IgnoreClosePopup { get; private set; }
 
         public HUDRegion IgnoreRegions { get; private set; }
-
-        public bool ResetPopupCameFromButtonFlag { get; private set; }
 
         /// <summary>
         /// The request that replaces this one, set by a PopupRequestedEvent handler; null if none.

@@ -15,28 +15,19 @@ namespace PELNEZA
     private const string PopulationKey = "population";
 
     private StorageDictionary _storage;
+    private GameProperties _gameProps;
+    private Island _island;
+    private TimeKeeper _timeKeeper;
+    private UpgradeLevel _upgradeLevel;
+    private DelayedAction _nextPopulationUpdate;
 
     public ResidentialBuildingProperties BuildingProps { get; private set; }
-
-    public GameProperties GameProps { get; private set; }
-
-    public PopupManager PopupManager { get; private set; }
-
-    public Island Island { get; private set; }
-
-    public TimeKeeper TimeKeeper { get; private set; }
-
-    public ConstructionSite ConstructionSite { get; private set; }
-
-    public UpgradeLevel UpgradeLevel { get; private set; }
-
-    public DelayedAction NextPopulationUpdate { get; private set; }
 
     public int PopulationCapacity
     {
       get
       {
-        return BuildingProps.PopulationIncrease[UpgradeLevel.Level];
+        return BuildingProps.PopulationIncrease[_upgradeLevel.Level];
       }
     }
 
@@ -70,12 +61,10 @@ namespace PELNEZA
     public ResidentialBuilding(ResidentialBuildingProperties props, Properties properties, PopupManager popupManager, Island island, TimeKeeper timeKeeper, Building building, ConstructionSite constructionSite, UpgradeLevel upgradeLevel)
     {
       BuildingProps = props;
-      GameProps = properties.GameProperties;
-      PopupManager = popupManager;
-      Island = island;
-      TimeKeeper = timeKeeper;
-      ConstructionSite = constructionSite;
-      UpgradeLevel = upgradeLevel;
+      _gameProps = properties.GameProperties;
+      _island = island;
+      _timeKeeper = timeKeeper;
+      _upgradeLevel = upgradeLevel;
       RegisterBuildingEvents(constructionSite, upgradeLevel);
     }
 
@@ -137,21 +126,21 @@ namespace PELNEZA
       double time;
       if (idle)
       {
-        time = UnityEngine.Random.Range(GameProps.PopulationIncreaseSlowSeconds[0], GameProps.PopulationIncreaseSlowSeconds[1]);
+        time = UnityEngine.Random.Range(_gameProps.PopulationIncreaseSlowSeconds[0], _gameProps.PopulationIncreaseSlowSeconds[1]);
       }
       else
       {
-        time = UnityEngine.Random.Range(GameProps.PopulationIncreaseFastSeconds[0], GameProps.PopulationIncreaseFastSeconds[1]);
+        time = UnityEngine.Random.Range(_gameProps.PopulationIncreaseFastSeconds[0], _gameProps.PopulationIncreaseFastSeconds[1]);
       }
-      NextPopulationUpdate = new DelayedAction(TimeKeeper, time, 1.0, false, UpdatePopulation);
+      _nextPopulationUpdate = new DelayedAction(_timeKeeper, time, 1.0, false, UpdatePopulation);
     }
 
     private void StopPopulationProcess()
     {
-      if (NextPopulationUpdate != null)
+      if (_nextPopulationUpdate != null)
       {
-        NextPopulationUpdate.CancelAction();
-        NextPopulationUpdate = null;
+        _nextPopulationUpdate.CancelAction();
+        _nextPopulationUpdate = null;
       }
     }
 
@@ -161,10 +150,10 @@ namespace PELNEZA
     /// </summary>
     private void UpdatePopulation()
     {
-      NextPopulationUpdate = null;
+      _nextPopulationUpdate = null;
 
       bool changed = false;
-      Population population = Island.Population;
+      Population population = _island.Population;
       if (CurrentPopulation < PopulationCapacity && population.CurrentPopulation < population.CurrentHappiness)
       {
         CurrentPopulation++;
@@ -182,12 +171,10 @@ namespace PELNEZA
     public void ResolveDependencies(Game game, Building building)
     {
       BuildingProps = (ResidentialBuildingProperties)building.Props;
-      GameProps = game.Props.GameProperties;
-      PopupManager = game.PopupManager;
-      Island = game.Island;
-      TimeKeeper = game.Time;
-      ConstructionSite = building.Construction;
-      UpgradeLevel = building.UpgradeLevel;
+      _gameProps = game.Props.GameProperties;
+      _island = game.Island;
+      _timeKeeper = game.Time;
+      _upgradeLevel = building.UpgradeLevel;
       RegisterBuildingEvents(building.Construction, building.UpgradeLevel);
     }
 

@@ -23,24 +23,19 @@ namespace PELNEZA
 		protected IsometricGrid _grid;
 		protected TimeKeeper _timeKeeper;
 
+		private float _speed;
 		private RoadAgentPath _path;
 		private double _pathStartTime;
-		private TimedAction _pathEndAction;
 
 		protected RoadAgent(float minSpeed, float maxSpeed, RoadType roadType, IsometricGrid grid, TimeKeeper timeKeeper)
 		{
-			Speed = Random.Range(minSpeed, maxSpeed);
+			_speed = Random.Range(minSpeed, maxSpeed);
 			RoadType = roadType;
 			_grid = grid;
 			_timeKeeper = timeKeeper;
 		}
 
 		public RoadType RoadType { get; private set; }
-
-		/// <summary>
-		/// Tiles per second.
-		/// </summary>
-		public float Speed { get; private set; }
 
 		/// <summary>
 		/// The side of the current tile the agent came in by.
@@ -64,7 +59,7 @@ namespace PELNEZA
 		/// </summary>
 		public GridPoint GridPosition
 		{
-			get { return _path != null ? _path.GetPosition(Distance) : new GridPoint(); }
+			get { return _path.GetPosition(Distance); }
 		}
 
 		/// <summary>
@@ -72,12 +67,12 @@ namespace PELNEZA
 		/// </summary>
 		public float Angle
 		{
-			get { return _path != null ? _path.GetAngle(Distance) : 0f; }
+			get { return _path.GetAngle(Distance); }
 		}
 
 		private float Distance
 		{
-			get { return (float)(_timeKeeper.GameTime - _pathStartTime) * Speed; }
+			get { return (float)(_timeKeeper.GameTime - _pathStartTime) * _speed; }
 		}
 
 		/// <summary>
@@ -101,35 +96,18 @@ namespace PELNEZA
 		/// </summary>
 		public bool Start()
 		{
-			if (Removed || !CalculateInitialPosition())
+			if (!CalculateInitialPosition())
 				return false;
 
 			StartPath();
 			return true;
 		}
 
-		/// <summary>
-		/// Stops the agent for good; RemovedEvent fires once.
-		/// </summary>
-		public void Remove()
-		{
-			if (Removed)
-				return;
-
-			Removed = true;
-			if (_pathEndAction != null)
-			{
-				_pathEndAction.Cancel();
-				_pathEndAction = null;
-			}
-			FireRemovedEvent();
-		}
-
 		private void StartPath()
 		{
 			_path = CreatePath(OriginDirection, TargetDirection, OriginIndex);
 			_pathStartTime = _timeKeeper.GameTime;
-			_pathEndAction = _timeKeeper.GameAction(OnPathEnd, _path.Length / Speed);
+			_timeKeeper.GameAction(OnPathEnd, _path.Length / _speed);
 		}
 
 		/// <summary>
@@ -138,14 +116,14 @@ namespace PELNEZA
 		/// </summary>
 		private void OnPathEnd()
 		{
-			_pathEndAction = null;
 			OriginIndex = OriginIndex.GetNeighbor(TargetDirection);
 			OriginDirection = TargetDirection.Opposite();
 
 			Direction targetDirection = CalculateTargetDirection();
 			if (targetDirection == Direction.None)
 			{
-				Remove();
+				Removed = true;
+				FireRemovedEvent();
 				return;
 			}
 

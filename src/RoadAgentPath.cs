@@ -12,13 +12,32 @@ namespace PELNEZA
 	public abstract class RoadAgentPath
 	{
 		private List<Waypoint> _waypoints;
-		private float _length = -1f;
+		private GridIndex _tile;
 
+		/// <summary>
+		/// Straight when the agent leaves opposite to where it came in, a U-turn when it leaves by
+		/// the same side, an inner turn when it came in from the side clockwise of the exit, and an
+		/// outer turn otherwise. A table without the leaving direction gives an empty path, which
+		/// holds the agent at the middle of the tile.
+		/// </summary>
 		protected RoadAgentPath(Direction originDirection, Direction targetDirection, GridIndex tile)
 		{
-			OriginDirection = originDirection;
-			TargetDirection = targetDirection;
-			Tile = tile;
+			_tile = tile;
+
+			Dictionary<Direction, List<Waypoint>> table;
+			if (originDirection == targetDirection.Opposite())
+				table = StraightPathDirectionWaypoints;
+			else if (originDirection == targetDirection)
+				table = UTurnPathDirectionWaypoints;
+			else if (originDirection == targetDirection.Next())
+				table = InnerTurnPathDirectionWaypoints;
+			else
+				table = OuterTurnPathDirectionWaypoints;
+			if (!table.TryGetValue(targetDirection, out _waypoints))
+				_waypoints = new List<Waypoint>();
+
+			for (int i = 1; i < _waypoints.Count; i++)
+				Length += Distance(_waypoints[i - 1].Point, _waypoints[i].Point);
 		}
 
 		protected abstract Dictionary<Direction, List<Waypoint>> StraightPathDirectionWaypoints { get; }
@@ -26,84 +45,30 @@ namespace PELNEZA
 		protected abstract Dictionary<Direction, List<Waypoint>> InnerTurnPathDirectionWaypoints { get; }
 		protected abstract Dictionary<Direction, List<Waypoint>> OuterTurnPathDirectionWaypoints { get; }
 
-		public Direction OriginDirection { get; private set; }
-		public Direction TargetDirection { get; private set; }
-		/// <summary>
-		/// The tile crossed; null places the path on tile (0, 0).
-		/// </summary>
-		public GridIndex Tile { get; private set; }
+		public float Length { get; private set; }
 
 		/// <summary>
-		/// Straight when the agent leaves opposite to where it came in, a U-turn when it leaves by
-		/// the same side, an inner turn when it came in from the side clockwise of the exit, and an
-		/// outer turn otherwise.
-		/// </summary>
-		public List<Waypoint> Waypoints
-		{
-			get
-			{
-				if (_waypoints == null)
-				{
-					Dictionary<Direction, List<Waypoint>> table;
-					if (OriginDirection == TargetDirection.Opposite())
-						table = StraightPathDirectionWaypoints;
-					else if (OriginDirection == TargetDirection)
-						table = UTurnPathDirectionWaypoints;
-					else if (OriginDirection == TargetDirection.Next())
-						table = InnerTurnPathDirectionWaypoints;
-					else
-						table = OuterTurnPathDirectionWaypoints;
-
-					List<Waypoint> waypoints;
-					if (!table.TryGetValue(TargetDirection, out waypoints))
-					{
-						Debug.LogWarningFormat("No path from {0} to {1}", OriginDirection, TargetDirection);
-						waypoints = new List<Waypoint>();
-					}
-					_waypoints = waypoints;
-				}
-				return _waypoints;
-			}
-		}
-
-		public float Length
-		{
-			get
-			{
-				if (_length < 0f)
-				{
-					_length = 0f;
-					List<Waypoint> waypoints = Waypoints;
-					for (int i = 1; i < waypoints.Count; i++)
-						_length += Distance(waypoints[i - 1].Point, waypoints[i].Point);
-				}
-				return _length;
-			}
-		}
-
-		/// <summary>
-		/// The grid point at the distance along the path, held at its ends.
+		/// The grid point at the distance along the path, held at its end.
 		/// </summary>
 		public GridPoint GetPosition(float distance)
 		{
-			List<Waypoint> waypoints = Waypoints;
-			if (waypoints.Count == 0)
+			if (_waypoints.Count == 0)
 				return ToGrid(new GridPoint(0.5f, 0.5f));
 
-			for (int i = 1; i < waypoints.Count; i++)
+			for (int i = 1; i < _waypoints.Count; i++)
 			{
-				GridPoint from = waypoints[i - 1].Point;
-				GridPoint to = waypoints[i].Point;
+				GridPoint from = _waypoints[i - 1].Point;
+				GridPoint to = _waypoints[i].Point;
 				float segment = Distance(from, to);
-				if (distance <= segment && segment > 0f)
+				if (distance <= segment)
 				{
-					float t = Mathf.Max(distance, 0f) / segment;
+					float t = distance / segment;
 					return ToGrid(new GridPoint(from.U + (to.U - from.U) * t, from.V + (to.V - from.V) * t));
 				}
 				distance -= segment;
 			}
 
-			return ToGrid(waypoints[waypoints.Count - 1].Point);
+			return ToGrid(_waypoints[_waypoints.Count - 1].Point);
 		}
 
 		/// <summary>
@@ -112,27 +77,29 @@ namespace PELNEZA
 		/// </summary>
 		public float GetAngle(float distance)
 		{
-			List<Waypoint> waypoints = Waypoints;
-			if (waypoints.Count == 0)
+			if (_waypoints.Count == 0)
 				return 0f;
 
-			for (int i = 1; i < waypoints.Count; i++)
+			for (int i = 1; i < _waypoints.Count; i++)
 			{
-				float segment = Distance(waypoints[i - 1].Point, waypoints[i].Point);
+				float segment = Distance(_waypoints[i - 1].Point, _waypoints[i].Point);
 				if (distance < segment)
-					return waypoints[i - 1].Angle;
+					return _waypoints[i - 1].Angle;
 				distance -= segment;
 			}
 
-			return waypoints[waypoints.Count - 1].Angle;
+			return _waypoints[_waypoints.Count - 1].Angle;
 		}
 
+		/// <summary>
+		/// A null tile places the path on tile (0, 0).
+		/// </summary>
 		private GridPoint ToGrid(GridPoint point)
 		{
-			if (Tile == null)
+			if (_tile == null)
 				return point;
 
-			return new GridPoint(Tile.U + point.U, Tile.V + point.V);
+			return new GridPoint(_tile.U + point.U, _tile.V + point.V);
 		}
 
 		private static float Distance(GridPoint a, GridPoint b)

@@ -4,8 +4,8 @@ namespace PELNEZA
 {
 	/// <summary>
 	/// Puts road agents on the island's roads as game time passes: every few seconds, for roads and
-	/// for paths, one more agent while there are fewer than one per TilesPerAgent tiles of that type
-	/// (at most MaxAgentsPerRoadType). Agents leave the list when they are removed.
+	/// for paths, one more agent while there are fewer than one per TilesPerAgent tiles of that type.
+	/// Agents leave the list when they are removed.
 	/// </summary>
 	public class RoadAgentSpawner
 	{
@@ -19,15 +19,12 @@ namespace PELNEZA
 				RoadAgentSpawnedEvent(roadAgent);
 		}
 
-		public const double SpawnIntervalSeconds = 2.0;
-		public const int TilesPerAgent = 4;
-		public const int MaxAgentsPerRoadType = 8;
+		private const double SpawnIntervalSeconds = 2.0;
+		private const int TilesPerAgent = 4;
 
-		// Speeds in tiles per second: cars on roads, slower agents on paths.
-		private const float RoadMinSpeed = 0.8f;
-		private const float RoadMaxSpeed = 1.2f;
-		private const float PathMinSpeed = 0.3f;
-		private const float PathMaxSpeed = 0.5f;
+		// Speeds in tiles per second.
+		private const float MinSpeed = 0.8f;
+		private const float MaxSpeed = 1.2f;
 
 		private static readonly RoadType[] SpawnedRoadTypes = { RoadType.Road, RoadType.Path };
 
@@ -55,14 +52,11 @@ namespace PELNEZA
 			{
 				RoadType roadType = SpawnedRoadTypes[i];
 				int tiles = _island.GetRoadCount(r => r.Type.Contains(roadType));
-				int wanted = System.Math.Min(tiles / TilesPerAgent, MaxAgentsPerRoadType);
 				int existing = _roadAgents.FindAll(a => a.RoadType == roadType).Count;
 
-				if (existing < wanted)
+				if (existing < tiles / TilesPerAgent)
 				{
-					RoadAgent roadAgent = roadType == RoadType.Path
-						? new Car(PathMinSpeed, PathMaxSpeed, roadType, _island, _time)
-						: new Car(RoadMinSpeed, RoadMaxSpeed, roadType, _island, _time);
+					RoadAgent roadAgent = new Car(MinSpeed, MaxSpeed, roadType, _island, _time);
 
 					if (roadAgent.Start())
 					{

@@ -50,13 +50,13 @@ namespace PELNEZA
         /// </summary>
         public bool RedeemGiftCode(string code)
         {
-            if (string.IsNullOrEmpty(code) || !GiftCodePattern.IsMatch(code))
+            if (!GiftCodePattern.IsMatch(code))
                 return false;
 
             _server.EdwinServer.RedeemGiftCode(code, (result, gift) =>
             {
                 Currencies rewardedGift = new Currencies();
-                if (result == RedeemGiftResult.Success && gift != null)
+                if (result == RedeemGiftResult.Success)
                 {
                     List<Currency> amounts = new List<Currency>();
                     foreach (KeyValuePair<string, object> entry in gift)
@@ -77,7 +77,7 @@ namespace PELNEZA
         /// </summary>
         public bool RegisterNewsletter(string email)
         {
-            if (string.IsNullOrEmpty(email) || !EmailPattern.IsMatch(email))
+            if (!EmailPattern.IsMatch(email))
                 return false;
 
             _server.EdwinServer.RegisterNewsletter(email, (success) => FireNewsletterRegistrationResultEvent(email, success));

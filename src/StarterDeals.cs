@@ -17,21 +17,9 @@ namespace PELNEZA
         private Balance _balance;
         private GameStats _gameStats;
         private IAPSales _iapSales;
-        private PopupManager _popupManager;
 
         private bool _offerStarted;
         private bool _purchased;
-
-        public delegate void OfferChangedEventHandler(StarterDeals starterDeals);
-
-        /// <summary>Raised when the offer starts and when a deal is bought.</summary>
-        public event OfferChangedEventHandler OfferChangedEvent;
-
-        private void FireOfferChangedEvent()
-        {
-            if (OfferChangedEvent != null)
-                OfferChangedEvent(this);
-        }
 
         public StarterDeals(Properties props, Balance balance, GameStats gameStats, IAPSales iapSales, PopupManager popupManager)
         {
@@ -55,7 +43,6 @@ namespace PELNEZA
             _balance = balance;
             _gameStats = gameStats;
             _iapSales = iapSales;
-            _popupManager = popupManager;
         }
 
         public bool IsActive { get; private set; }
@@ -89,7 +76,6 @@ namespace PELNEZA
 
             _offerStarted = true;
             _iapSales.StartSale(_props.GameProperties.StarterDealsDuration);
-            FireOfferChangedEvent();
         }
 
         /// <summary>
@@ -104,7 +90,6 @@ namespace PELNEZA
 
             _purchased = true;
             _iapSales.EndSale();
-            FireOfferChangedEvent();
         }
 
         public StorageDictionary Serialize()

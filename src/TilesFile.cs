@@ -11,13 +11,6 @@ namespace PELNEZA
 		public TilesFile(string resourceName)
 		{
 			TextAsset textAsset = Resources.Load<TextAsset>(resourceName);
-			if (textAsset == null)
-			{
-				Debug.LogErrorFormat("Tile file '{0}' not found", resourceName);
-				GridElements = new ElementType[0, 0];
-				return;
-			}
-
 			int[,] matrix = Parser.ParseCSVMatrix(textAsset.text.Trim());
 			GridElements = new ElementType[matrix.GetLength(0), matrix.GetLength(1)];
 			for (int u = 0; u < matrix.GetLength(0); u++)

@@ -20,10 +20,8 @@ namespace PELNEZA
         private GameProperties _gameProperties;
         private Settings _settings;
         private GameStats _gameStats;
-        private SessionRestarter _sessionRestarter;
         private List<AdProvider> _providers = new List<AdProvider>();
         private bool _caching;
-        private bool _showing;
 
         // The UTC day (yyyy-MM-dd) that _watchedOnDay counts.
         private string _watchDay = string.Empty;
@@ -60,7 +58,6 @@ namespace PELNEZA
             _gameProperties = gameProperties;
             _settings = settings;
             _gameStats = gameStats;
-            _sessionRestarter = sessionRestarter;
 
             _providers = AdProvider.Create(_gameProperties.VideoAdProviderSequence, VideoPlacement);
             for (int i = 0; i < _providers.Count; i++)
@@ -69,16 +66,13 @@ namespace PELNEZA
             }
 
             // A new session asks the networks for fresh ads.
-            _sessionRestarter.SessionRestartEvent += OnSessionRestart;
+            sessionRestarter.SessionRestartEvent += OnSessionRestart;
         }
 
         public bool IsActive { get; private set; }
 
         public void SetActive(bool active)
         {
-            if (IsActive == active)
-                return;
-
             IsActive = active;
             if (IsActive && _caching)
                 Cache();
@@ -95,45 +89,28 @@ namespace PELNEZA
                 Cache();
         }
 
-        public int WatchedToday
-        {
-            get { return _watchDay == Today ? _watchedOnDay : 0; }
-        }
-
-        public bool DailyLimitReached
-        {
-            get { return _gameProperties.VideoAdDailyWatchLimit > 0 && WatchedToday >= _gameProperties.VideoAdDailyWatchLimit; }
-        }
-
         public bool IsVideoAvailable
         {
-            get { return IsActive && !_showing && !DailyLimitReached && FindAvailableProvider() != null; }
+            get { return IsActive && !DailyLimitReached && FindAvailableProvider() != null; }
         }
 
         /// <summary>
-        /// Plays a video when one is available and returns whether it started. onFinished gets true
-        /// when the video was watched to the end; only then is it counted.
+        /// Plays a video of the first provider that has one; call it while IsVideoAvailable.
+        /// onFinished gets true when the video was watched to the end; only then is it counted.
         /// </summary>
-        public bool ShowVideo(Action<bool> onFinished)
+        public void ShowVideo(Action<bool> onFinished)
         {
-            if (!IsVideoAvailable)
-                return false;
-
-            _showing = true;
             FindAvailableProvider().Show(_settings.SFXOn, (completed) =>
             {
-                _showing = false;
                 if (completed)
                 {
                     CountWatched();
                 }
-                if (onFinished != null)
-                    onFinished(completed);
+                onFinished(completed);
                 if (_caching)
                     Cache();
                 FireAvailabilityChangedEvent();
             });
-            return true;
         }
 
         public StorageDictionary Serialize()
@@ -144,6 +121,16 @@ namespace PELNEZA
             _storage.Set(WatchDayKey, _watchDay);
             _storage.Set(WatchedOnDayKey, _watchedOnDay);
             return _storage;
+        }
+
+        private bool DailyLimitReached
+        {
+            get { return _gameProperties.VideoAdDailyWatchLimit > 0 && WatchedToday >= _gameProperties.VideoAdDailyWatchLimit; }
+        }
+
+        private int WatchedToday
+        {
+            get { return _watchDay == Today ? _watchedOnDay : 0; }
         }
 
         private static string Today
@@ -169,11 +156,7 @@ namespace PELNEZA
 
         private void Cache()
         {
-            for (int i = 0; i < _providers.Count; i++)
-            {
-                if (!_providers[i].IsAdAvailable)
-                    _providers[i].Cache();
-            }
+            AdProvider.Cache(_providers);
         }
 
         private void OnProviderAvailabilityChanged(AdProvider provider)

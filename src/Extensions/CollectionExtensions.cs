@@ -9,7 +9,7 @@ namespace PELNEZA.Extensions
 		/// </summary>
 		public static T PickRandom<T>(this IList<T> list)
 		{
-			if (list == null || list.Count == 0)
+			if (list.Count == 0)
 				return default(T);
 
 			return list[UnityEngine.Random.Range(0, list.Count)];

@@ -12,7 +12,6 @@ namespace PELNEZA
         protected TutorialDirector _tutorialDirector;
 
         private StorageDictionary _storage;
-        private bool _resolved;
 
         public delegate void StepChangedEventHandler(Tutorial tutorial);
 
@@ -33,7 +32,6 @@ namespace PELNEZA
             _tutorialDirector = tutorialDirector;
             Game = tutorialDirector.Game;
             PopupManager = Game.PopupManager;
-            _resolved = true;
         }
 
         /// <summary>
@@ -51,8 +49,6 @@ namespace PELNEZA
 
         public PopupManager PopupManager { get; private set; }
 
-        public bool IsEnded { get; private set; }
-
         public abstract TutorialType Type { get; }
 
         public abstract int StepAsInteger { get; }
@@ -65,13 +61,12 @@ namespace PELNEZA
         /// </summary>
         public virtual bool ResolveDependencies(Game game, TutorialDirector tutorialDirector)
         {
-            if (_resolved)
+            if (Game != null)
                 return false;
 
             _tutorialDirector = tutorialDirector;
             Game = game;
             PopupManager = game.PopupManager;
-            _resolved = true;
             return true;
         }
 
@@ -80,7 +75,6 @@ namespace PELNEZA
         /// </summary>
         public virtual void EndTutorial()
         {
-            IsEnded = true;
         }
 
         public StorageDictionary Serialize()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PELNEZA.TutorialSystem;
-using UnityEngine;
 
 namespace PELNEZA
 {
@@ -9,7 +8,7 @@ namespace PELNEZA
     /// Runs the tutorials one after the other in TutorialSequence's order and keeps which are
     /// done. Its events let the tutorial views follow the running tutorial.
     /// </summary>
-    public partial class TutorialDirector : ICanSerialize
+    public class TutorialDirector : ICanSerialize
     {
         private const string CompletedTutorialsKey = "CompletedTutorials";
         private const string CurrentTutorialTypeKey = "CurrentTutorialType";
@@ -22,9 +21,6 @@ namespace PELNEZA
 
         /// <summary>Raised when a tutorial starts, and again by TryStartingATutorial for a tutorial restored running.</summary>
         public event TutorialEventHandler TutorialStartedEvent;
-
-        /// <summary>Raised when the running tutorial moves to another step.</summary>
-        public event TutorialEventHandler TutorialStepChangedEvent;
 
         public delegate void TutorialFinishedEventHandler(Tutorial tutorial, bool completed);
 
@@ -41,12 +37,6 @@ namespace PELNEZA
                 TutorialStartedEvent(tutorial);
         }
 
-        private void FireTutorialStepChangedEvent(Tutorial tutorial)
-        {
-            if (TutorialStepChangedEvent != null)
-                TutorialStepChangedEvent(tutorial);
-        }
-
         private void FireTutorialFinishedEvent(Tutorial tutorial, bool completed)
         {
             if (TutorialFinishedEvent != null)
@@ -58,14 +48,6 @@ namespace PELNEZA
             if (CompletedAllTutorialsEvent != null)
                 CompletedAllTutorialsEvent();
         }
-
-        /// <summary>
-        /// Builds a new tutorial of the type (for the game in Game), or a saved one when storage is
-        /// given; leaves tutorial null for a type it does not know. Written in
-        /// TutorialDirector.Tutorials.cs, which comes into the build with the tutorials (they follow
-        /// the popups' types); without it every tutorial is skipped as done.
-        /// </summary>
-        partial void BuildTutorial(TutorialType type, StorageDictionary storage, ref Tutorial tutorial);
 
         public TutorialDirector(Game game)
         {
@@ -81,18 +63,12 @@ namespace PELNEZA
 
             List<object> completed = _storage.Get(CompletedTutorialsKey, new List<object>());
             for (int i = 0; i < completed.Count; i++)
-            {
-                TutorialType type;
-                if (Enum.TryParse((string)completed[i], out type) && !_completedTutorials.Contains(type))
-                    _completedTutorials.Add(type);
-            }
+                _completedTutorials.Add((TutorialType)Enum.Parse(typeof(TutorialType), (string)completed[i]));
 
-            TutorialType currentType;
-            if (_storage.Contains(CurrentTutorialKey) && Enum.TryParse(_storage.Get(CurrentTutorialTypeKey, string.Empty), out currentType))
+            if (_storage.Contains(CurrentTutorialKey))
             {
-                Tutorial tutorial = null;
-                BuildTutorial(currentType, _storage.GetStorageDict(CurrentTutorialKey), ref tutorial);
-                CurrentTutorial = tutorial;
+                TutorialType currentType = (TutorialType)Enum.Parse(typeof(TutorialType), _storage.Get(CurrentTutorialTypeKey, string.Empty));
+                CurrentTutorial = BuildTutorial(currentType, _storage.GetStorageDict(CurrentTutorialKey));
             }
         }
 
@@ -106,19 +82,11 @@ namespace PELNEZA
             get { return NextTutorialType() == null; }
         }
 
-        public bool IsCompleted(TutorialType type)
-        {
-            return _completedTutorials.Contains(type);
-        }
-
         public void ResolveDependencies(Game game)
         {
             Game = game;
             if (CurrentTutorial != null)
-            {
                 CurrentTutorial.ResolveDependencies(game, this);
-                CurrentTutorial.StepChangedEvent += OnTutorialStepChanged;
-            }
         }
 
         /// <summary>
@@ -127,31 +95,15 @@ namespace PELNEZA
         /// </summary>
         public void TryStartingATutorial()
         {
-            if (CurrentTutorial != null)
+            if (CurrentTutorial == null)
             {
-                FireTutorialStartedEvent(CurrentTutorial);
-                return;
+                TutorialType? next = NextTutorialType();
+                if (next == null)
+                    return;
+                CurrentTutorial = BuildTutorial(next.Value, null);
             }
 
-            TutorialType? next;
-            while ((next = NextTutorialType()) != null)
-            {
-                Tutorial tutorial = null;
-                BuildTutorial(next.Value, null, ref tutorial);
-                if (tutorial == null)
-                {
-                    Debug.LogWarningFormat("TutorialDirector: no tutorial '{0}' to run; skipped", next.Value);
-                    _completedTutorials.Add(next.Value);
-                    if (CompletedAllTutorials)
-                        FireCompletedAllTutorialsEvent();
-                    continue;
-                }
-
-                CurrentTutorial = tutorial;
-                CurrentTutorial.StepChangedEvent += OnTutorialStepChanged;
-                FireTutorialStartedEvent(CurrentTutorial);
-                return;
-            }
+            FireTutorialStartedEvent(CurrentTutorial);
         }
 
         /// <summary>
@@ -160,15 +112,9 @@ namespace PELNEZA
         /// </summary>
         public void FinishTutorial(Tutorial tutorial, bool completed)
         {
-            if (tutorial == null || tutorial != CurrentTutorial)
-                return;
-
-            // Ended while still followed, so that a last step change reaches the views.
             tutorial.EndTutorial();
-            tutorial.StepChangedEvent -= OnTutorialStepChanged;
             CurrentTutorial = null;
-            if (!_completedTutorials.Contains(tutorial.Type))
-                _completedTutorials.Add(tutorial.Type);
+            _completedTutorials.Add(tutorial.Type);
 
             FireTutorialFinishedEvent(tutorial, completed);
 
@@ -199,6 +145,20 @@ namespace PELNEZA
             return _storage;
         }
 
+        /// <summary>
+        /// A new tutorial of the type for the game in Game, or the saved one when storage is given.
+        /// </summary>
+        private Tutorial BuildTutorial(TutorialType type, StorageDictionary storage)
+        {
+            if (type == TutorialType.CommercialBuildingTutorial)
+            {
+                return storage == null
+                    ? new CommercialBuildingTutorial(this, Game.Props.CommercialTutorialProperties)
+                    : new CommercialBuildingTutorial(storage);
+            }
+            return storage == null ? new WrapUpTutorial(this, Game.Props) : new WrapUpTutorial(storage);
+        }
+
         private TutorialType? NextTutorialType()
         {
             for (int i = 0; i < TutorialSequence.Types.Length; i++)
@@ -207,11 +167,6 @@ namespace PELNEZA
                     return TutorialSequence.Types[i];
             }
             return null;
-        }
-
-        private void OnTutorialStepChanged(Tutorial tutorial)
-        {
-            FireTutorialStepChangedEvent(tutorial);
         }
     }
 }

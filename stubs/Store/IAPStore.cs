@@ -55,11 +55,6 @@ namespace PELNEZA
             return _products[index];
         }
 
-        public T GetProduct(string productId)
-        {
-            return _products.Find(p => p.ProductId == productId);
-        }
-
         /// <summary>
         /// Asks the store to sell the product; here the answer is always unpaid.
         /// </summary>

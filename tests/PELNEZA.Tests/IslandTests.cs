@@ -356,7 +356,7 @@ public class IslandTests
             Assert.IsType<Road>(w.Island.Grid.FindGridObject(car.GridPosition));
         }
 
-        Assert.NotEqual(start.ToString(), car.GridPosition.ToString());
+        Assert.NotEqual((start.U, start.V), (car.GridPosition.U, car.GridPosition.V));
         Assert.Equal(4, spawner.RoadAgentCount);
     }
 

@@ -33,13 +33,11 @@ public class PopupManagerTests
         manager.RequestPopup(a);
         manager.RequestPopup(new TestRequest(typeof(B), true, true));
         manager.RequestPopup(new TestRequest(typeof(C), true, true));
-        Assert.Equal(2, manager.QueuedPopupCount);
 
         manager.ClosePopup(a);
         Assert.Equal(new[] { "open A", "close A", "open B" }, log);
         manager.CloseCurrentPopup();
         Assert.Equal("open C", log[log.Count - 1]);
-        Assert.Equal(0, manager.QueuedPopupCount);
     }
 
     [Fact]
@@ -73,7 +71,6 @@ public class PopupManagerTests
 
         manager.CloseAllOpenPopups();
         Assert.Same(keep, manager.CurrentPopup);
-        Assert.Equal(1, manager.QueuedPopupCount);
 
         manager.ClosePopup(keep);
         Assert.Equal(typeof(C), manager.CurrentPopup.PopupType);

@@ -141,7 +141,7 @@ public class PopupsATests
         Assert.True(notEnough.IsOpen);
         Assert.Equal(0, w.Value(CurrencyType.Gold));
 
-        w.City.Store.CompletePurchase(w.City.Store.GetProduct("gold_pack"));
+        w.City.Store.CompletePurchase(w.City.Store.GetProduct(1)); // gold_pack
         Assert.Equal(50, w.Value(CurrencyType.Gold));
         Assert.False(notEnough.IsOpen);
         Assert.True(buy.gameObject.activeSelf);
