@@ -21,7 +21,7 @@ namespace PELNEZA
 		}
 
 		protected IsometricGrid _grid;
-		protected TimeKeeper _timeKeeper;
+		private TimeKeeper _timeKeeper;
 
 		private float _speed;
 		private RoadAgentPath _path;

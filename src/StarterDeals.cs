@@ -4,8 +4,8 @@ namespace PELNEZA
 {
     /// <summary>
     /// The starter deal: offered once all tutorials are done, as an IAP sale lasting the game
-    /// properties' starter deal duration, and sold at most once. Buying a deal pays its currencies
-    /// plus its bonus percentage.
+    /// properties' starter deal duration, and sold at most once. A bought deal pays, on top of the
+    /// store product's currencies, its bonus percentage of them.
     /// </summary>
     public class StarterDeals : ICanSerialize
     {

@@ -149,7 +149,7 @@ namespace PELNEZA
             Debug.LogWarningFormat("TutorialDirectorView: no view shows tutorial '{0}'", tutorial.Type);
         }
 
-        private void OnTutorialFinished(Tutorial tutorial, bool completed)
+        private void OnTutorialFinished(Tutorial tutorial)
         {
             if (_currentView != null)
             {

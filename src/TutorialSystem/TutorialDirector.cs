@@ -22,9 +22,7 @@ namespace PELNEZA
         /// <summary>Raised when a tutorial starts, and again by TryStartingATutorial for a tutorial restored running.</summary>
         public event TutorialEventHandler TutorialStartedEvent;
 
-        public delegate void TutorialFinishedEventHandler(Tutorial tutorial, bool completed);
-
-        public event TutorialFinishedEventHandler TutorialFinishedEvent;
+        public event TutorialEventHandler TutorialFinishedEvent;
 
         public delegate void CompletedAllTutorialsEventHandler();
 
@@ -37,10 +35,10 @@ namespace PELNEZA
                 TutorialStartedEvent(tutorial);
         }
 
-        private void FireTutorialFinishedEvent(Tutorial tutorial, bool completed)
+        private void FireTutorialFinishedEvent(Tutorial tutorial)
         {
             if (TutorialFinishedEvent != null)
-                TutorialFinishedEvent(tutorial, completed);
+                TutorialFinishedEvent(tutorial);
         }
 
         private void FireCompletedAllTutorialsEvent()
@@ -107,8 +105,8 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// Ends the running tutorial (completed false: left before its last step), counts it as done
-        /// and starts the next one; after the last, CompletedAllTutorialsEvent is raised.
+        /// Ends the running tutorial, counts it as done and starts the next one; after the last,
+        /// CompletedAllTutorialsEvent is raised. completed is taken from the callers and not used.
         /// </summary>
         public void FinishTutorial(Tutorial tutorial, bool completed)
         {
@@ -116,7 +114,7 @@ namespace PELNEZA
             CurrentTutorial = null;
             _completedTutorials.Add(tutorial.Type);
 
-            FireTutorialFinishedEvent(tutorial, completed);
+            FireTutorialFinishedEvent(tutorial);
 
             if (CompletedAllTutorials)
                 FireCompletedAllTutorialsEvent();
