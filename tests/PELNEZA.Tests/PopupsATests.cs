@@ -178,7 +178,7 @@ public class PopupsATests
         Assert.True(w.Scene.IAPShop.IsOpen);
         GameObject.Find("cash_pack").SendMessage("OnBuyClicked");
         Assert.True(w.Scene.IAPShop.IsOpen);
-        w.City.Store.CompletePurchase(w.City.Store.GetProduct("cash_pack"));
+        w.City.Store.CompletePurchase(w.City.Store.GetProduct(0)); // cash_pack
         Assert.False(w.Scene.IAPShop.IsOpen);
         Assert.True(info.gameObject.activeSelf);
         info.OnUpgradeClicked();
