@@ -79,12 +79,6 @@ namespace PELNEZA
 		private static bool TryParse(string text, Type type, out object value)
 		{
 			value = null;
-			if (type == typeof(string))
-			{
-				value = text;
-				return true;
-			}
-
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				Type itemType = type.GetGenericArguments()[0];
@@ -120,39 +114,15 @@ namespace PELNEZA
 				return value != null;
 			}
 
-			if (type == typeof(int))
+			try
 			{
-				int number;
-				if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-				{
-					value = number;
-				}
+				value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+				return true;
 			}
-			else if (type == typeof(long))
+			catch (Exception e) when (e is FormatException || e is OverflowException)
 			{
-				long number;
-				if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-				{
-					value = number;
-				}
+				return false;
 			}
-			else if (type == typeof(float))
-			{
-				float number;
-				if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-				{
-					value = number;
-				}
-			}
-			else if (type == typeof(double))
-			{
-				double number;
-				if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-				{
-					value = number;
-				}
-			}
-			return value != null;
 		}
 
 		private static string TypeName(Type type)

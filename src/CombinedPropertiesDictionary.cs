@@ -4,8 +4,7 @@ namespace PELNEZA
 {
 	/// <summary>
 	/// Several dictionaries read as one. A key present in an earlier dictionary wins over the later
-	/// ones, so the server's overriding values come first and the balance file last. Null
-	/// dictionaries are skipped.
+	/// ones, so the server's overriding values come first and the balance file last.
 	/// </summary>
 	public class CombinedPropertiesDictionary : PropertiesDictionary
 	{
@@ -15,11 +14,6 @@ namespace PELNEZA
 			for (int i = dictionaries.Length - 1; i >= 0; i--)
 			{
 				PropertiesDictionary dictionary = dictionaries[i];
-				if (dictionary == null)
-				{
-					continue;
-				}
-
 				foreach (string key in dictionary.Keys)
 				{
 					string value;
@@ -27,8 +21,6 @@ namespace PELNEZA
 					_data[key] = value;
 				}
 			}
-
-			Initialize();
 		}
 	}
 }

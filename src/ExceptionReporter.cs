@@ -4,24 +4,20 @@ using UnityEngine;
 namespace PELNEZA
 {
     /// <summary>
-    /// Once initialised, reports every exception that reaches the engine's log, with the app's
-    /// version, its stack trace and the log lines that led up to it.
+    /// Once initialised, reports every exception that reaches the engine's log to the standard
+    /// error, with the app's version, its stack trace and the log lines that led up to it.
     /// </summary>
     public static class ExceptionReporter
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static int ReportCount { get; private set; }
-
-        public static string LastReport { get; private set; }
+        private static bool _initialized;
 
         public static void Init()
         {
-            if (IsInitialized)
+            if (_initialized)
             {
                 return;
             }
-            IsInitialized = true;
+            _initialized = true;
             Application.logMessageReceived += OnLogMessageReceived;
         }
 
@@ -31,10 +27,8 @@ namespace PELNEZA
             {
                 return;
             }
-            ReportCount++;
-            LastReport = string.Format("Exception report (version {0}): {1}{2}{3}{2}Recent log:{2}{4}", Application.version,
+            Console.Error.WriteLine("Exception report (version {0}): {1}{2}{3}{2}Recent log:{2}{4}", Application.version,
                 condition, Environment.NewLine, stackTrace, string.Join(Environment.NewLine, LogListener.Instance.RecentLines));
-            Console.Error.WriteLine(LastReport);
         }
     }
 }

@@ -27,15 +27,15 @@ namespace PELNEZA
             }
         }
 
-        public bool IsListening { get; private set; }
+        private bool _listening;
 
         public void StartListening()
         {
-            if (IsListening)
+            if (_listening)
             {
                 return;
             }
-            IsListening = true;
+            _listening = true;
             Application.logMessageReceived += OnLogMessageReceived;
         }
 

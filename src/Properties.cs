@@ -31,8 +31,6 @@ namespace PELNEZA
 		private const string BalloonGeneratorKey = "balloonGenerator";
 		private const string MultipliersKey = "multipliers";
 		private const string CommercialTutorialKey = "commercialTutorial";
-		private const string ResidentialTutorialKey = "residentialTutorial";
-		private const string DecorationTutorialKey = "decorationTutorial";
 
 		// The building types, as Building tells its kinds apart.
 		private const string ResidentialType = "residential";
@@ -98,11 +96,9 @@ namespace PELNEZA
 				StarterDeals.Add(Add(new StarterDealProperties(_propsDict, name)));
 			}
 
-			// Tutorials read the construction time of the building they name, so they come after
+			// The tutorial reads the construction time of the building it names, so it comes after
 			// the buildings.
 			CommercialTutorialProperties = Add(new BuildingTutorialProperties(this, _propsDict, CommercialTutorialKey));
-			ResidentialTutorialProperties = Add(new BuildingTutorialProperties(this, _propsDict, ResidentialTutorialKey));
-			DecorationTutorialProperties = Add(new BuildingTutorialProperties(this, _propsDict, DecorationTutorialKey));
 		}
 
 		public GameProperties GameProperties { get; private set; }
@@ -136,8 +132,6 @@ namespace PELNEZA
 		public List<StarterDealProperties> StarterDeals { get; private set; }
 
 		public BuildingTutorialProperties CommercialTutorialProperties { get; private set; }
-		public BuildingTutorialProperties ResidentialTutorialProperties { get; private set; }
-		public BuildingTutorialProperties DecorationTutorialProperties { get; private set; }
 
 		/// <summary>
 		/// The entry of that name as T, or null when the balance has none. The balance keeps one
@@ -224,10 +218,6 @@ namespace PELNEZA
 
 		private T Add<T>(T properties) where T : BaseProperties
 		{
-			if (_propertiesByName.ContainsKey(properties.BaseKey))
-			{
-				Debug.LogErrorFormat("Balance entry '{0}' is defined twice; the later one is used.", properties.BaseKey);
-			}
 			_propertiesByName[properties.BaseKey] = properties;
 			return properties;
 		}

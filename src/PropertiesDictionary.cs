@@ -8,8 +8,6 @@ namespace PELNEZA
 	/// </summary>
 	public class PropertiesDictionary
 	{
-		public const string KeySeparator = ".";
-
 		protected Dictionary<string, string> _data;
 
 		protected PropertiesDictionary()
@@ -24,7 +22,7 @@ namespace PELNEZA
 
 		public static string CombineKeys(string baseKey, string key)
 		{
-			return string.Concat(baseKey, KeySeparator, key);
+			return string.Concat(baseKey, ".", key);
 		}
 
 		public IEnumerable<string> Keys

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,13 +21,20 @@ public class StartTests
         Assert.False(Loader.IsLoading);
         Assert.Equal("Welcome", SceneManager.GetActiveScene().name);
         Assert.Null(GameObject.Find("FirstSceneBootstrapper"));
-        Assert.True(LogListener.Instance.IsListening);
 
-        int reports = ExceptionReporter.ReportCount;
-        Debug.Log("before the fault");
-        Debug.LogException(new InvalidOperationException("fault"));
-        Assert.Equal(reports + 1, ExceptionReporter.ReportCount);
-        Assert.Contains("InvalidOperationException: fault", ExceptionReporter.LastReport);
-        Assert.Contains("before the fault", ExceptionReporter.LastReport);
+        TextWriter error = Console.Error;
+        StringWriter report = new StringWriter();
+        Console.SetError(report);
+        try
+        {
+            Debug.Log("before the fault");
+            Debug.LogException(new InvalidOperationException("fault"));
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        Assert.Contains("InvalidOperationException: fault", report.ToString());
+        Assert.Contains("before the fault", report.ToString());
     }
 }

@@ -87,7 +87,7 @@ namespace IXBERO.Storage
 		}
 
 		/// <summary>
-		/// Writes every section to its file. A failed write is logged and leaves the file as it was.
+		/// Writes every section to its file. A failed write is logged.
 		/// </summary>
 		public static void SaveAll()
 		{
@@ -118,12 +118,9 @@ namespace IXBERO.Storage
 
 		private void Save()
 		{
-			// Written beside the file and then moved over it, so an interrupted write keeps the old file.
-			string temporaryPath = _path + ".tmp";
 			try
 			{
-				File.WriteAllBytes(temporaryPath, StorageFile.Write(Root));
-				File.Move(temporaryPath, _path, true);
+				File.WriteAllBytes(_path, StorageFile.Write(Root));
 			}
 			catch (IOException e)
 			{
@@ -133,22 +130,11 @@ namespace IXBERO.Storage
 				}
 				Debug.LogError("Storage: could not write " + _path + ": " + e.Message);
 			}
-			catch (UnauthorizedAccessException e)
-			{
-				Debug.LogError("Storage: could not write " + _path + ": " + e.Message);
-			}
 		}
 
 		private static bool IsDiskFull(IOException e)
 		{
 			const int ENOSPC = 28;
-			const int ERROR_HANDLE_DISK_FULL = 39;
-			const int ERROR_DISK_FULL = 112;
-			if (OperatingSystem.IsWindows())
-			{
-				int code = e.HResult & 0xFFFF;
-				return code == ERROR_HANDLE_DISK_FULL || code == ERROR_DISK_FULL;
-			}
 			return e.HResult == ENOSPC;
 		}
 	}
