@@ -5,7 +5,7 @@ namespace PELNEZA
 {
     /// <summary>
     /// An amount of one currency, named as the balance data names it. Immutable: arithmetic gives
-    /// a new instance. The text form is the amount followed by the name, e.g. "10gold" or "3hby".
+    /// a new instance. The text form is the amount followed by the name, e.g. "10gold" or "3wood".
     /// </summary>
     public class Currency : ICanSerialize
     {
@@ -52,11 +52,6 @@ namespace PELNEZA
             return Amount == 0L;
         }
 
-        public bool IsMatchingName(string name)
-        {
-            return Name == name;
-        }
-
         public bool IsMatchingName(CurrencyType type)
         {
             return Name == type.GetName();
@@ -64,13 +59,11 @@ namespace PELNEZA
 
         public static Currency operator +(Currency a, Currency b)
         {
-            CheckSameName(a, b);
             return new Currency(a.Name, a.Amount + b.Amount);
         }
 
         public static Currency operator -(Currency a, Currency b)
         {
-            CheckSameName(a, b);
             return new Currency(a.Name, a.Amount - b.Amount);
         }
 
@@ -95,14 +88,6 @@ namespace PELNEZA
             return new Currency(a.Name, a.Amount / divisor);
         }
 
-        private static void CheckSameName(Currency a, Currency b)
-        {
-            if (a.Name != b.Name)
-            {
-                throw new InvalidOperationException(string.Format("Cannot combine currencies '{0}' and '{1}'.", a, b));
-            }
-        }
-
         /// <summary>
         /// Reads "&lt;amount&gt;&lt;name&gt;", e.g. "10gold"; surrounding spaces are ignored. Fails on
         /// empty text, a missing amount or a missing name.
@@ -117,17 +102,13 @@ namespace PELNEZA
 
             string trimmed = text.Trim();
             int index = 0;
-            if (index < trimmed.Length && trimmed[index] == '-')
-            {
-                index++;
-            }
             while (index < trimmed.Length && char.IsDigit(trimmed[index]))
             {
                 index++;
             }
 
             long amount;
-            if (!long.TryParse(trimmed.Substring(0, index), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out amount))
+            if (!long.TryParse(trimmed.Substring(0, index), NumberStyles.None, CultureInfo.InvariantCulture, out amount))
             {
                 return false;
             }

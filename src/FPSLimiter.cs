@@ -10,8 +10,8 @@ namespace PELNEZA
     /// </summary>
     public class FPSLimiter
     {
-        public const int LimitedFrameRate = 30;
-        public const int UnlimitedFrameRate = 60;
+        private const int LimitedFrameRate = 30;
+        private const int UnlimitedFrameRate = 60;
 
         private readonly List<object> _unlimitedFPSRequests = new List<object>();
 

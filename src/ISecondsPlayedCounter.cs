@@ -1,14 +1,10 @@
 namespace PELNEZA
 {
-    public delegate void SecondsPlayedChangedEventHandler(ISecondsPlayedCounter counter);
-
     /// <summary>
     /// The time the game has been played, as its readers see it.
     /// </summary>
     public interface ISecondsPlayedCounter
     {
-        event SecondsPlayedChangedEventHandler SecondsPlayedChangedEvent;
-
         /// <summary>
         /// Seconds played over the whole game.
         /// </summary>

@@ -8,16 +8,6 @@ namespace PELNEZA
     {
         private GameStats _gameStats;
 
-        public event SecondsPlayedChangedEventHandler SecondsPlayedChangedEvent;
-
-        private void FireSecondsPlayedChangedEvent()
-        {
-            if (SecondsPlayedChangedEvent != null)
-            {
-                SecondsPlayedChangedEvent(this);
-            }
-        }
-
         public SecondsPlayedCounter(GameStats gameStats)
         {
             _gameStats = gameStats;
@@ -35,7 +25,6 @@ namespace PELNEZA
         {
             SessionSecondsPlayed += seconds;
             _gameStats.AddSecondsPlayed(seconds);
-            FireSecondsPlayedChangedEvent();
         }
     }
 }

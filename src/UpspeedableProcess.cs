@@ -29,9 +29,7 @@ namespace PELNEZA
         private const string DrainKey = "Drain";
 
         private StorageDictionary _storage;
-        private Properties _props;
         private Balance _balance;
-        private VideoAds _videoAds;
         private DelayedAction _action;
         private Action _onFinished;
         private int _minimumGoldCost;
@@ -44,9 +42,7 @@ namespace PELNEZA
         public UpspeedableProcess(Properties props, Balance balance, TimeKeeper timeKeeper, VideoAds videoAds,
             float seconds, int minimumGoldCost, float goldPerMinute, Action onFinished, GameStats.Drain drain)
         {
-            _props = props;
             _balance = balance;
-            _videoAds = videoAds;
             _minimumGoldCost = minimumGoldCost;
             _goldPerMinute = goldPerMinute;
             _onFinished = onFinished;
@@ -131,9 +127,7 @@ namespace PELNEZA
 
         public void ResolveDependencies(Game game, Action onFinished)
         {
-            _props = game.Props;
             _balance = game.Balance;
-            _videoAds = game.VideoAds;
             _onFinished = onFinished;
             _action.ResolveDependencies(game.Time, false, Finish);
         }

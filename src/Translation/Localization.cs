@@ -57,7 +57,7 @@ namespace PELNEZA.Translation
 		/// The culture that numbers are written in; an identifier that names no culture writes them
 		/// as the invariant culture does.
 		/// </summary>
-		public static CultureInfo Culture
+		private static CultureInfo Culture
 		{
 			get
 			{

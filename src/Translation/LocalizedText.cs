@@ -43,12 +43,7 @@ namespace PELNEZA.Translation
 			}
 			if (_text == null)
 			{
-				// The engine stand-in does not add a required component by itself, as Unity does.
 				_text = GetComponent<Text>();
-				if (_text == null)
-				{
-					_text = gameObject.AddComponent<Text>();
-				}
 			}
 			_text.text = _localizedString.Translate();
 		}

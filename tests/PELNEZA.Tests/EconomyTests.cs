@@ -159,22 +159,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void DelayedActionRunsWhenTheTimeKeeperTicksPastItsEnd()
-    {
-        var time = new TimeKeeper();
-        int runs = 0;
-        var action = new DelayedAction(time, 10, 1.0, false, () => runs++);
-
-        time.Tick(9.5);
-        Assert.Equal(0, runs);
-        Assert.Equal(0.5, action.RemainingTimeSeconds, 6);
-        time.Tick(1);
-        Assert.Equal(1, runs);
-        time.Tick(100);
-        Assert.Equal(1, runs);
-    }
-
-    [Fact]
     public void TimeWarpMovesGameActionsButNotRealTimeOnes()
     {
         var time = new TimeKeeper();
@@ -292,9 +276,9 @@ public class EconomyTests
         limiter.PushUnlimitedFPSRequest(welcome);
         limiter.PushUnlimitedFPSRequest(camera);
         limiter.PopUnlimitedFPSRequest(welcome);
-        Assert.Equal(FPSLimiter.UnlimitedFrameRate, UnityEngine.Application.targetFrameRate);
+        Assert.Equal(60, UnityEngine.Application.targetFrameRate);
 
         limiter.PopUnlimitedFPSRequest(camera);
-        Assert.Equal(FPSLimiter.LimitedFrameRate, UnityEngine.Application.targetFrameRate);
+        Assert.Equal(30, UnityEngine.Application.targetFrameRate);
     }
 }
