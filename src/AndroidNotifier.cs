@@ -14,46 +14,32 @@ namespace PELNEZA
 
         public void CancelAllNotifications()
         {
-            try
-            {
-                using (var jc = new AndroidJavaClass(NativeClassName))
-                {
-                    jc.CallStatic("cancelAllNotifications");
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.LogErrorFormat("[AndroidNotifier] Failed to cancel the notifications. Reason: {0}{1}Stacktrace:{1}{2}", e.Message, Environment.NewLine, e.StackTrace);
-            }
+            CallStatic("cancel the notifications", "cancelAllNotifications");
         }
 
         public void RegisterForNotifications()
         {
-            try
-            {
-                using (var jc = new AndroidJavaClass(NativeClassName))
-                {
-                    jc.CallStatic("registerForNotifications");
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.LogErrorFormat("[AndroidNotifier] Failed to register for notifications. Reason: {0}{1}Stacktrace:{1}{2}", e.Message, Environment.NewLine, e.StackTrace);
-            }
+            CallStatic("register for notifications", "registerForNotifications");
         }
 
         public void ScheduleNotification(NativeNotification notification)
+        {
+            CallStatic("schedule notification " + notification.Id, "scheduleNotification",
+                notification.Id, notification.Title, notification.Message, notification.DelaySeconds);
+        }
+
+        private static void CallStatic(string task, string methodName, params object[] args)
         {
             try
             {
                 using (var jc = new AndroidJavaClass(NativeClassName))
                 {
-                    jc.CallStatic("scheduleNotification", notification.Id, notification.Title, notification.Message, notification.DelaySeconds);
+                    jc.CallStatic(methodName, args);
                 }
             }
             catch (Exception e)
             {
-                Debug.LogErrorFormat("[AndroidNotifier] Failed to schedule notification {0}. Reason: {1}{2}Stacktrace:{2}{3}", notification.Id, e.Message, Environment.NewLine, e.StackTrace);
+                Debug.LogErrorFormat("[AndroidNotifier] Failed to {0}. Reason: {1}{2}Stacktrace:{2}{3}", task, e.Message, Environment.NewLine, e.StackTrace);
             }
         }
     }
