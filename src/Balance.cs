@@ -64,12 +64,7 @@ namespace PELNEZA
             return _currencies.GetValue(type);
         }
 
-        public bool CanSpendCurrencies(Currency cost)
-        {
-            return CanSpendCurrencies(new Currencies(cost), false);
-        }
-
-        public bool CanSpendCurrencies(Currency cost, bool purchaseMissingCurrencies)
+        public bool CanSpendCurrencies(Currency cost, bool purchaseMissingCurrencies = false)
         {
             return CanSpendCurrencies(new Currencies(cost), purchaseMissingCurrencies);
         }
