@@ -7,15 +7,13 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    private const float FrameSeconds = 0.1f;
-
     public static void Main()
     {
         SceneManager.Register("First", typeof(FirstSceneBootstrapper));
         SceneManager.Register("Welcome", typeof(WelcomeSceneBootstrapper));
         SceneManager.Register("Game", typeof(GameSceneBootstrapper));
         SceneManager.LoadScene("First");
-        PlayerLoop.RunFor(1f, FrameSeconds);
+        PlayerLoop.RunFor(1f);
 
         string line;
         while (!Application.HasQuit && (line = Console.ReadLine()) != null)
@@ -25,7 +23,7 @@ public static class Program
             GameObject target = GameObject.Find(parts[0]);
             if (target == null) Debug.LogError("No GameObject named " + parts[0]);
             else target.SendMessage(parts[1]);
-            PlayerLoop.RunFor(1f, FrameSeconds);
+            PlayerLoop.RunFor(1f);
         }
 
         // The player closes the game: OnApplicationQuit reaches every object, as in Unity.

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace PELNEZA
@@ -11,38 +12,28 @@ namespace PELNEZA
         [SerializeField] private float _saveIntervalSeconds = 30f;
 
         private CityIsland _cityIsland;
-        private float _secondsSinceSave;
 
         public void Init(CityIsland cityIsland)
         {
             _cityIsland = cityIsland;
-            _secondsSinceSave = 0f;
-        }
-
-        private void Update()
-        {
-            if (_cityIsland == null)
-                return;
-
-            _secondsSinceSave += Time.unscaledDeltaTime;
-            if (_secondsSinceSave >= _saveIntervalSeconds)
-            {
-                Save();
-            }
+            StartCoroutine(SaveEveryInterval());
         }
 
         public void EndSession()
         {
             if (_cityIsland != null)
             {
-                Save();
+                _cityIsland.SaveAll();
             }
         }
 
-        private void Save()
+        private IEnumerator SaveEveryInterval()
         {
-            _secondsSinceSave = 0f;
-            _cityIsland.SaveAll();
+            while (true)
+            {
+                yield return new WaitForSecondsRealtime(_saveIntervalSeconds);
+                _cityIsland.SaveAll();
+            }
         }
     }
 }

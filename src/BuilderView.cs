@@ -8,16 +8,15 @@ namespace PELNEZA
     /// (StartPreview) to Close (EndPreview), as a PreviewBuilding: a new one chosen in the shop
     /// where Island.FindFreeGridIndex puts it near the middle of the screen, or a placed one being
     /// moved where it stands (its own view hides meanwhile). The preview shows on the grid as a copy
-    /// of the building's view, tinted while it cannot be placed, over the buildable tiles. It can be
-    /// moved and flipped; Confirm buys and places a new building through
-    /// Island.BuyAndPlaceBuilding, or moves the placed one.
+    /// of the building's view, tinted while it cannot be placed. It can be moved and flipped;
+    /// Confirm buys and places a new building through Island.BuyAndPlaceBuilding, or moves the
+    /// placed one.
     /// </summary>
     public class BuilderView : MonoBehaviour
     {
         private static readonly Color BlockedTintColor = new Color(1.0f, 0.0f, 0.0f);
 
         [SerializeField] private GridView _gridView;
-        [SerializeField] private GridColorManager _gridColorManager;
         [SerializeField] private Camera _camera;
 
         private Game _game;
@@ -42,7 +41,7 @@ namespace PELNEZA
         /// True while the preview stands on open ground of its surface in an open expansion, the
         /// moved building's own tiles counting as free.
         /// </summary>
-        public bool CanPlace
+        private bool CanPlace
         {
             get
             {
@@ -70,9 +69,9 @@ namespace PELNEZA
                 GridSize size = buildingProps.BuildingSize;
                 GridPoint near = NearGridPoint();
                 GridIndex index = island.FindFreeGridIndex(near, size, buildingProps.SurfaceType);
-                // Nothing fits anywhere: the preview stands where it was looked for and cannot be
+                // Nothing fits anywhere: the preview stands in the middle of the grid and cannot be
                 // placed.
-                if (index == null || !island.IsWithinBounds(index, size))
+                if (index == null)
                     index = new GridIndex(island.Grid.Area.Center - size.Half);
                 PreviewBuilding = new PreviewBuilding(buildingProps, index, false, null);
             }
@@ -81,18 +80,14 @@ namespace PELNEZA
             _previewView = SingletonMonobehaviour<BuildingPrefabAssetCollection>.Instance.GetAsset(buildingProps.BuildingName).InstantiatePrefab<BuildingView>(_gridView);
             _previewView.name = "PreviewBuilding";
             _previewView.GetComponent<GridObjectView>().Init(_gridView, PreviewBuilding);
-            _gridColorManager.ShowBuildableTiles(buildingProps.SurfaceType);
             UpdateTint();
 
             island.CameraOperator.ScrollTo(PreviewBuilding.Area.Center);
         }
 
-        /// <summary>
-        /// Moves the preview to the index; an index that would put it off the grid is ignored.
-        /// </summary>
         public void MovePreview(GridIndex index)
         {
-            if (IsBuilding && _game.Island.IsWithinBounds(index, PreviewBuilding.Props.BuildingSize))
+            if (IsBuilding)
             {
                 PreviewBuilding.MoveTo(index);
             }
@@ -102,7 +97,7 @@ namespace PELNEZA
         {
             if (IsBuilding)
             {
-                PreviewBuilding.Flip();
+                PreviewBuilding.IsFlipped = !PreviewBuilding.IsFlipped;
             }
         }
 
@@ -128,9 +123,7 @@ namespace PELNEZA
             else
             {
                 _game.Island.MoveBuilding(building, preview.Area.Index);
-                if (building.IsFlipped != preview.IsFlipped)
-                    building.SetFlippedState(preview.IsFlipped);
-                SingletonMonobehaviour<AudioPlayer>.Instance.Play(Clip.Build);
+                building.SetFlippedState(preview.IsFlipped);
             }
 
             EndPreview();
@@ -147,11 +140,10 @@ namespace PELNEZA
                 return;
 
             PreviewBuilding.MovedEvent -= OnPreviewMoved;
-            if (PreviewBuilding.Building != null && _game.Island.BuildingExists(b => b == PreviewBuilding.Building))
+            if (PreviewBuilding.Building != null)
                 _gridView.ShowGridObject(PreviewBuilding.Building);
             Destroy(_previewView.gameObject);
             _previewView = null;
-            _gridColorManager.HideBuildableTiles();
             PreviewBuilding = null;
         }
 

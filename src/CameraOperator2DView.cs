@@ -71,7 +71,7 @@ namespace PELNEZA
             _fpsLimiter = fpsLimiter;
         }
 
-        public float Zoom
+        private float Zoom
         {
             get
             {
@@ -84,6 +84,10 @@ namespace PELNEZA
             }
         }
 
+        /// <summary>
+        /// A step of the player's pinch; the host example's typed line "CameraOperator2DView ZoomIn"
+        /// delivers one.
+        /// </summary>
         public void ZoomIn()
         {
             Zoom /= _zoomStep;

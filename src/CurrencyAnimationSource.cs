@@ -32,7 +32,7 @@ namespace PELNEZA
         {
             if (_animator != null)
             {
-                _animator.RemoveSource(_reference, this);
+                _animator.RemoveSource(_reference);
             }
             _animator = null;
             _reference = null;

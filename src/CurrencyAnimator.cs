@@ -55,13 +55,9 @@ namespace PELNEZA
             _sources[reference] = source;
         }
 
-        public void RemoveSource(object reference, CurrencyAnimationSource source)
+        public void RemoveSource(object reference)
         {
-            CurrencyAnimationSource current;
-            if (_sources.TryGetValue(reference, out current) && current == source)
-            {
-                _sources.Remove(reference);
-            }
+            _sources.Remove(reference);
         }
 
         public void AddTarget(string currencyName, CurrencyTweenHelper target)
@@ -69,13 +65,9 @@ namespace PELNEZA
             _targets[currencyName] = target;
         }
 
-        public void RemoveTarget(string currencyName, CurrencyTweenHelper target)
+        public void RemoveTarget(string currencyName)
         {
-            CurrencyTweenHelper current;
-            if (_targets.TryGetValue(currencyName, out current) && current == target)
-            {
-                _targets.Remove(currencyName);
-            }
+            _targets.Remove(currencyName);
         }
 
         /// <summary>
@@ -83,8 +75,7 @@ namespace PELNEZA
         /// </summary>
         public bool Animates(object earnSource)
         {
-            CurrencyAnimationSource source;
-            return _balance != null && earnSource != null && _sources.TryGetValue(earnSource, out source) && source != null;
+            return _balance != null && earnSource != null && _sources.ContainsKey(earnSource);
         }
 
         private void OnBalanceChanged(Currencies oldBalance, Currencies newBalance, object earnSource)
@@ -100,7 +91,7 @@ namespace PELNEZA
                 Currency current = newBalance.GetCurrency(i);
                 long earned = current.Amount - oldBalance.GetValue(current.Name);
                 CurrencyTweenHelper target;
-                if (earned > 0 && _targets.TryGetValue(current.Name, out target) && target != null)
+                if (earned > 0 && _targets.TryGetValue(current.Name, out target))
                 {
                     StartCoroutine(Fly(start, target, new Currency(current, earned)));
                 }
@@ -113,7 +104,7 @@ namespace PELNEZA
             flyingCurrency.sprite = SingletonMonobehaviour<CurrencyAssetCollection>.Instance.GetAsset(earned);
 
             float time = 0.0f;
-            while (time < _flightDuration && target != null)
+            while (time < _flightDuration)
             {
                 flyingCurrency.transform.position = Vector3.Lerp(start, target.transform.position, time / _flightDuration);
                 yield return null;
@@ -121,10 +112,7 @@ namespace PELNEZA
             }
 
             _flyingCurrencies.Release(flyingCurrency);
-            if (target != null)
-            {
-                target.FlyingCurrencyFinishedPlaying(earned);
-            }
+            target.FlyingCurrencyFinishedPlaying(earned);
         }
     }
 }

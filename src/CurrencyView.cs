@@ -10,16 +10,11 @@ namespace PELNEZA
     /// </summary>
     public class CurrencyView : MonoBehaviour
     {
-        public enum TextStyle
-        {
-            /// <summary>"held/amount" with a balance, the plain amount without one.</summary>
-            PlainAndXOverY,
-            /// <summary>"xN" for amounts of one and more.</summary>
-            XTimesOnePlus,
-        }
+        /// <summary>"held/amount" with a balance, the plain amount without one.</summary>
+        public const int TextStylePlainAndXOverY = 0;
 
-        public const TextStyle TextStylePlainAndXOverY = TextStyle.PlainAndXOverY;
-        public const TextStyle TextStyleXTimesOnePlus = TextStyle.XTimesOnePlus;
+        /// <summary>"xN" for amounts of one and more.</summary>
+        public const int TextStyleXTimesOnePlus = 1;
 
         [SerializeField]
         private Image _icon;
@@ -32,7 +27,7 @@ namespace PELNEZA
 
         private Currency _currency;
         private Balance _balance;
-        private TextStyle _textStyle;
+        private int _textStyle;
 
         public CurrencyAnimationSource AnimationSource
         {
@@ -44,7 +39,7 @@ namespace PELNEZA
             Deinit();
         }
 
-        public void Init(Currency currency, Balance balance, TextStyle textStyle)
+        public void Init(Currency currency, Balance balance, int textStyle)
         {
             Deinit();
 
@@ -82,19 +77,17 @@ namespace PELNEZA
 
         private void UpdateAmount()
         {
-            switch (_textStyle)
+            if (_textStyle == TextStyleXTimesOnePlus)
             {
-                case TextStyle.XTimesOnePlus:
-                    _amountLabel.LocalizedString = _currency.Amount >= 1
-                        ? Localization.Format(Localization.Key("Xtimes"), Localization.Integer(_currency.Amount))
-                        : Localization.Literal(string.Empty);
-                    break;
-
-                default:
-                    _amountLabel.LocalizedString = _balance == null
-                        ? Localization.Integer(_currency.Amount)
-                        : Localization.Format(Localization.Literal("{0}/{1}"), Localization.Integer(_balance.GetValue(_currency.Name)), Localization.Integer(_currency.Amount));
-                    break;
+                _amountLabel.LocalizedString = _currency.Amount >= 1
+                    ? Localization.Format(Localization.Key("Xtimes"), Localization.Integer(_currency.Amount))
+                    : Localization.Literal(string.Empty);
+            }
+            else
+            {
+                _amountLabel.LocalizedString = _balance == null
+                    ? Localization.Integer(_currency.Amount)
+                    : Localization.Format(Localization.Literal("{0}/{1}"), Localization.Integer(_balance.GetValue(_currency.Name)), Localization.Integer(_currency.Amount));
             }
         }
     }

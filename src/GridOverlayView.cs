@@ -8,12 +8,9 @@ namespace PELNEZA
     /// </summary>
     public class GridOverlayView : MonoBehaviour
     {
-        private GridView _gridView;
-
         public void Init(GridView gridView)
         {
-            _gridView = gridView;
-            transform.position = _gridView.GridIndexToWorldVector(_gridView.Area.Index);
+            transform.position = gridView.GridIndexToWorldVector(gridView.Area.Index);
         }
 
         public void SetVisible(bool visible)

@@ -32,7 +32,7 @@ namespace PELNEZA
       }
       if (_animator != null)
       {
-        _animator.RemoveTarget(CurrencyName, this);
+        _animator.RemoveTarget(CurrencyName);
         _animator = null;
       }
     }
@@ -44,7 +44,6 @@ namespace PELNEZA
       _balance.BalanceChangedEvent += OnBalanceChanged;
       _animator = SingletonMonobehaviour<CurrencyAnimator>.Instance;
       _animator.AddTarget(CurrencyName, this);
-      _inFlight = 0;
       UpdateAmount();
     }
 
@@ -59,7 +58,7 @@ namespace PELNEZA
 
     public override void FlyingCurrencyFinishedPlaying(Currency earnedCurrency)
     {
-      _inFlight = System.Math.Max(0L, _inFlight - earnedCurrency.Amount);
+      _inFlight -= earnedCurrency.Amount;
       UpdateAmount();
       PlayTween();
     }

@@ -21,7 +21,7 @@ namespace PELNEZA
         {
             for (int i = 0, count = _assets.Count; i < count; i++)
             {
-                if (_assets[i] != null && _assets[i].name == assetName)
+                if (_assets[i].name == assetName)
                 {
                     return _assets[i];
                 }

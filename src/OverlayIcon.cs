@@ -19,7 +19,6 @@ namespace PELNEZA
 
 		protected virtual void OnDestroy()
 		{
-			_clickAction = null;
 		}
 
 		public virtual void Init(UnityAction clickAction = null)

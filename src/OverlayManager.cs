@@ -42,7 +42,7 @@ namespace PELNEZA
 		public T CreateOverlay<T>(GameObject target, T overlayPrefab) where T : Overlay
 		{
 			OverlayParent parent;
-			if (!_parents.TryGetValue(target, out parent) || parent == null)
+			if (!_parents.TryGetValue(target, out parent))
 			{
 				parent = _overlayParentPrefab.InstantiatePrefab(this);
 				parent.name = target.name + "Overlays";
@@ -62,7 +62,7 @@ namespace PELNEZA
 		public void RemoveOverlay(GameObject target)
 		{
 			OverlayParent parent;
-			if (_parents.TryGetValue(target, out parent) && parent != null)
+			if (_parents.TryGetValue(target, out parent))
 			{
 				parent.Remove();
 			}
@@ -74,7 +74,7 @@ namespace PELNEZA
 		public void UpdateOverlay(GameObject target)
 		{
 			OverlayParent parent;
-			if (_parents.TryGetValue(target, out parent) && parent != null)
+			if (_parents.TryGetValue(target, out parent))
 			{
 				parent.UpdatePosition(CalcBounds(target));
 				_sortingChanged = true;
@@ -140,7 +140,7 @@ namespace PELNEZA
 		private void UpdateSorting()
 		{
 			List<KeyValuePair<GameObject, OverlayParent>> entries = new List<KeyValuePair<GameObject, OverlayParent>>(_parents);
-			entries.RemoveAll(entry => entry.Key == null || entry.Value == null);
+			entries.RemoveAll(entry => entry.Key == null);
 			entries.Sort((a, b) => b.Key.transform.position.y.CompareTo(a.Key.transform.position.y));
 
 			int last = transform.childCount - 1;

@@ -64,10 +64,5 @@ namespace PELNEZA
             Area = new GridArea(index, Props.BuildingSize);
             FireMovedEvent();
         }
-
-        public void Flip()
-        {
-            IsFlipped = !IsFlipped;
-        }
     }
 }

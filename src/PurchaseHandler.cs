@@ -5,8 +5,7 @@ namespace PELNEZA
     /// <summary>
     /// Buys the store's products for the IAP shop and the not-enough-currency popup. It asks the
     /// island's store; a paid answer is paid into the balance through the game's
-    /// IAPShopProductConsumer and saved at once, so that a paid purchase is not lost. One purchase
-    /// runs at a time.
+    /// IAPShopProductConsumer and saved at once, so that a paid purchase is not lost.
     /// </summary>
     public class PurchaseHandler : MonoBehaviour
     {
@@ -24,7 +23,6 @@ namespace PELNEZA
         }
 
         private CityIsland _cityIsland;
-        private SNOTStoreProduct _purchasing;
 
         public void Init(CityIsland cityIsland)
         {
@@ -41,40 +39,18 @@ namespace PELNEZA
             }
         }
 
-        /// <summary>
-        /// True from Purchase until the store answers.
-        /// </summary>
-        public bool IsPurchasing
+        public void Purchase(SNOTStoreProduct product)
         {
-            get { return _purchasing != null; }
-        }
-
-        /// <summary>
-        /// Asks the store to sell the product; returns false, asking nothing, while another
-        /// purchase runs or before Init.
-        /// </summary>
-        public bool Purchase(SNOTStoreProduct product)
-        {
-            if (_cityIsland == null || product == null || IsPurchasing)
-                return false;
-
             SingletonMonobehaviour<AudioPlayer>.Instance.Play(Clip.Click);
-            _purchasing = product;
             _cityIsland.Store.Purchase(product);
-            return true;
         }
 
         private void OnPurchaseFinished(SNOTStoreProduct product, bool success)
         {
-            _purchasing = null;
             if (success)
             {
                 _cityIsland.Game.IAPShopProductConsumer.Consume(product);
                 _cityIsland.SaveAll();
-            }
-            else
-            {
-                Debug.LogFormat("PurchaseHandler: '{0}' was not bought", product.ProductId);
             }
             FirePurchaseFinishedEvent(product, success);
         }

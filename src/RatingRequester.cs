@@ -3,9 +3,9 @@ using UnityEngine;
 namespace PELNEZA
 {
     /// <summary>
-    /// Asks the player once per session for a rating of the game, at a level up, once the
-    /// tutorials are done, the level is at least _minimumLevel and _minimumSecondsPlayed are
-    /// played. A popup showing then puts the request off until no popup shows.
+    /// Asks the player for a rating of the game at a level up, once the tutorials are done, the
+    /// level is at least _minimumLevel and _minimumSecondsPlayed are played. A popup showing then
+    /// puts the request off until no popup shows.
     /// </summary>
     public class RatingRequester : MonoBehaviour
     {
@@ -19,7 +19,6 @@ namespace PELNEZA
         private SecondsPlayedCounter _secondsPlayedCounter;
 
         private bool _pending;
-        private bool _requested;
 
         public void Init(RatingManager ratingManager, TutorialDirector tutorialDirector, XPLevel xpLevel,
             PopupManager popupManager, SecondsPlayedCounter secondsPlayedCounter)
@@ -57,11 +56,11 @@ namespace PELNEZA
 
         private void TryRequesting()
         {
-            if (!_pending || _requested || _popupManager.IsShowingPopup || !_tutorialDirector.CompletedAllTutorials
+            if (!_pending || _popupManager.IsShowingPopup || !_tutorialDirector.CompletedAllTutorials
                 || _xpLevel.Level < _minimumLevel || _secondsPlayedCounter.SecondsPlayed < _minimumSecondsPlayed)
                 return;
 
-            _requested = true;
+            _pending = false;
             _ratingManager.RequestRating();
         }
     }

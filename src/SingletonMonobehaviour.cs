@@ -37,7 +37,6 @@ namespace PELNEZA
 			}
 			else if (_instance != this)
 			{
-				Debug.LogWarningFormat("A second {0} was made on '{1}'; it is destroyed.", typeof(T).Name, name);
 				Destroy(gameObject);
 			}
 		}

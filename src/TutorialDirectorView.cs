@@ -47,7 +47,6 @@ namespace PELNEZA
         [SerializeField] private GameObject _mask;
 
         private TutorialDirector _tutorialDirector;
-        private GridView _gridView;
         private PopupManagerView _popupManagerView;
         private TutorialView _currentView;
         private bool _waitsForScreenClick;
@@ -55,7 +54,6 @@ namespace PELNEZA
         public void Init(TutorialDirector tutorialDirector, GridView gridView, PopupManagerView popupManagerView)
         {
             _tutorialDirector = tutorialDirector;
-            _gridView = gridView;
             _popupManagerView = popupManagerView;
 
             _tutorialDirector.TutorialStartedEvent += OnTutorialStarted;
@@ -146,7 +144,6 @@ namespace PELNEZA
                     return;
                 }
             }
-            Debug.LogWarningFormat("TutorialDirectorView: no view shows tutorial '{0}'", tutorial.Type);
         }
 
         private void OnTutorialFinished(Tutorial tutorial, bool completed)

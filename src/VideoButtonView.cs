@@ -4,7 +4,8 @@ namespace PELNEZA
 {
   /// <summary>
   /// The HUD's video button: shown while the HUD's video offer is available (a video is there and
-  /// the cooldown is over); a tap plays the video, whose reward the offer pays.
+  /// the cooldown is over), checked every frame; a tap plays the video, whose reward the offer
+  /// pays.
   /// </summary>
   public class VideoButtonView : MonoBehaviour
   {
@@ -12,27 +13,15 @@ namespace PELNEZA
 
     private HUDVideoAds _hudVideoAds;
 
-    private void OnDestroy()
-    {
-      if (_hudVideoAds != null)
-      {
-        _hudVideoAds.AvailabilityChangedEvent -= OnAvailabilityChanged;
-      }
-    }
-
     public void Init(HUDVideoAds hudVideoAds)
     {
       _hudVideoAds = hudVideoAds;
-      _hudVideoAds.AvailabilityChangedEvent += OnAvailabilityChanged;
       UpdateButton();
     }
 
-    /// <summary>
-    /// The end of the cooldown raises no event, so the offer is checked every frame too.
-    /// </summary>
     private void Update()
     {
-      if (_hudVideoAds != null && _button.activeSelf != _hudVideoAds.IsAvailable)
+      if (_hudVideoAds != null)
       {
         UpdateButton();
       }
@@ -50,7 +39,5 @@ namespace PELNEZA
     {
       _button.SetActive(_hudVideoAds.IsAvailable);
     }
-
-    private void OnAvailabilityChanged(HUDVideoAds hudVideoAds) => UpdateButton();
   }
 }

@@ -54,7 +54,7 @@ namespace PELNEZA
 
       // 50 XP into a level that needs 200 more fills a quarter, labelled "50/200".
       long needed = next.XP - levelXP;
-      _xpProgressbar.fillAmount = needed > 0 ? Mathf.Clamp01((float)xp / needed) : 1f;
+      _xpProgressbar.fillAmount = Mathf.Clamp01((float)xp / needed);
       _xpLabel.LocalizedString  = new LocalizedConcat(
         Localization.Integer(xp),
         Localization.Literal("/"),

@@ -21,17 +21,14 @@ namespace ObjectPool
 
         public T Get()
         {
-            while (_released.Count > 0)
+            if (_released.Count == 0)
             {
-                T item = _released.Pop();
-                // A copy destroyed with its scene is dropped.
-                if (item != null)
-                {
-                    item.gameObject.SetActive(true);
-                    return item;
-                }
+                return Object.Instantiate(_prefab, _parent);
             }
-            return Object.Instantiate(_prefab, _parent);
+
+            T item = _released.Pop();
+            item.gameObject.SetActive(true);
+            return item;
         }
 
         public void Release(T item)

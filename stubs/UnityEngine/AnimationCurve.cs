@@ -7,9 +7,9 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys { get; set; }
+        private readonly Keyframe[] keys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+        private AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public float Evaluate(float time)
         {
-            if (keys.Length == 0) return 0f;
             if (time <= keys[0].time) return keys[0].value;
             Keyframe last = keys[keys.Length - 1];
             if (time >= last.time) return last.value;

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not on this machine): plays a UI animation's states. There are no
-// animation clips here: it holds the state it was told to play and where in it.
+// animation clips here: it holds the state it was told to play.
 namespace UnityEngine
 {
     public class Animator : Behaviour
@@ -10,7 +10,7 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            _state = new AnimatorStateInfo(stateNameHash, normalizedTime);
+            _state = new AnimatorStateInfo(stateNameHash);
         }
     }
 }

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal AnimatorStateInfo(int fullPathHash, float normalizedTime)
+        internal AnimatorStateInfo(int fullPathHash)
         {
             this.fullPathHash = fullPathHash;
-            this.normalizedTime = normalizedTime;
         }
 
         public int fullPathHash { get; private set; }
-        public float normalizedTime { get; private set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not on this machine): key names; Escape is Android's back button.
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
 }

@@ -167,18 +167,17 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public sealed class WaitForSeconds : CustomYieldInstruction
+    public class WaitForSeconds : CustomYieldInstruction
     {
         private readonly float _until;
         public WaitForSeconds(float seconds) { _until = Time.time + seconds; }
         public override bool keepWaiting { get { return Time.time < _until; } }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    /// <summary>The clock is never scaled here, so a real-time wait is a game-time wait.</summary>
+    public sealed class WaitForSecondsRealtime : WaitForSeconds
     {
-        private readonly float _until;
-        public WaitForSecondsRealtime(float seconds) { _until = Time.realtimeSinceStartup + seconds; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
+        public WaitForSecondsRealtime(float seconds) : base(seconds) { }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -186,13 +185,6 @@ namespace UnityEngine
         private readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }

@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine (not on this machine): a particle effect, holding whether it plays
-// (nothing is drawn).
+// Stand-in for the Unity engine (not on this machine): a particle effect (nothing is drawn, so
+// playing and stopping change nothing).
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; } = true;
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 }

@@ -26,21 +26,17 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The clock: the game's time is never scaled here, so scaled and real time agree.</summary>
     public static class Time
     {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeScale { get; set; } = 1f;
+        public static float unscaledDeltaTime { get { return deltaTime; } }
 
         internal static void Advance(float seconds)
         {
-            unscaledDeltaTime = seconds;
-            deltaTime = seconds * timeScale;
-            time += deltaTime;
-            unscaledTime += seconds;
+            deltaTime = seconds;
+            time += seconds;
         }
     }
 }

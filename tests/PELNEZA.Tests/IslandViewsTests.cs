@@ -102,7 +102,7 @@ public class IslandViewsTests
         demolisher.StartDemolishing();
         view.OnPointerClick(TapAt(houseView.transform.position));
         view.OnPointerClick(TapOnTile(20, 11));
-        Assert.Equal(Color.red, houseView.SpriteRenderer.color);
+        Assert.Equal(new Color(1, 0, 0), houseView.SpriteRenderer.color);
         Assert.Equal(ConstructionState.Completed, house.Construction.State);
 
         Assert.True(demolisher.FinishProcess());

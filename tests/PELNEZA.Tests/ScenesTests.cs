@@ -180,6 +180,12 @@ public class ScenesTests
         Assert.False(Application.HasQuit);
     }
 
+    // The preview's tint: white where it can be placed, red where it cannot.
+    private static Color PreviewTint()
+    {
+        return GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color;
+    }
+
     // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
     [Fact]
     public void BuilderViewPlacesTheChosenBuildingWhereItWasMoved()
@@ -190,10 +196,9 @@ public class ScenesTests
         int buildings = game.Island.BuildingCount;
 
         builder.StartPreview(props, null);
-        Assert.True(builder.CanPlace);
+        Assert.Equal(Color.white, PreviewTint());
         builder.MovePreview(new GridIndex(9, 9));
-        Assert.False(builder.CanPlace);
-        Assert.Equal(Color.red, GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(new Color(1, 0, 0), PreviewTint());
         Assert.False(builder.Confirm());
         builder.MovePreview(new GridIndex(16, 8));
         Assert.True(builder.Confirm());
@@ -218,7 +223,7 @@ public class ScenesTests
 
         builder.StartPreview(house.Props, house);
         builder.MovePreview(new GridIndex(house.Area.Index.U, house.Area.Index.V - 1));
-        Assert.True(builder.CanPlace);
+        Assert.Equal(Color.white, PreviewTint());
         builder.MovePreview(new GridIndex(16, 8));
         builder.FlipPreview();
         Assert.True(builder.Confirm());

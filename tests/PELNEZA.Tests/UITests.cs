@@ -83,7 +83,7 @@ public class UITests
     {
         GameObject go = new GameObject("Animated");
         RecordingAnimator animator = go.AddComponent<RecordingAnimator>();
-        UIAnimationObject pop = ScriptableObject.CreateInstance<UIAnimationObject>();
+        UIAnimationObject pop = (UIAnimationObject)ScriptableObject.CreateInstance(typeof(UIAnimationObject));
         Set(pop, "_animationPivotX", 0f);
         animator.AddUIAnimationObject("pop", pop, true);
         PlayerLoop.RunFrame(0.25f);

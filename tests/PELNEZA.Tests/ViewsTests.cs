@@ -58,7 +58,8 @@ public class ViewsTests
         SceneManager.Register("CameraScene", typeof(CameraOperator2DView));
         SceneManager.LoadScene("CameraScene");
         CameraOperator2DView cameraView = Object.FindObjectOfType<CameraOperator2DView>();
-        cameraView.Zoom = 1000f;
+        for (int i = 0; i < 3; i++)
+            cameraView.ZoomOut();
         Assert.Equal(0f, cameraView.LevelOfDetail);
 
         GameObject tree = new GameObject("Tree");

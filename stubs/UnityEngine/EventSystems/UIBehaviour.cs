@@ -1,12 +1,9 @@
-// Stand-in for the Unity engine (not on this machine): the base of the UI components, whose
-// lifecycle methods subclasses override.
+// Stand-in for the Unity engine (not on this machine): the base of the UI components, whose Awake
+// subclasses override.
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void Awake() { }
-        protected virtual void OnEnable() { }
-        protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
     }
 }

@@ -7,14 +7,6 @@ namespace UnityEngine.Events
     /// <summary>The base of the events; a saved scene fills every such field with a new event.</summary>
     public abstract class UnityEventBase { }
 
-    public class UnityEvent : UnityEventBase
-    {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void Invoke() { foreach (UnityAction call in _listeners.ToArray()) call(); }
-    }
-
     public class UnityEvent<T0> : UnityEventBase
     {
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();

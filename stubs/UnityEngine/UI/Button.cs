@@ -1,19 +1,8 @@
-// Stand-in for the Unity engine (not on this machine): a UI button; a tap invokes onClick while it
-// is interactable and active.
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
-
+// Stand-in for the Unity engine (not on this machine): a UI button. The game names buttons only to
+// make them (non-)interactable; taps reach the game's handlers as typed lines (see README).
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 }

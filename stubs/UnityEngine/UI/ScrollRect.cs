@@ -13,27 +13,23 @@ namespace UnityEngine.UI
 
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
-        public Vector2 normalizedPosition
-        {
-            get { return _normalizedPosition; }
-            set
-            {
-                if (_normalizedPosition == value) return;
-                _normalizedPosition = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-
         public float horizontalNormalizedPosition
         {
             get { return _normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
+            set { ScrollTo(new Vector2(value, _normalizedPosition.y)); }
         }
 
         public float verticalNormalizedPosition
         {
             get { return _normalizedPosition.y; }
-            set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
+            set { ScrollTo(new Vector2(_normalizedPosition.x, value)); }
+        }
+
+        private void ScrollTo(Vector2 position)
+        {
+            if (_normalizedPosition == position) return;
+            _normalizedPosition = position;
+            onValueChanged.Invoke(position);
         }
     }
 }
