@@ -1,17 +1,14 @@
 namespace PELNEZA
 {
     /// <summary>
-    /// Holds the game's interstitial triggers for the game scene. The triggers follow the popups
-    /// themselves (an interstitial may show when the player is back on the island); the scene only
-    /// has to keep them.
+    /// The game scene's part of the interstitial triggers. The triggers follow the popups
+    /// themselves (an interstitial may show when the player is back on the island), so the scene
+    /// has nothing to add.
     /// </summary>
     public class InterstitialAdsTriggersView : UnityEngine.MonoBehaviour
     {
-        private InterstitialAdsTriggers _triggers;
-
         public void Init(InterstitialAdsTriggers triggers)
         {
-            _triggers = triggers;
         }
     }
 }

@@ -6,8 +6,9 @@ using UnityEngine.UI;
 namespace PELNEZA
 {
 	/// <summary>
-	/// A message on the welcome screen with up to two buttons. A text given as null stays empty and
-	/// a button without a label is not shown; a button closes the message, then runs its action.
+	/// A message on the welcome screen with an OK button. A text given as null stays empty and
+	/// the OK button shows only with a label; it closes the message, then runs its action. The
+	/// welcome screen's messages have no cancel button: cancelLabel and cancelAction are not used.
 	/// </summary>
 	public class WelcomeMessageView : MonoBehaviour
 	{
@@ -21,27 +22,18 @@ namespace PELNEZA
 
 		[SerializeField] private LocalizedText _okButtonLabel;
 
-		[SerializeField] private GameObject _cancelButton;
-
-		[SerializeField] private LocalizedText _cancelButtonLabel;
-
 		private UnityAction _okAction;
-
-		private UnityAction _cancelAction;
 
 		public void Show(ILocalizedString title, ILocalizedString message, Sprite icon, ILocalizedString okLabel,
 			ILocalizedString cancelLabel, UnityAction okAction, UnityAction cancelAction)
 		{
 			_okAction = okAction;
-			_cancelAction = cancelAction;
 
 			SetLabel(_titleLabel, title);
 			SetLabel(_messageLabel, message);
 			_icon.sprite = icon;
 			_okButton.SetActive(okLabel != null);
 			SetLabel(_okButtonLabel, okLabel);
-			_cancelButton.SetActive(cancelLabel != null);
-			SetLabel(_cancelButtonLabel, cancelLabel);
 
 			gameObject.SetActive(true);
 		}
@@ -53,18 +45,8 @@ namespace PELNEZA
 
 		public void OnOkClicked()
 		{
-			Close(_okAction);
-		}
-
-		public void OnCancelClicked()
-		{
-			Close(_cancelAction);
-		}
-
-		private void Close(UnityAction action)
-		{
+			UnityAction action = _okAction;
 			_okAction = null;
-			_cancelAction = null;
 			Hide();
 
 			if (action != null)

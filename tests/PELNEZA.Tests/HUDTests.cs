@@ -11,7 +11,8 @@ using Xunit;
 
 public class HUDTests
 {
-    private static FieldInfo Field(object target, string field)
+    // A private field of the object's class or of one it derives from (the views tests use it too).
+    internal static FieldInfo Field(object target, string field)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,15 +34,7 @@ public class IslandViewsTests
 
     static PointerEventData TapOnTile(int u, int v) => TapAt(Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
 
-    static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(field);
-    }
+    static void Set(object target, string field, object value) => HUDTests.Field(target, field).SetValue(target, value);
 
     [Fact]
     public void TappingABuildingWhileSpritesAreHiddenOpensItsInfo()

@@ -98,6 +98,24 @@ public class ScenesTests
         }
     }
 
+    // A save that cannot be read hides Play: the welcome screen shows the storage's warning instead.
+    [Fact]
+    public void AStorageWarningHidesPlayAndShowsTheMessage()
+    {
+        string folder = FreshDataFolder();
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Forever.json"), "{");
+        LoadFirstScene();
+        string[] texts = Object.FindObjectsOfType<Text>().Select(t => t.text).ToArray();
+
+        GameObject.Find("WelcomeView").SendMessage("OnPlayClicked");
+        PlayerLoop.RunFor(1f);
+
+        Assert.Equal("Welcome", SceneManager.GetActiveScene().name);
+        Assert.True(GameObject.Find("WelcomeMessageView").activeSelf);
+        Assert.Contains("Your friend code could not be loaded. Please start the game again.", texts);
+    }
+
     // The game clock follows the frames: a construction runs to its end and its view follows.
     [Fact]
     public void TimePassesInTheGameSceneAndAConstructionFinishes()

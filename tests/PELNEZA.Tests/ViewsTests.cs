@@ -1,4 +1,3 @@
-using System.Reflection;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,12 +8,7 @@ public class ViewsTests
 {
     private static void Set(object target, string field, object value)
     {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(field);
+        HUDTests.Field(target, field).SetValue(target, value);
     }
 
     [Fact]
