@@ -31,11 +31,6 @@ namespace PELNEZA
 
 		public void Init(Settings settings)
 		{
-			if (_settings != null)
-			{
-				_settings.SettingChangedEvent -= OnSettingChanged;
-			}
-
 			_settings = settings;
 			_settings.SettingChangedEvent += OnSettingChanged;
 			UpdateMusic();

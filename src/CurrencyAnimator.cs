@@ -40,11 +40,6 @@ namespace PELNEZA
 
         public void Init(Balance balance)
         {
-            if (_balance != null)
-            {
-                _balance.BalanceChangedEvent -= OnBalanceChanged;
-            }
-
             _balance = balance;
             _balance.BalanceChangedEvent += OnBalanceChanged;
             _flyingCurrencies = new ComponentPool<Image>(_flyingCurrencyPrefab, transform);
