@@ -98,6 +98,24 @@ public class ScenesTests
         }
     }
 
+    // A save that cannot be read hides Play: the welcome screen shows the storage's warning instead.
+    [Fact]
+    public void AStorageWarningHidesPlayAndShowsTheMessage()
+    {
+        string folder = FreshDataFolder();
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Forever.json"), "{");
+        LoadFirstScene();
+        string[] texts = Object.FindObjectsOfType<Text>().Select(t => t.text).ToArray();
+
+        GameObject.Find("WelcomeView").SendMessage("OnPlayClicked");
+        PlayerLoop.RunFor(1f);
+
+        Assert.Equal("Welcome", SceneManager.GetActiveScene().name);
+        Assert.True(GameObject.Find("WelcomeMessageView").activeSelf);
+        Assert.Contains("Your friend code could not be loaded. Please start the game again.", texts);
+    }
+
     // The game clock follows the frames: a construction runs to its end and its view follows.
     [Fact]
     public void TimePassesInTheGameSceneAndAConstructionFinishes()
@@ -180,6 +198,12 @@ public class ScenesTests
         Assert.False(Application.HasQuit);
     }
 
+    // The preview's tint: white where it can be placed, red where it cannot.
+    private static Color PreviewTint()
+    {
+        return GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color;
+    }
+
     // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
     [Fact]
     public void BuilderViewPlacesTheChosenBuildingWhereItWasMoved()
@@ -190,10 +214,9 @@ public class ScenesTests
         int buildings = game.Island.BuildingCount;
 
         builder.StartPreview(props, null);
-        Assert.True(builder.CanPlace);
+        Assert.Equal(Color.white, PreviewTint());
         builder.MovePreview(new GridIndex(9, 9));
-        Assert.False(builder.CanPlace);
-        Assert.Equal(Color.red, GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color);
+        Assert.Equal(new Color(1, 0, 0), PreviewTint());
         Assert.False(builder.Confirm());
         builder.MovePreview(new GridIndex(16, 8));
         Assert.True(builder.Confirm());
@@ -218,7 +241,7 @@ public class ScenesTests
 
         builder.StartPreview(house.Props, house);
         builder.MovePreview(new GridIndex(house.Area.Index.U, house.Area.Index.V - 1));
-        Assert.True(builder.CanPlace);
+        Assert.Equal(Color.white, PreviewTint());
         builder.MovePreview(new GridIndex(16, 8));
         builder.FlipPreview();
         Assert.True(builder.Confirm());

@@ -1,4 +1,3 @@
-using System.Reflection;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,12 +8,7 @@ public class ViewsTests
 {
     private static void Set(object target, string field, object value)
     {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(field);
+        HUDTests.Field(target, field).SetValue(target, value);
     }
 
     [Fact]
@@ -58,7 +52,8 @@ public class ViewsTests
         SceneManager.Register("CameraScene", typeof(CameraOperator2DView));
         SceneManager.LoadScene("CameraScene");
         CameraOperator2DView cameraView = Object.FindObjectOfType<CameraOperator2DView>();
-        cameraView.Zoom = 1000f;
+        for (int i = 0; i < 3; i++)
+            cameraView.ZoomOut();
         Assert.Equal(0f, cameraView.LevelOfDetail);
 
         GameObject tree = new GameObject("Tree");
