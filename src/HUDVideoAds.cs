@@ -16,17 +16,6 @@ namespace PELNEZA
 
         private double _nextOfferRealTime;
 
-        public delegate void AvailabilityChangedEventHandler(HUDVideoAds hudVideoAds);
-
-        /// <summary>Raised when IsAvailable may have changed.</summary>
-        public event AvailabilityChangedEventHandler AvailabilityChangedEvent;
-
-        private void FireAvailabilityChangedEvent()
-        {
-            if (AvailabilityChangedEvent != null)
-                AvailabilityChangedEvent(this);
-        }
-
         public HUDVideoAds(VideoAdsProperties props, VideoAds videoAds, Balance balance, PopupManager popupManager, TimeKeeper time)
         {
             ResolveDependencies(props, videoAds, balance, popupManager, time);
@@ -47,8 +36,6 @@ namespace PELNEZA
             _videoAds = videoAds;
             _balance = balance;
             _time = time;
-
-            _videoAds.AvailabilityChangedEvent += OnVideoAvailabilityChanged;
         }
 
         public bool IsAvailable
@@ -82,12 +69,6 @@ namespace PELNEZA
 
             _nextOfferRealTime = _time.RealTime + _props.CooldownSeconds;
             _balance.EarnCurrencies(_props.Reward, this);
-            FireAvailabilityChangedEvent();
-        }
-
-        private void OnVideoAvailabilityChanged(VideoAds videoAds)
-        {
-            FireAvailabilityChangedEvent();
         }
     }
 }

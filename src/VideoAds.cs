@@ -27,17 +27,6 @@ namespace PELNEZA
         private string _watchDay = string.Empty;
         private int _watchedOnDay;
 
-        public delegate void AvailabilityChangedEventHandler(VideoAds videoAds);
-
-        /// <summary>Raised when IsVideoAvailable may have changed.</summary>
-        public event AvailabilityChangedEventHandler AvailabilityChangedEvent;
-
-        private void FireAvailabilityChangedEvent()
-        {
-            if (AvailabilityChangedEvent != null)
-                AvailabilityChangedEvent(this);
-        }
-
         public VideoAds(GameProperties gameProperties, Settings settings, GameStats gameStats, SessionRestarter sessionRestarter)
         {
             ResolveDependencies(gameProperties, settings, gameStats, sessionRestarter);
@@ -60,10 +49,6 @@ namespace PELNEZA
             _gameStats = gameStats;
 
             _providers = AdProvider.Create(_gameProperties.VideoAdProviderSequence, VideoPlacement);
-            for (int i = 0; i < _providers.Count; i++)
-            {
-                _providers[i].AvailabilityChangedEvent += OnProviderAvailabilityChanged;
-            }
 
             // A new session asks the networks for fresh ads.
             sessionRestarter.SessionRestartEvent += OnSessionRestart;
@@ -76,7 +61,6 @@ namespace PELNEZA
             IsActive = active;
             if (IsActive && _caching)
                 Cache();
-            FireAvailabilityChangedEvent();
         }
 
         /// <summary>
@@ -109,7 +93,6 @@ namespace PELNEZA
                 onFinished(completed);
                 if (_caching)
                     Cache();
-                FireAvailabilityChangedEvent();
             });
         }
 
@@ -157,11 +140,6 @@ namespace PELNEZA
         private void Cache()
         {
             AdProvider.Cache(_providers);
-        }
-
-        private void OnProviderAvailabilityChanged(AdProvider provider)
-        {
-            FireAvailabilityChangedEvent();
         }
 
         private void OnSessionRestart()

@@ -10,18 +10,12 @@ namespace PELNEZA.Ads
     /// </summary>
     public class AdProvider
     {
-        public delegate void AvailabilityChangedEventHandler(AdProvider provider);
-
-        /// <summary>Raised when the network reports that an ad became playable or stopped being.</summary>
-        public event AvailabilityChangedEventHandler AvailabilityChangedEvent;
-
         private readonly string _placement;
         private Action<bool> _onFinished;
 
         public AdProvider(string placement)
         {
             _placement = placement;
-            Vungle.adPlayableEvent += OnAdPlayable;
             Vungle.onAdFinishedEvent += OnAdFinished;
         }
 
@@ -58,12 +52,6 @@ namespace PELNEZA.Ads
                 if (!providers[i].IsAdAvailable)
                     Vungle.loadAd(providers[i]._placement);
             }
-        }
-
-        private void OnAdPlayable(string placement, bool playable)
-        {
-            if (placement == _placement && AvailabilityChangedEvent != null)
-                AvailabilityChangedEvent(this);
         }
 
         private void OnAdFinished(string placement, AdFinishedEventArgs args)

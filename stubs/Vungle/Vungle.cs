@@ -1,13 +1,10 @@
 // Stand-in for the Vungle ad SDK (not on this machine): no ad is ever available, so none plays; loading
-// an ad is answered with "not playable", and pause and resume are accepted.
+// an ad finds none, and pause and resume are accepted.
 using System;
 using UnityEngine;
 
 public static class Vungle
 {
-    /// <summary>Raised when an ad of a placement becomes playable or stops being playable.</summary>
-    public static event Action<string, bool> adPlayableEvent;
-
     /// <summary>Raised when an ad of a placement has finished playing.</summary>
     public static event Action<string, AdFinishedEventArgs> onAdFinishedEvent;
 
@@ -19,8 +16,6 @@ public static class Vungle
     public static void loadAd(string placementID)
     {
         Debug.Log("Vungle: no ad to load for " + placementID);
-        if (adPlayableEvent != null)
-            adPlayableEvent(placementID, false);
     }
 
     public static void playAd(string placementID)
