@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using PELNEZA.Ads;
 
 namespace PELNEZA
@@ -8,7 +7,7 @@ namespace PELNEZA
     /// before the player has played the balance's minimum time, and not again until its cooldown
     /// (in seconds played) has passed.
     /// </summary>
-    public class InterstitialAds : ICanSerialize
+    public class InterstitialAds : PlacementAds, ICanSerialize
     {
         private const string InterstitialPlacement = "interstitial";
         private const string LastShownSecondsPlayedKey = "LastShownSecondsPlayed";
@@ -16,13 +15,12 @@ namespace PELNEZA
         private StorageDictionary _storage;
         private InterstitialAdsProperties _interstitialAdsProperties;
         private SecondsPlayedCounter _secondsPlayedCounter;
-        private List<AdProvider> _providers = new List<AdProvider>();
-        private bool _caching;
 
         // Seconds played when the last interstitial was shown; -1 for never.
         private long _lastShownSecondsPlayed = -1;
 
         public InterstitialAds(GameProperties gameProperties, InterstitialAdsProperties interstitialAdsProperties, GameStats gameStats, SecondsPlayedCounter secondsPlayedCounter)
+            : base(InterstitialPlacement)
         {
             ResolveDependencies(gameProperties, interstitialAdsProperties, gameStats, secondsPlayedCounter);
         }
@@ -31,6 +29,7 @@ namespace PELNEZA
         /// Restores when the last interstitial was shown; ResolveDependencies must follow.
         /// </summary>
         public InterstitialAds(StorageDictionary storage)
+            : base(InterstitialPlacement)
         {
             _storage = storage;
             _lastShownSecondsPlayed = _storage.Get(LastShownSecondsPlayedKey, -1L);
@@ -40,26 +39,7 @@ namespace PELNEZA
         {
             _interstitialAdsProperties = interstitialAdsProperties;
             _secondsPlayedCounter = secondsPlayedCounter;
-            _providers = AdProvider.Create(gameProperties.InterstitialAdProviderSequence, InterstitialPlacement);
-        }
-
-        public bool IsActive { get; private set; }
-
-        public void SetActive(bool active)
-        {
-            IsActive = active;
-            if (IsActive && _caching)
-                Cache();
-        }
-
-        /// <summary>
-        /// From now on ads are kept loaded while interstitials are active.
-        /// </summary>
-        public void StartCaching()
-        {
-            _caching = true;
-            if (IsActive)
-                Cache();
+            CreateProviders(gameProperties.InterstitialAdProviderSequence);
         }
 
         /// <summary>
@@ -77,7 +57,7 @@ namespace PELNEZA
                 return IsActive
                     && _secondsPlayedCounter.SecondsPlayed >= _interstitialAdsProperties.MinimumSecondsPlayed
                     && SecondsSinceLastInterstitial >= _interstitialAdsProperties.CooldownSeconds
-                    && _providers.Exists(p => p.IsAdAvailable);
+                    && AvailableProvider != null;
             }
         }
 
@@ -90,11 +70,7 @@ namespace PELNEZA
                 return;
 
             _lastShownSecondsPlayed = _secondsPlayedCounter.SecondsPlayed;
-            _providers.Find(p => p.IsAdAvailable).Show(true, (completed) =>
-            {
-                if (_caching)
-                    Cache();
-            });
+            AvailableProvider.Show(true, (completed) => CacheWhileKept());
         }
 
         public StorageDictionary Serialize()
@@ -104,11 +80,6 @@ namespace PELNEZA
 
             _storage.Set(LastShownSecondsPlayedKey, _lastShownSecondsPlayed);
             return _storage;
-        }
-
-        private void Cache()
-        {
-            AdProvider.Cache(_providers);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace PELNEZA
     /// the game properties list, and limited to a number of videos per day (a limit of 0 sets none).
     /// What a watched video pays is up to the caller of ShowVideo.
     /// </summary>
-    public class VideoAds : ICanSerialize
+    public class VideoAds : PlacementAds, ICanSerialize
     {
         private const string VideoPlacement = "video";
         private const string WatchDayKey = "WatchDay";
@@ -20,14 +20,13 @@ namespace PELNEZA
         private GameProperties _gameProperties;
         private Settings _settings;
         private GameStats _gameStats;
-        private List<AdProvider> _providers = new List<AdProvider>();
-        private bool _caching;
 
         // The UTC day (yyyy-MM-dd) that _watchedOnDay counts.
         private string _watchDay = string.Empty;
         private int _watchedOnDay;
 
         public VideoAds(GameProperties gameProperties, Settings settings, GameStats gameStats, SessionRestarter sessionRestarter)
+            : base(VideoPlacement)
         {
             ResolveDependencies(gameProperties, settings, gameStats, sessionRestarter);
         }
@@ -36,6 +35,7 @@ namespace PELNEZA
         /// Restores the count of videos watched today; ResolveDependencies must follow.
         /// </summary>
         public VideoAds(StorageDictionary storage)
+            : base(VideoPlacement)
         {
             _storage = storage;
             _watchDay = _storage.Get(WatchDayKey, string.Empty);
@@ -48,34 +48,15 @@ namespace PELNEZA
             _settings = settings;
             _gameStats = gameStats;
 
-            _providers = AdProvider.Create(_gameProperties.VideoAdProviderSequence, VideoPlacement);
+            CreateProviders(_gameProperties.VideoAdProviderSequence);
 
             // A new session asks the networks for fresh ads.
             sessionRestarter.SessionRestartEvent += OnSessionRestart;
         }
 
-        public bool IsActive { get; private set; }
-
-        public void SetActive(bool active)
-        {
-            IsActive = active;
-            if (IsActive && _caching)
-                Cache();
-        }
-
-        /// <summary>
-        /// From now on ads are kept loaded while video ads are active.
-        /// </summary>
-        public void StartCaching()
-        {
-            _caching = true;
-            if (IsActive)
-                Cache();
-        }
-
         public bool IsVideoAvailable
         {
-            get { return IsActive && !DailyLimitReached && FindAvailableProvider() != null; }
+            get { return IsActive && !DailyLimitReached && AvailableProvider != null; }
         }
 
         /// <summary>
@@ -84,15 +65,14 @@ namespace PELNEZA
         /// </summary>
         public void ShowVideo(Action<bool> onFinished)
         {
-            FindAvailableProvider().Show(_settings.SFXOn, (completed) =>
+            AvailableProvider.Show(_settings.SFXOn, (completed) =>
             {
                 if (completed)
                 {
                     CountWatched();
                 }
                 onFinished(completed);
-                if (_caching)
-                    Cache();
+                CacheWhileKept();
             });
         }
 
@@ -132,20 +112,9 @@ namespace PELNEZA
             _gameStats.CountVideoWatched();
         }
 
-        private AdProvider FindAvailableProvider()
-        {
-            return _providers.Find(p => p.IsAdAvailable);
-        }
-
-        private void Cache()
-        {
-            AdProvider.Cache(_providers);
-        }
-
         private void OnSessionRestart()
         {
-            if (IsActive && _caching)
-                Cache();
+            CacheWhileKept();
         }
     }
 }
