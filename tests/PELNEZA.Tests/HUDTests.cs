@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using PELNEZA;
 using PELNEZA.Translation;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -40,13 +38,9 @@ public class HUDTests
     // The HUD as the game scene holds it, initialised with a new game's city.
     private static HUDView LoadHUD(out Game game)
     {
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "PELNEZA-hud-" + Guid.NewGuid().ToString("N")));
-        CityIsland city = new CityIsland();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         game = city.Game;
-        SceneManager.Register("HUD", typeof(HUDView));
-        SceneManager.LoadScene("HUD");
-        HUDView hud = UnityEngine.Object.FindObjectOfType<HUDView>();
+        HUDView hud = TestCity.Show<HUDView>();
         // A saved scene gives each view's label an object of its own; the stand-in's scene shares one.
         object[] views = { ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0], Get(hud, "_xpLevelView"), Get(hud, "_happinessView"), Get(hud, "_populationview"), Get(hud, "_employeesView") };
         string[] labels = { "_amountLabel", "_levelLabel", "_populationLabel", "_populationLabel", "_populationLabel" };

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -14,13 +12,8 @@ public class IslandViewsTests
     // A new city in a fresh data folder, shown by a scene whose root is the island's view.
     static IslandView Show(out Game game, Action<IslandView> beforeInit = null)
     {
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-islandviews-" + Guid.NewGuid()));
-        var city = new CityIsland();
-        city.LoadGame();
-        game = city.Game;
-        SceneManager.Register("IslandViewsTests", typeof(IslandView));
-        SceneManager.LoadScene("IslandViewsTests");
-        var view = Object.FindObjectOfType<IslandView>();
+        game = TestCity.New().Game;
+        var view = TestCity.Show<IslandView>();
         beforeInit?.Invoke(view);
         view.Init(game.Island, game.RoadBuilder, game.Island.Expander);
         Object.FindObjectOfType<DemolisherView>().Init(game);

@@ -1,10 +1,7 @@
-using System;
-using System.IO;
 using PELNEZA;
 using PELNEZA.Translation;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PopupsATests
@@ -31,13 +28,9 @@ public class PopupsATests
 
         public World()
         {
-            Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-popups-" + Guid.NewGuid()));
-            City = new CityIsland();
-            City.LoadGame();
+            City = TestCity.New();
             Game = City.Game;
-            SceneManager.Register("PopupsATests", typeof(PopupsScene));
-            SceneManager.LoadScene("PopupsATests");
-            Scene = UnityEngine.Object.FindObjectOfType<PopupsScene>();
+            Scene = TestCity.Show<PopupsScene>();
             Scene.IAPShop.Init(City, Scene.PurchaseHandler);
             Scene.NotEnough.Init(City, Scene.PurchaseHandler);
             Scene.Popups.Init(Game);

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using PELNEZA;
 using PELNEZA.Translation;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -25,13 +23,9 @@ public class PopupsBTests
     // A new game in a fresh data folder, and the scene wired as GameSceneBootstrapper wires it.
     static void Start(out CityIsland island)
     {
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-popupsB-" + Guid.NewGuid()));
-        island = new CityIsland();
-        island.LoadGame();
+        island = TestCity.New();
         Game game = island.Game;
-        SceneManager.Register("PopupsBTests", typeof(PopupsBScene));
-        SceneManager.LoadScene("PopupsBTests");
-        PopupsBScene scene = UnityEngine.Object.FindObjectOfType<PopupsBScene>();
+        PopupsBScene scene = TestCity.Show<PopupsBScene>();
         scene.NotEnough.Init(island, scene.PurchaseHandler);
         scene.Popups.Init(game);
         scene.IslandView.Init(game.Island, game.RoadBuilder, game.Island.Expander);
