@@ -27,10 +27,8 @@ public class ScenesTests
     // A scene whose root is the builder, on the grid's view of a new game.
     private static BuilderView ShowBuilder(Game game)
     {
-        SceneManager.Register("BuilderTest", typeof(BuilderView));
-        SceneManager.LoadScene("BuilderTest");
+        BuilderView builder = TestCity.Show<BuilderView>();
         Object.FindObjectOfType<GridView>().Init(game.Island);
-        BuilderView builder = Object.FindObjectOfType<BuilderView>();
         builder.Init(game);
         return builder;
     }

@@ -4,7 +4,7 @@ using PELNEZA;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// What the view and popup tests start from: a new game's city and a scene built as the game's are.
+// What the tests start from: a new game's city, and a scene built as the game's scenes are.
 static class TestCity
 {
     // A new game's city over a fresh, empty data folder, as on a first start.

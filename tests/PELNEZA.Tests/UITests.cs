@@ -4,7 +4,6 @@ using PELNEZA;
 using Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -23,9 +22,7 @@ public class UITests
     [Fact]
     public void CheckboxTogglesItsLookAndRaisesItsEventOnClick()
     {
-        SceneManager.Register("CheckboxScene", typeof(Checkbox));
-        SceneManager.LoadScene("CheckboxScene");
-        Checkbox checkbox = Object.FindObjectOfType<Checkbox>();
+        Checkbox checkbox = TestCity.Show<Checkbox>();
         Image image = (Image)Get(checkbox, "_targetImage");
         GameObject checkedText = (GameObject)Get(checkbox, "_checkedTextObject");
         Assert.Same(Get(checkbox, "_uncheckedSprite"), image.sprite);

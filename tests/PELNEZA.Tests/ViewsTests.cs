@@ -1,7 +1,6 @@
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ViewsTests
@@ -49,9 +48,7 @@ public class ViewsTests
     [Fact]
     public void LevelOfDetailViewsFadeWithTheCameraZoom()
     {
-        SceneManager.Register("CameraScene", typeof(CameraOperator2DView));
-        SceneManager.LoadScene("CameraScene");
-        CameraOperator2DView cameraView = Object.FindObjectOfType<CameraOperator2DView>();
+        CameraOperator2DView cameraView = TestCity.Show<CameraOperator2DView>();
         for (int i = 0; i < 3; i++)
             cameraView.ZoomOut();
         Assert.Equal(0f, cameraView.LevelOfDetail);
