@@ -41,11 +41,6 @@ public class HUDTests
         CityIsland city = TestCity.New();
         game = city.Game;
         HUDView hud = TestCity.Show<HUDView>();
-        // A saved scene gives each view's label an object of its own; the stand-in's scene shares one.
-        object[] views = { ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0], Get(hud, "_xpLevelView"), Get(hud, "_happinessView"), Get(hud, "_populationview"), Get(hud, "_employeesView") };
-        string[] labels = { "_amountLabel", "_levelLabel", "_populationLabel", "_populationLabel", "_populationLabel" };
-        for (int i = 0; i < views.Length; i++)
-            Field(views[i], labels[i]).SetValue(views[i], new GameObject(labels[i]).AddComponent<LocalizedText>());
         hud.Init(city, UnityEngine.Object.FindObjectOfType<GridView>(), UnityEngine.Object.FindObjectOfType<CameraOperator2DView>());
         PlayerLoop.RunFrame(0.1f);
         return hud;
@@ -70,12 +65,14 @@ public class HUDTests
     public void HUDShowsTheBalanceAndFollowsItsChanges()
     {
         HUDView hud = LoadHUD(out Game game);
-        HUDCurrencyView cash = ((HUDCurrencyView[])Get(hud, "_currencyViews"))[0];
+        HUDCurrencyView[] currencies = (HUDCurrencyView[])Get(hud, "_currencyViews");
+        HUDCurrencyView cash = currencies[0];
         object xp = Get(hud, "_xpLevelView"), population = Get(hud, "_populationview");
         object happiness = Get(hud, "_happinessView"), employees = Get(hud, "_employeesView");
         Population residents = game.Island.Population;
         Func<string> happinessText = () => Localization.Percentage(Mathf.RoundToInt(100f * residents.CurrentHappiness / residents.PopulationCap)).Translate();
         Assert.Equal(Integer(game.Balance.GetValue(CurrencyType.Cash)), Label(cash, "_amountLabel"));
+        Assert.Equal(Integer(game.Balance.GetValue(CurrencyType.Gold)), Label(currencies[1], "_amountLabel"));
         Assert.Equal("1", Label(xp, "_levelLabel"));
         Assert.Equal("0/5", Label(population, "_populationLabel"));
         Assert.Equal(happinessText(), Label(happiness, "_populationLabel"));

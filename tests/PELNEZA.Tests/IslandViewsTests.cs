@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using PELNEZA;
 using UnityEngine;
@@ -10,11 +8,10 @@ using Object = UnityEngine.Object;
 public class IslandViewsTests
 {
     // A new city in a fresh data folder, shown by a scene whose root is the island's view.
-    static IslandView Show(out Game game, Action<IslandView> beforeInit = null)
+    static IslandView Show(out Game game)
     {
         game = TestCity.New().Game;
         var view = TestCity.Show<IslandView>();
-        beforeInit?.Invoke(view);
         view.Init(game.Island, game.RoadBuilder, game.Island.Expander);
         Object.FindObjectOfType<DemolisherView>().Init(game);
         PlayerLoop.RunFrame(0.1f);
@@ -26,8 +23,6 @@ public class IslandViewsTests
     static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
 
     static PointerEventData TapOnTile(int u, int v) => TapAt(Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
-
-    static void Set(object target, string field, object value) => HUDTests.Field(target, field).SetValue(target, value);
 
     [Fact]
     public void TappingABuildingWhileSpritesAreHiddenOpensItsInfo()
@@ -118,26 +113,7 @@ public class IslandViewsTests
     [Fact]
     public void TappingAVehiclesBalloonCollectsItsReward()
     {
-        // The scene's vehicles: one car prefab for roads, as the spawner view's list would hold.
-        Show(out Game game, view =>
-        {
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var car = new GameObject("Car");
-            car.transform.SetParent(holder.transform);
-            car.AddComponent<SpriteRenderer>();
-            var carView = car.AddComponent<RoadAgentView>();
-            car.AddComponent<BalloonView>();
-            car.AddComponent<OverlayIconManager>();
-            car.AddComponent<OverlayPlingManager>();
-            object sprite = new RoadAgentView.RoadAgentSprite();
-            Set(sprite, "_sprites", new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
-            Set(carView, "_sprites", Enumerable.Repeat((RoadAgentView.RoadAgentSprite)sprite, 4).ToArray());
-            var cars = new RoadAgentSpawnerView.RoadTypeRoadAgents();
-            Set(cars, "_roadType", RoadType.Road);
-            Set(cars, "_roadAgentPrefabs", new[] { carView });
-            Set(Object.FindObjectOfType<RoadAgentSpawnerView>(), "_roadAgents", new List<RoadAgentSpawnerView.RoadTypeRoadAgents> { cars });
-        });
+        Show(out Game game);
         game.Balance.EarnCurrencies(new Currency(CurrencyType.XP, 1000), this);
         for (int i = 0; i < 200 && game.Island.BalloonGenerator.BalloonCount == 0; i++)
             game.Time.Tick(1);
