@@ -40,7 +40,11 @@ namespace PELNEZA
 
         public override void Close()
         {
-            // Hands the instances back to the grid before the popup closes.
+            // Each view lets go of its reward before the grid takes the instances back hidden.
+            foreach (RewardDisplay view in _views.Values)
+            {
+                view.Deinit();
+            }
             _gridLayout.PushInstances();
 
             base.Close();

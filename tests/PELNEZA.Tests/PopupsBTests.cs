@@ -44,7 +44,7 @@ public class PopupsBTests
     }
 
     [Fact]
-    public void ReachedRewardIsClaimedFromTheListAndOneNotReachedPaysNothing()
+    public void ReachedRewardsAreClaimedFromTheListAndAfterItClosedAndOneNotReachedPaysNothing()
     {
         Start(out CityIsland island);
         Game game = island.Game;
@@ -76,6 +76,16 @@ public class PopupsBTests
         Shown<RewardPopup>().OnClaimClicked();
         Assert.Equal(cash + 100, game.Balance.GetValue(CurrencyType.Cash));
         Assert.Equal(0, population.RewardLevel);
+        Assert.False(game.PopupManager.IsShowingPopup);
+
+        // A reward reached after the list closed pays once, its hidden item no longer following it.
+        var house = (Building)game.Island.Grid.FindGridObject(new GridIndex(9, 9));
+        house.Construction.StartDemolishingBuilding();
+        house.Construction.DemolishProcess.SpeedUp();
+        long gold = game.Balance.GetValue(CurrencyType.Gold);
+        game.PopupManager.RequestPopup(new RewardPopupRequest(game.RewardManager.GetRewardProgress("rewardSpeedupCount")));
+        Shown<RewardPopup>().OnClaimClicked();
+        Assert.Equal(gold + 1, game.Balance.GetValue(CurrencyType.Gold));
         Assert.False(game.PopupManager.IsShowingPopup);
     }
 
