@@ -1,13 +1,15 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace PELNEZA
 {
     /// <summary>
     /// Places the view of a building, road or expansion on the grid: at its area's first tile,
     /// sorted in front of what stands further back, mirrored while the object is flipped. It
-    /// follows the object's moves and flips.
+    /// follows the object's moves and flips. A building's preview is dragged to the tile under the
+    /// finger.
     /// </summary>
-    public class GridObjectView : GridObjectBaseView
+    public class GridObjectView : GridObjectBaseView, IDragHandler
     {
         private GridView _gridView;
         private IGridObject _gridObject;
@@ -39,6 +41,15 @@ namespace PELNEZA
 
             UpdatePosition();
             UpdateFlip();
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            PreviewBuilding preview = _gridObject as PreviewBuilding;
+            if (preview != null)
+            {
+                preview.MoveTo(_gridView.WorldVectorToGridIndex(eventData.pointerCurrentRaycast.worldPosition));
+            }
         }
 
         private void OnMoved(IGridObject gridObject)

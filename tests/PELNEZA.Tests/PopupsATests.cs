@@ -203,10 +203,15 @@ public class PopupsATests
         Assert.False(list.IsOpen);
         Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
 
+        // A drag on the preview moves it to the tile under the finger.
+        Vector3 finger = UnityEngine.Object.FindObjectOfType<GridView>().GridPointToWorldVector(new GridPoint(12.5f, 12.5f));
+        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
+            handler.OnDrag(TapAt(finger));
         confirm.BuildConfirmedEvent += p => confirmed++;
         confirm.OnConfirmClicked();
         Assert.Equal(1, confirmed);
         Assert.Equal(buildings + 1, w.Game.Island.BuildingCount);
+        Assert.Same(kiosk, ((Building)w.Game.Island.Grid.FindGridObject(new GridIndex(12, 12))).Props);
         Assert.Equal(cash - kiosk.ConstructionCost.Amount, w.Value(CurrencyType.Cash));
         Assert.False(w.Game.PopupManager.IsShowingPopup);
         Assert.False(confirm.BuilderView.IsBuilding);
