@@ -111,8 +111,11 @@ namespace PELNEZA
             {
                 case ConstructionState.Constructed:
                     {
-                        // Spends the building materials; while they are short nothing changes.
-                        Building.Construction.CompleteBuilding(false);
+                        // Spends the building materials; while they are short their popup opens.
+                        if (Building.Construction.CanSpendBuildingMaterials)
+                            Building.Construction.CompleteBuilding(false);
+                        else
+                            Building.Construction.PopupManager.RequestPopup(new BuildingMaterialsPopupRequest(Building.Construction));
                         break;
                     }
 

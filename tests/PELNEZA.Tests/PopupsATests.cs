@@ -257,5 +257,31 @@ public class PopupsATests
         Assert.True(Shown<PreviewBuildingInfoPopup>().IsOpen);
     }
 
+    // A tap on a constructed building short of its materials shows their rows; Complete buys them
+    // with gold, or asks for the gold that is missing.
+    [Fact]
+    public void ABuildingShortOfMaterialsShowsThemAndIsCompletedWithGold()
+    {
+        var w = new World();
+        Game game = w.Game;
+        var apartment = new Building(game.Props.GetProperties<BuildingProperties>("apartment"), ConstructionState.Constructed, new GridIndex(16, 8), false, true,
+            game.Props, game.Balance, game.Time, game.VideoAds, game.Island, game.PopupManager, game.NotificationScheduler);
+        game.Island.PlaceBuilding(apartment);
+        game.Balance.SpendCurrencies(new Currency(CurrencyType.Gold, 16), false, new TransactionTracking(TransactionType.Purchase, GameStats.Drain.None));
+
+        UnityEngine.Object.FindObjectOfType<GridView>().GetGridObjectView(apartment).GetComponent<BuildingView>().OnPointerClick(new PointerEventData());
+        BuildingMaterialsPopup popup = Shown<BuildingMaterialsPopup>();
+        Assert.Single(popup.GetComponentsInChildren<SpendBuildingMaterialView>());
+        popup.OnCompleteClicked();
+        Assert.Equal(1, ((NotEnoughCurrencyPopupRequest)game.PopupManager.CurrentPopup).Cost.Amount);
+        Shown<NotEnoughCurrencyPopup>().OnCloseClicked();
+
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.Gold, 1), null);
+        popup.OnCompleteClicked();
+        Assert.Equal(ConstructionState.Completed, apartment.Construction.State);
+        Assert.Equal(0, w.Value(CurrencyType.Gold));
+        Assert.False(game.PopupManager.IsShowingPopup);
+    }
+
     static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
 }
