@@ -5,7 +5,8 @@ namespace PELNEZA
     /// <summary>
     /// Buys the store's products for the IAP shop and the not-enough-currency popup. It asks the
     /// island's store; a paid answer is paid into the balance through the game's
-    /// IAPShopProductConsumer and saved at once, so that a paid purchase is not lost.
+    /// IAPShopProductConsumer and saved at once, so that a paid purchase is not lost. It offers the
+    /// starter deal while its sale runs.
     /// </summary>
     public class PurchaseHandler : MonoBehaviour
     {
@@ -28,6 +29,8 @@ namespace PELNEZA
         {
             _cityIsland = cityIsland;
             _cityIsland.Store.PurchaseFinishedEvent += OnPurchaseFinished;
+            _cityIsland.Game.IAPSales.SaleChangedEvent += OnSaleChanged;
+            OnSaleChanged(_cityIsland.Game.IAPSales);
         }
 
         private void OnDestroy()
@@ -35,6 +38,7 @@ namespace PELNEZA
             if (_cityIsland != null)
             {
                 _cityIsland.Store.PurchaseFinishedEvent -= OnPurchaseFinished;
+                _cityIsland.Game.IAPSales.SaleChangedEvent -= OnSaleChanged;
                 _cityIsland = null;
             }
         }
@@ -53,6 +57,16 @@ namespace PELNEZA
                 _cityIsland.SaveAll();
             }
             FirePurchaseFinishedEvent(product, success);
+        }
+
+        /// <summary>
+        /// The starter deal is offered when its sale starts and at each start of the game scene
+        /// while it runs.
+        /// </summary>
+        private void OnSaleChanged(IAPSales sales)
+        {
+            if (_cityIsland.Game.StarterDeals.IsOfferAvailable)
+                _cityIsland.Game.PopupManager.RequestPopup(new StarterDealsPopupRequest(_cityIsland.Store, _cityIsland.Game.StarterDeals));
         }
     }
 }

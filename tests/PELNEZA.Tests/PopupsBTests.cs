@@ -292,5 +292,8 @@ public class PopupsBTests
         Assert.IsType<CityAdvisorPopupRequest>(game.PopupManager.CurrentPopup);
         Assert.True(game.TutorialDirector.CompletedAllTutorials);
         Assert.Null(guide.Pointer);
+        // The starter deal's offer started: its popup opens once the advisor closes.
+        game.PopupManager.CloseAllOpenPopups();
+        Assert.True(Shown<StarterDealsPopup>().IsOpen);
     }
 }
