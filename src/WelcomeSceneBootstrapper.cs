@@ -18,6 +18,8 @@ namespace PELNEZA
             {
                 cityIsland.LoadGame();
             }
+            // The welcome screen's music and sounds follow the saved settings.
+            SingletonMonobehaviour<AudioPlayer>.Instance.Init(cityIsland.Forever.Settings);
             _welcomeView.Init(cityIsland, Storage.Warning);
         }
     }

@@ -114,6 +114,22 @@ public class ScenesTests
         Assert.Contains("Your friend code could not be loaded. Please start the game again.", texts);
     }
 
+    // The welcome screen follows the saved settings: with music off, no music plays.
+    [Fact]
+    public void WelcomeScreenPlaysNoMusicWhenTheSettingsTurnedItOff()
+    {
+        CityIsland city = TestCity.New();
+        city.Forever.Settings.ToggleMusic(false);
+        city.SaveAll();
+        Storage.Unload();
+        using (CapturedLog log = new CapturedLog())
+        {
+            LoadFirstScene();
+            Assert.Equal("Welcome", SceneManager.GetActiveScene().name);
+            Assert.DoesNotContain(log.Lines, l => l.Contains("Music:"));
+        }
+    }
+
     // The game clock follows the frames: a construction runs to its end and its view follows.
     [Fact]
     public void TimePassesInTheGameSceneAndAConstructionFinishes()
