@@ -203,10 +203,15 @@ public class PopupsATests
         Assert.False(list.IsOpen);
         Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
 
+        // A drag on the preview moves it to the tile under the finger.
+        Vector3 finger = UnityEngine.Object.FindObjectOfType<GridView>().GridPointToWorldVector(new GridPoint(12.5f, 12.5f));
+        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
+            handler.OnDrag(TapAt(finger));
         confirm.BuildConfirmedEvent += p => confirmed++;
         confirm.OnConfirmClicked();
         Assert.Equal(1, confirmed);
         Assert.Equal(buildings + 1, w.Game.Island.BuildingCount);
+        Assert.Same(kiosk, ((Building)w.Game.Island.Grid.FindGridObject(new GridIndex(12, 12))).Props);
         Assert.Equal(cash - kiosk.ConstructionCost.Amount, w.Value(CurrencyType.Cash));
         Assert.False(w.Game.PopupManager.IsShowingPopup);
         Assert.False(confirm.BuilderView.IsBuilding);
@@ -250,6 +255,32 @@ public class PopupsATests
         Assert.IsType<CommercialBuildingProperties>(preview.BuildingProps);
         Assert.False(preview.BuyWithGold);
         Assert.True(Shown<PreviewBuildingInfoPopup>().IsOpen);
+    }
+
+    // A tap on a constructed building short of its materials shows their rows; Complete buys them
+    // with gold, or asks for the gold that is missing.
+    [Fact]
+    public void ABuildingShortOfMaterialsShowsThemAndIsCompletedWithGold()
+    {
+        var w = new World();
+        Game game = w.Game;
+        var apartment = new Building(game.Props.GetProperties<BuildingProperties>("apartment"), ConstructionState.Constructed, new GridIndex(16, 8), false, true,
+            game.Props, game.Balance, game.Time, game.VideoAds, game.Island, game.PopupManager, game.NotificationScheduler);
+        game.Island.PlaceBuilding(apartment);
+        game.Balance.SpendCurrencies(new Currency(CurrencyType.Gold, 16), false, new TransactionTracking(TransactionType.Purchase, GameStats.Drain.None));
+
+        UnityEngine.Object.FindObjectOfType<GridView>().GetGridObjectView(apartment).GetComponent<BuildingView>().OnPointerClick(new PointerEventData());
+        BuildingMaterialsPopup popup = Shown<BuildingMaterialsPopup>();
+        Assert.Single(popup.GetComponentsInChildren<SpendBuildingMaterialView>());
+        popup.OnCompleteClicked();
+        Assert.Equal(1, ((NotEnoughCurrencyPopupRequest)game.PopupManager.CurrentPopup).Cost.Amount);
+        Shown<NotEnoughCurrencyPopup>().OnCloseClicked();
+
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.Gold, 1), null);
+        popup.OnCompleteClicked();
+        Assert.Equal(ConstructionState.Completed, apartment.Construction.State);
+        Assert.Equal(0, w.Value(CurrencyType.Gold));
+        Assert.False(game.PopupManager.IsShowingPopup);
     }
 
     static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
