@@ -134,11 +134,7 @@ namespace PELNEZA
                     }
             }
 
-            // A tap typed into the host example carries no pointer data.
-            if (eventData != null)
-            {
-                eventData.Use();
-            }
+            eventData.Use();
         }
 
         private void OnMoved(IGridObject gridObject)

@@ -37,6 +37,17 @@ namespace PELNEZA
             // Read before the first UpdatePosition, which overwrites the renderer's order.
             _baseSortingOrder = _renderer.sortingOrder;
 
+            // A sprite whose art is missing is a blank one over the area's tiles: from the first
+            // tile's corner, where the view stands, as wide as the area and up to its far corner.
+            SpriteRenderer spriteRenderer = _renderer as SpriteRenderer;
+            if (spriteRenderer != null && spriteRenderer.sprite == null)
+            {
+                GridSize size = gridObject.Area.Size;
+                float tiles = size.U + size.V;
+                Rect drawn = new Rect(0, 0, _gridView.ElementSize.x * tiles / 2, _gridView.ElementSize.y * tiles / 2);
+                spriteRenderer.sprite = Sprite.Create(new Texture2D((int)drawn.width, (int)drawn.height), drawn, new Vector2(size.U / tiles, 0), 1);
+            }
+
             UpdatePosition();
             UpdateFlip();
         }

@@ -6,7 +6,14 @@ namespace UnityEngine
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
         public Texture2D texture { get; set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+
+        /// <summary>As in Unity, the sprite is its rect drawn at pixelsPerUnit pixels a world unit, its pivot
+        /// at the renderer's position.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            Vector3 size = new Vector3(rect.width, rect.height, 0) * (1f / pixelsPerUnit);
+            return new Sprite { texture = texture, rect = rect, bounds = new Bounds(new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0), size) };
+        }
     }
 
     public class Texture : Object

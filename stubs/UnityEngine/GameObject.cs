@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not on this machine): GameObject with its components and lifecycle.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -170,7 +171,9 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>Calls the named method on every MonoBehaviour of this object that has it.</summary>
+        /// <summary>Calls the named method on every MonoBehaviour of this object that has it. A value given as
+        /// text (a typed line's) reaches a bool, number or string parameter as that type; an exception
+        /// is logged and the game goes on, as in Unity.</summary>
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         public void SendMessage(string methodName, object value)
@@ -182,7 +185,13 @@ namespace UnityEngine
                 if (method == null) continue;
                 found = true;
                 ParameterInfo[] ps = method.GetParameters();
-                method.Invoke(c, ps.Length == 0 ? null : new[] { value });
+                try
+                {
+                    object arg = ps.Length == 0 || !(value is IConvertible) ? value : Convert.ChangeType(value, ps[0].ParameterType, CultureInfo.InvariantCulture);
+                    method.Invoke(c, ps.Length == 0 ? null : new[] { arg });
+                }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                catch (Exception e) { Debug.LogException(e); }
             }
             if (!found) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
         }

@@ -25,7 +25,9 @@ public class IslandViewsTests
 
     static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
 
-    static PointerEventData TapOnTile(int u, int v) => TapAt(Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
+    static Vector3 Tile(int u, int v) => Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f));
+
+    static PointerEventData TapOnTile(int u, int v) => TapAt(Tile(u, v));
 
     static void Set(object target, string field, object value) => HUDTests.Field(target, field).SetValue(target, value);
 
@@ -74,6 +76,25 @@ public class IslandViewsTests
         Assert.NotNull(Grid.GetGridObjectView(road).GetComponent<RoadView>());
     }
 
+    // A finger's tap on a tile, through the event system: the building drawn there takes it (its
+    // far tile too), the island takes a tap where nothing is drawn.
+    [Fact]
+    public void ATapOnATileReachesTheBuildingDrawnThereElseTheIsland()
+    {
+        IslandView view = Show(out Game game);
+        var events = new GameObject().AddComponent<EventSystem>();
+        var house = (Building)game.Island.Grid.FindGridObject(new GridIndex(10, 10));
+        PopupRequest opened = null;
+        game.PopupManager.PopupOpenedEvent += r => opened = r;
+        game.RoadBuilder.EnableBuildMode(RoadType.Road);
+
+        events.Tap(Tile(10, 10), view.gameObject);
+        events.Tap(Tile(12, 12), view.gameObject);
+
+        Assert.Same(house, Assert.IsType<BuildingInfoPopupRequest>(opened).Building);
+        Assert.IsType<Road>(game.Island.Grid.FindGridObject(new GridIndex(12, 12)));
+    }
+
     [Fact]
     public void MarkedBuildingsAndRoadsAreDemolishedOnConfirm()
     {
@@ -84,7 +105,7 @@ public class IslandViewsTests
         var houseView = Grid.GetGridObjectView(house).GetComponent<BuildingView>();
 
         demolisher.StartDemolishing();
-        view.OnPointerClick(TapAt(houseView.transform.position));
+        view.OnPointerClick(TapOnTile(10, 10));
         view.OnPointerClick(TapOnTile(20, 11));
         Assert.Equal(new Color(1, 0, 0), houseView.SpriteRenderer.color);
         Assert.Equal(ConstructionState.Completed, house.Construction.State);

@@ -221,7 +221,7 @@ public class PopupsATests
         Road road = island.GetRoad(0);
         Building house = island.GetFirstBuilding(b => b.Residential != null);
         Vector3 roadTile = grid.GridPointToWorldVector(new GridPoint(road.Area.Index.U + 0.5f, road.Area.Index.V + 0.5f));
-        Vector3 houseAt = grid.GetGridObjectView(house).transform.position;
+        Vector3 houseAt = grid.GridPointToWorldVector(new GridPoint(house.Area.Index.U + 0.5f, house.Area.Index.V + 0.5f));
 
         DemolishConfirmPopup popup = w.Open<DemolishConfirmPopup>(new DemolishConfirmPopupRequest());
         w.Scene.IslandView.OnPointerClick(TapAt(roadTile));

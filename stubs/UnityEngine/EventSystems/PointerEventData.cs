@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not on this machine): the data of a tap: what its ray hit and
-// where, and whether a handler has used it. The host example's typed taps carry no pointer.
+// where, and whether a handler has used it.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData
