@@ -1,13 +1,27 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PELNEZA
 {
 	/// <summary>
-	/// Plays the sound effects and the background music as the player's settings allow. There is
-	/// no sound device here: what would be heard is written to the log.
+	/// Plays the sound effects and the background music through its audio source, as the player's
+	/// settings allow.
 	/// </summary>
 	public class AudioPlayer : SingletonMonobehaviour<AudioPlayer>
 	{
+		[System.Serializable]
+		private class ClipAsset
+		{
+			public Clip Clip;
+			public AudioClip AudioClip;
+		}
+
+		[SerializeField]
+		private AudioSource _audioSource;
+
+		[SerializeField]
+		private List<ClipAsset> _clips;
+
 		private Settings _settings;
 		private AudioClip _music;
 		private bool _musicPlaying;
@@ -54,7 +68,7 @@ namespace PELNEZA
 		{
 			if (SFXOn)
 			{
-				Debug.Log("Sound: " + clip);
+				_audioSource.PlayOneShot(_clips.Find(asset => asset.Clip == clip).AudioClip);
 			}
 		}
 
@@ -82,7 +96,11 @@ namespace PELNEZA
 			if (play != _musicPlaying)
 			{
 				_musicPlaying = play;
-				Debug.Log(play ? "Music: " + _music.name : "Music stopped");
+				_audioSource.clip = _music;
+				if (play)
+					_audioSource.Play();
+				else
+					_audioSource.Stop();
 			}
 		}
 	}

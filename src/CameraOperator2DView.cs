@@ -85,8 +85,7 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// A step of the player's pinch; the host example's typed line "CameraOperator2DView ZoomIn"
-        /// delivers one.
+        /// A step of the player's pinch.
         /// </summary>
         public void ZoomIn()
         {

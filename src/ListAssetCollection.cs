@@ -1,12 +1,14 @@
+// Makes the blank placeholders for the art that a saved scene would hold (the game's art is not
+// in this project).
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace PELNEZA
 {
     /// <summary>
-    /// The scene's one collection of assets of a kind, found by their names. The game's art is not
-    /// on this machine: an asset that the list lacks is a blank placeholder under the asked name
-    /// (for a prefab, an unused object carrying the asset's component), kept for later asks.
+    /// The scene's one collection of assets of a kind, found by their names. An asset that the list
+    /// lacks is a blank placeholder under the asked name (for a prefab, an unused object carrying
+    /// the asset's component), kept for later asks.
     /// </summary>
     public abstract class ListAssetCollection<TAsset, TSelf> : SingletonMonobehaviour<TSelf>
         where TAsset : Object

@@ -1,3 +1,5 @@
+// Makes the blank placeholders for the art that a saved scene would hold (the game's art is not
+// in this project).
 using System;
 using System.Collections.Generic;
 

@@ -5,16 +5,12 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
 
         public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "";
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool HasQuit { get; private set; }
 

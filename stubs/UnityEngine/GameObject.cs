@@ -155,16 +155,6 @@ namespace UnityEngine
             foreach (Transform child in transform.Children) child.gameObject.Collect(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in All) if (go.name == name && go.activeInHierarchy) return go;

@@ -101,23 +101,9 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.Done = true; _coroutines.Remove(routine); } }
         public void StopCoroutine(IEnumerator routine) { _coroutines.RemoveAll(c => { if (c.Routine == routine) c.Done = true; return c.Done; }); }
         public void StopAllCoroutines() { foreach (Coroutine c in _coroutines) c.Done = true; _coroutines.Clear(); }
-
-        public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Call(methodName);
-        }
 
     }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
             else if (!ReferenceEquals(obj, null)) obj.IsDestroyed = true;
         }
 
-        public static void Destroy(Object obj, float delay) { Destroy(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component c ? c.gameObject : target as GameObject;

@@ -60,12 +60,6 @@ namespace UnityEngine
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.Children.IndexOf(this); }
         public void SetSiblingIndex(int index) { if (_parent != null) { _parent.Children.Remove(this); _parent.Children.Insert(System.Math.Min(index, _parent.Children.Count), this); } }
 
-        public Transform Find(string childName)
-        {
-            foreach (Transform child in Children) if (child.name == childName) return child;
-            return null;
-        }
-
         public IEnumerator GetEnumerator() { return Children.ToArray().GetEnumerator(); }
     }
 }
