@@ -32,7 +32,7 @@ namespace PELNEZA
         /// </summary>
         public PreviewBuilding PreviewBuilding { get; private set; }
 
-        public bool IsBuilding
+        private bool IsBuilding
         {
             get { return PreviewBuilding != null; }
         }
@@ -83,14 +83,6 @@ namespace PELNEZA
             UpdateTint();
 
             island.CameraOperator.ScrollTo(PreviewBuilding.Area.Center);
-        }
-
-        public void MovePreview(GridIndex index)
-        {
-            if (IsBuilding)
-            {
-                PreviewBuilding.MoveTo(index);
-            }
         }
 
         public void FlipPreview()

@@ -9,10 +9,5 @@ namespace PELNEZA
         /// Seconds played over the whole game.
         /// </summary>
         long SecondsPlayed { get; }
-
-        /// <summary>
-        /// Seconds played since this session started.
-        /// </summary>
-        long SessionSecondsPlayed { get; }
     }
 }

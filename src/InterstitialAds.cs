@@ -45,7 +45,7 @@ namespace PELNEZA
         /// <summary>
         /// Seconds played since the last interstitial; long.MaxValue if none was shown.
         /// </summary>
-        public long SecondsSinceLastInterstitial
+        private long SecondsSinceLastInterstitial
         {
             get { return _lastShownSecondsPlayed < 0 ? long.MaxValue : _secondsPlayedCounter.SecondsPlayed - _lastShownSecondsPlayed; }
         }

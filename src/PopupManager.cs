@@ -63,7 +63,7 @@ namespace PELNEZA
         /// <summary>
         /// The top open popup's request, or null.
         /// </summary>
-        public PopupRequest CurrentPopup
+        private PopupRequest CurrentPopup
         {
             get { return _openPopups.Count > 0 ? _openPopups[_openPopups.Count - 1] : null; }
         }
@@ -74,11 +74,6 @@ namespace PELNEZA
         public bool HasPendingPopups
         {
             get { return _history.Count > 0 || _blockingQueue.Count > 0; }
-        }
-
-        public bool IsOpen(PopupRequest request)
-        {
-            return _openPopups.Contains(request);
         }
 
         public void RequestPopup(PopupRequest request)

@@ -19,11 +19,8 @@ namespace PELNEZA
             get { return _gameStats.SecondsPlayed; }
         }
 
-        public long SessionSecondsPlayed { get; private set; }
-
         public void AddSecondsPlayed(uint seconds)
         {
-            SessionSecondsPlayed += seconds;
             _gameStats.AddSecondsPlayed(seconds);
         }
     }

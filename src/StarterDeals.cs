@@ -45,7 +45,7 @@ namespace PELNEZA
             _iapSales = iapSales;
         }
 
-        public bool IsActive { get; private set; }
+        private bool IsActive { get; set; }
 
         public List<StarterDealProperties> Deals
         {

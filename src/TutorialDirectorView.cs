@@ -72,11 +72,6 @@ namespace PELNEZA
         }
 
         /// <summary>
-        /// The pointer's target while it shows; null while hidden.
-        /// </summary>
-        public PointerType? Pointer { get; private set; }
-
-        /// <summary>
         /// tapToContinue: the advisor waits for a tap on the screen (ScreenClickedEvent).
         /// </summary>
         public void ShowCityAdvisor(TextPositionType position, ILocalizedString text, bool withMask, bool tapToContinue)
@@ -95,13 +90,11 @@ namespace PELNEZA
 
         public void ShowPointer(PointerType pointer)
         {
-            Pointer = pointer;
             _pointer.SetActive(true);
         }
 
         public void HidePointer()
         {
-            Pointer = null;
             _pointer.SetActive(false);
         }
 

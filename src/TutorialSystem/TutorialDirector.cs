@@ -73,7 +73,7 @@ namespace PELNEZA
         public Game Game { get; private set; }
 
         /// <summary>The running tutorial, or null.</summary>
-        public Tutorial CurrentTutorial { get; private set; }
+        private Tutorial CurrentTutorial { get; set; }
 
         public bool CompletedAllTutorials
         {

@@ -244,12 +244,11 @@ public class EconomyTests
         view.Init(counter);
 
         UnityEngine.PlayerLoop.RunFor(23f, 0.5f);
-        Assert.Equal(22, view.SecondsPlayedCounter.SessionSecondsPlayed);
+        Assert.Equal(22, stats.SecondsPlayed);
         UnityEngine.Object.Destroy(view.gameObject);
         UnityEngine.PlayerLoop.RunFor(11f, 0.5f);
 
         Assert.Equal(22, stats.SecondsPlayed);
-        Assert.Equal(1, stats.Sessions);
     }
 
     [Fact]

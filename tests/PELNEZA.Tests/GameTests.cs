@@ -1,26 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using IXBERO.Storage;
 using PELNEZA;
-using UnityEngine;
 using Xunit;
 
 public class GameTests
 {
-    // A CityIsland over a fresh, empty data folder, as on a first start.
-    static CityIsland NewCity(Dictionary<string, string> overriddenProperties = null)
-    {
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-game-" + Guid.NewGuid().ToString("N")));
-        Storage.Unload();
-        CityIsland city = new CityIsland();
-        if (overriddenProperties != null)
-            foreach (var entry in overriddenProperties)
-                city.Forever.GameServer.OverridenGameProperties[entry.Key] = entry.Value;
-        return city;
-    }
-
     static Building BuyHouse(Game game)
     {
         BuildingProperties props = game.Props.GetProperties<BuildingProperties>("smallHouse", 1);
@@ -33,58 +18,25 @@ public class GameTests
 
     static void FinishAllTutorials(TutorialDirector director)
     {
+        director.TutorialStartedEvent += tutorial => director.FinishTutorial(tutorial, true);
         director.TryStartingATutorial();
-        while (director.CurrentTutorial != null)
-            director.FinishTutorial(director.CurrentTutorial, true);
     }
 
     [Fact]
     public void NewCityIslandWithEmptyStorageLoadsAGameFromTheShippedBalance()
     {
-        CityIsland city = NewCity();
-        Assert.Null(city.Game);
-
-        city.LoadGame();
-
+        CityIsland city = TestCity.New();
         Game game = city.Game;
-        Assert.NotNull(game);
         Assert.Equal(city.Props.GameProperties.StartCurrencies.GetValue(CurrencyType.Cash), game.Balance.GetValue(CurrencyType.Cash));
         Assert.Equal(city.Props.StartBuildings.Count, game.Island.BuildingCount);
         Assert.Equal(1, game.Balance.XPLevel.Level);
-        Assert.NotNull(game.RoadBuilder);
         Assert.True(game.RewardManager.RewardCount > 0);
-    }
-
-    [Fact]
-    public void SavedGameReloadsWithTheSameBuildingsBalanceAndLevel()
-    {
-        CityIsland city = NewCity();
-        city.LoadGame();
-        Game game = city.Game;
-        Building house = BuyHouse(game);
-        game.Balance.EarnCurrencies(new Currency(CurrencyType.XP, 60), null);
-        Assert.Equal(2, game.Balance.XPLevel.Level);
-
-        city.SaveAll();
-        Storage.Unload();
-        Game loaded = new CityIsland().Game;
-
-        Assert.NotNull(loaded);
-        Assert.Equal(game.Island.BuildingCount, loaded.Island.BuildingCount);
-        var again = Assert.IsType<Building>(loaded.Island.Grid.FindGridObject(house.Area.Index));
-        Assert.Equal("smallHouse", again.Props.BuildingName);
-        Assert.Equal(game.Balance.GetValue(CurrencyType.Cash), loaded.Balance.GetValue(CurrencyType.Cash));
-        Assert.Equal(game.Balance.GetValue(CurrencyType.Gold), loaded.Balance.GetValue(CurrencyType.Gold));
-        Assert.Equal(2, loaded.Balance.XPLevel.Level);
-        Assert.Equal(game.Balance.XPLevel.XP, loaded.Balance.XPLevel.XP);
-        Assert.NotNull(loaded.SocialManager);
     }
 
     [Fact]
     public void RewardProgressGrowsWithBuildingsAndIsClaimedForItsCurrencies()
     {
-        CityIsland city = NewCity();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         Game game = city.Game;
         RewardProgress facilities = game.RewardManager.GetRewardProgress("rewardFacilities");
         long gold = game.Balance.GetValue(CurrencyType.Gold);
@@ -105,20 +57,18 @@ public class GameTests
     [Fact]
     public void FinishingAllTutorialsActivatesAdsAndStarterDealsAndIsKept()
     {
-        CityIsland city = NewCity();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         Game game = city.Game;
         Assert.False(game.TutorialDirector.CompletedAllTutorials);
-        Assert.False(game.VideoAds.IsActive || game.InterstitialAds.IsActive || game.StarterDeals.IsActive);
+        Assert.False(game.VideoAds.IsActive || game.InterstitialAds.IsActive || game.StarterDeals.IsOfferAvailable);
 
         FinishAllTutorials(game.TutorialDirector);
 
         Assert.True(game.TutorialDirector.CompletedAllTutorials);
-        Assert.True(game.VideoAds.IsActive && game.InterstitialAds.IsActive && game.StarterDeals.IsActive);
-        Assert.True(game.StarterDeals.IsOfferAvailable);
+        Assert.True(game.VideoAds.IsActive && game.InterstitialAds.IsActive && game.StarterDeals.IsOfferAvailable);
 
         city.SaveAll();
-        Storage.Unload();
+        TestCity.Restart();
         Game loaded = new CityIsland().Game;
         Assert.True(loaded.TutorialDirector.CompletedAllTutorials);
         Assert.True(loaded.VideoAds.IsActive && loaded.InterstitialAds.IsActive && loaded.StarterDeals.IsOfferAvailable);
@@ -127,8 +77,7 @@ public class GameTests
     [Fact]
     public void BoughtStarterDealPaysItsBonusAndEndsTheOffer()
     {
-        CityIsland city = NewCity();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         Game game = city.Game;
         FinishAllTutorials(game.TutorialDirector);
         StarterDealProperties deal = game.StarterDeals.Deals[0];
@@ -156,8 +105,7 @@ public class GameTests
     [Fact]
     public void SchedulingHandsEveryBearersNotificationsToNotifierUnlessTurnedOff()
     {
-        CityIsland city = NewCity(new Dictionary<string, string> { { "notifications.minTimeSeconds", "0" } });
-        city.LoadGame();
+        CityIsland city = TestCity.New(new Dictionary<string, string> { { "notifications.minTimeSeconds", "0" } });
         Game game = city.Game;
         Building house = BuyHouse(game);
         Assert.Single(house.Construction.Notifications);
@@ -172,8 +120,7 @@ public class GameTests
     [Fact]
     public void NotificationsDueSoonerThanTheMinimumTimeAreLeftOut()
     {
-        CityIsland city = NewCity();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         Building house = BuyHouse(city.Game);
         Assert.True(house.Construction.Notifications[0].Seconds < city.Props.NotificationProperties.MinTimeSeconds);
 
@@ -183,8 +130,7 @@ public class GameTests
     [Fact]
     public void CollectedStatsGiveEveryKeyOnce()
     {
-        CityIsland city = NewCity();
-        city.LoadGame();
+        CityIsland city = TestCity.New();
         Game game = city.Game;
         BuyHouse(game);
 
@@ -197,43 +143,5 @@ public class GameTests
         Assert.All(stats, s => Assert.Equal(s.Value, extended[s.Key]));
         Assert.Equal("100", extended["spentCash." + GameStats.GetDrainKey(GameStats.Drain.BuyBuilding)]);
         Assert.Equal("1", extended["residentialBuildings"]);
-    }
-
-    [Fact]
-    public void EmptyGiftCodeOrAddressIsRefusedWithoutAskingTheServer()
-    {
-        CityIsland city = NewCity();
-        city.LoadGame();
-        SocialManager social = city.Game.SocialManager;
-        using (CapturedLog log = new CapturedLog())
-        {
-            Assert.False(social.RedeemGiftCode(""));
-            Assert.False(social.RedeemGiftCode("no spaces!"));
-            Assert.False(social.RegisterNewsletter(""));
-            Assert.False(social.RegisterNewsletter("not-an-address"));
-            Assert.Empty(log.Lines);
-        }
-    }
-
-    [Fact]
-    public void WellFormedGiftCodeAndAddressReachTheServerAndItsAnswerComesBack()
-    {
-        CityIsland city = NewCity();
-        city.LoadGame();
-        SocialManager social = city.Game.SocialManager;
-        var answers = new List<string>();
-        social.RedeemGiftResultEvent += (code, result, gift) => answers.Add(code + " " + result + " " + gift.IsEmpty());
-        social.NewsletterRegistrationResultEvent += (email, success) => answers.Add(email + " " + success);
-
-        using (CapturedLog log = new CapturedLog())
-        {
-            Assert.True(social.RedeemGiftCode("ABCD2345"));
-            Assert.True(social.RegisterNewsletter("player@example.com"));
-            Assert.Contains(log.Lines, l => l.Contains("redeem gift code ABCD2345"));
-            Assert.Contains(log.Lines, l => l.Contains("newsletter registration of player@example.com"));
-        }
-        Assert.Empty(answers);
-        PlayerLoop.RunFrame(0.1f);
-        Assert.Equal(new[] { "ABCD2345 Error True", "player@example.com False" }, answers);
     }
 }

@@ -1,30 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using PELNEZA;
 using PELNEZA.Translation;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestCity;
 
 public class HUDTests
 {
-    // A private field of the object's class or of one it derives from (the views tests use it too).
-    internal static FieldInfo Field(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(field);
-    }
-
-    private static object Get(object target, string field)
-    {
-        return Field(target, field).GetValue(target);
-    }
-
     private static string Label(object view, string field)
     {
         return ((LocalizedText)Get(view, field)).GetComponent<Text>().text;

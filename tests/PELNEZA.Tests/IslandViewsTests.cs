@@ -3,6 +3,7 @@ using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestCity;
 using Object = UnityEngine.Object;
 
 public class IslandViewsTests
@@ -20,20 +21,19 @@ public class IslandViewsTests
 
     static GridView Grid => Object.FindObjectOfType<GridView>();
 
-    static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
-
-    static PointerEventData TapOnTile(int u, int v) => TapAt(Grid.GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
-
     [Fact]
     public void TappingABuildingWhileSpritesAreHiddenOpensItsInfo()
     {
         IslandView view = Show(out Game game);
         var house = (Building)game.Island.Grid.FindGridObject(new GridIndex(10, 10));
 
+        PopupRequest opened = null;
+        game.PopupManager.PopupOpenedEvent += r => opened = r;
+
         game.Island.HideBuildingSprites = true;
         view.OnPointerClick(TapOnTile(10, 10));
 
-        var request = Assert.IsType<BuildingInfoPopupRequest>(game.PopupManager.CurrentPopup);
+        var request = Assert.IsType<BuildingInfoPopupRequest>(opened);
         Assert.Same(house, request.Building);
     }
 
@@ -97,9 +97,11 @@ public class IslandViewsTests
         Show(out Game game);
         ExpansionView[] Views() => Object.FindObjectsOfType<ExpansionView>().Where(v => v.Expansion != null).ToArray();
         ExpansionView view = Views().First();
+        PopupRequest opened = null;
+        game.PopupManager.PopupOpenedEvent += r => opened = r;
 
         view.OnPointerClick(new PointerEventData());
-        var request = Assert.IsType<BuyExpansionPopupRequest>(game.PopupManager.CurrentPopup);
+        var request = Assert.IsType<BuyExpansionPopupRequest>(opened);
         Assert.Same(view.Expansion, request.Expansion);
 
         game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, 100000), this);

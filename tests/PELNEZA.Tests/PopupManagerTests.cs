@@ -57,35 +57,36 @@ public class PopupManagerTests
 
         manager.ClosePopup(c);
         Assert.Equal("show A", log[log.Count - 1]);
-        Assert.Equal(typeof(A), manager.CurrentPopup.PopupType);
     }
 
     [Fact]
     public void CloseAllLeavesIgnoreClosePopupsOpenAndThenOpensTheQueue()
     {
         var manager = new PopupManager();
+        var log = Follow(manager);
         manager.RequestPopup(new TestRequest(typeof(A), true, false));
         var keep = new TestRequest(typeof(B), true, false, ignoreClose: true);
         manager.RequestPopup(keep);
         manager.RequestPopup(new TestRequest(typeof(C), true, true));
 
         manager.CloseAllOpenPopups();
-        Assert.Same(keep, manager.CurrentPopup);
+        Assert.Equal(new[] { "open A", "hide A", "open B", "close A" }, log);
 
         manager.ClosePopup(keep);
-        Assert.Equal(typeof(C), manager.CurrentPopup.PopupType);
+        Assert.Equal(new[] { "close B", "open C" }, log.GetRange(4, log.Count - 4));
     }
 
     [Fact]
     public void RequestedEventHandlerCanOverrideTheRequest()
     {
         var manager = new PopupManager();
+        var log = Follow(manager);
         manager.PopupRequestedEvent += r =>
         {
             if (r.PopupType == typeof(A)) r.Override(new TestRequest(typeof(B), true, false));
         };
         manager.RequestPopup(new TestRequest(typeof(A), true, false));
-        Assert.Equal(typeof(B), manager.CurrentPopup.PopupType);
+        Assert.Equal(new[] { "open B" }, log);
     }
 
     [Fact]
@@ -95,9 +96,7 @@ public class PopupManagerTests
         var log = Follow(manager);
         manager.PopupRefreshedEvent += r => log.Add("refresh " + r.PopupType.Name);
         manager.RequestPopup(new TestRequest(typeof(A), false, false));
-        var second = new TestRequest(typeof(A), false, false);
-        manager.RequestPopup(second);
+        manager.RequestPopup(new TestRequest(typeof(A), false, false));
         Assert.Equal(new[] { "open A", "refresh A" }, log);
-        Assert.Same(second, manager.CurrentPopup);
     }
 }

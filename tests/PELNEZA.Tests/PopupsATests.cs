@@ -3,6 +3,7 @@ using PELNEZA.Translation;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestCity;
 
 public class PopupsATests
 {
@@ -53,9 +54,6 @@ public class PopupsATests
         public void Frame() => PlayerLoop.RunFrame(0.1f);
     }
 
-    // The popup of the type that shows now.
-    static T Shown<T>() where T : Popup => UnityEngine.Object.FindObjectOfType<T>();
-
     [Fact]
     public void GenericPopupRunsItsChoiceAndKeepsANotCloseableOneOpen()
     {
@@ -67,7 +65,7 @@ public class PopupsATests
         Assert.True(popup.gameObject.activeSelf);
 
         UnityEngine.Object.FindObjectOfType<ModalBackground>().OnBackgroundClicked();
-        Assert.True(w.Game.PopupManager.IsOpen(request));
+        Assert.True(popup.IsOpen);
 
         popup.OnOkClicked();
         Assert.Equal(1, ok);
@@ -193,7 +191,7 @@ public class PopupsATests
         Assert.Equal(ShopCategory.Commercial, list.Category);
         var locked = w.Game.Props.CommercialBuildingProperties.Find(p => p.UnlockLevel > 1);
         list.OnBuildingClicked(locked);
-        Assert.IsType<BuildingsShopPopupRequest>(w.Game.PopupManager.CurrentPopup);
+        Assert.Null(Shown<PreviewBuildingInfoPopup>());
 
         var kiosk = w.Game.Props.GetProperties<BuildingProperties>("kiosk");
         list.OnBuildingClicked(kiosk);
@@ -204,9 +202,7 @@ public class PopupsATests
         Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
 
         // A drag on the preview moves it to the tile under the finger.
-        Vector3 finger = UnityEngine.Object.FindObjectOfType<GridView>().GridPointToWorldVector(new GridPoint(12.5f, 12.5f));
-        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
-            handler.OnDrag(TapAt(finger));
+        DragPreviewTo(12, 12);
         confirm.BuildConfirmedEvent += p => confirmed++;
         confirm.OnConfirmClicked();
         Assert.Equal(1, confirmed);
@@ -214,7 +210,7 @@ public class PopupsATests
         Assert.Same(kiosk, ((Building)w.Game.Island.Grid.FindGridObject(new GridIndex(12, 12))).Props);
         Assert.Equal(cash - kiosk.ConstructionCost.Amount, w.Value(CurrencyType.Cash));
         Assert.False(w.Game.PopupManager.IsShowingPopup);
-        Assert.False(confirm.BuilderView.IsBuilding);
+        Assert.Null(GameObject.Find("PreviewBuilding"));
     }
 
     [Fact]
@@ -251,10 +247,9 @@ public class PopupsATests
 
         advisor.OnOkClicked();
         Assert.False(advisor.IsOpen);
-        var preview = Assert.IsType<PreviewBuildingInfoPopupRequest>(w.Game.PopupManager.CurrentPopup);
+        var preview = (PreviewBuildingInfoPopupRequest)Shown<PreviewBuildingInfoPopup>().Request;
         Assert.IsType<CommercialBuildingProperties>(preview.BuildingProps);
         Assert.False(preview.BuyWithGold);
-        Assert.True(Shown<PreviewBuildingInfoPopup>().IsOpen);
     }
 
     // A tap on a constructed building short of its materials shows their rows; Complete buys them
@@ -273,7 +268,7 @@ public class PopupsATests
         BuildingMaterialsPopup popup = Shown<BuildingMaterialsPopup>();
         Assert.Single(popup.GetComponentsInChildren<SpendBuildingMaterialView>());
         popup.OnCompleteClicked();
-        Assert.Equal(1, ((NotEnoughCurrencyPopupRequest)game.PopupManager.CurrentPopup).Cost.Amount);
+        Assert.Equal(1, ((NotEnoughCurrencyPopupRequest)Shown<NotEnoughCurrencyPopup>().Request).Cost.Amount);
         Shown<NotEnoughCurrencyPopup>().OnCloseClicked();
 
         game.Balance.EarnCurrencies(new Currency(CurrencyType.Gold, 1), null);
@@ -282,6 +277,4 @@ public class PopupsATests
         Assert.Equal(0, w.Value(CurrencyType.Gold));
         Assert.False(game.PopupManager.IsShowingPopup);
     }
-
-    static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
 }

@@ -5,6 +5,7 @@ using PELNEZA.Translation;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestCity;
 
 public class PopupsBTests
 {
@@ -35,12 +36,9 @@ public class PopupsBTests
         PlayerLoop.RunFrame(0.1f);
     }
 
-    // The popup of the type that shows now.
-    static T Shown<T>() where T : Popup => UnityEngine.Object.FindObjectOfType<T>();
-
     static string CurrentMessage(Game game)
     {
-        return ((GenericPopupRequest)game.PopupManager.CurrentPopup).MessageText.ToString();
+        return ((GenericPopupRequest)Shown<GenericPopup>().Request).MessageText.ToString();
     }
 
     [Fact]
@@ -111,7 +109,7 @@ public class PopupsBTests
         time = game.Time.GameTime;
         game.PopupManager.RequestPopup(new TimewarpPopupRequest());
         Shown<TimewarpPopup>().OnYesClicked();
-        Assert.IsType<NotEnoughCurrencyPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.NotNull(Shown<NotEnoughCurrencyPopup>());
         Assert.Equal(time, game.Time.GameTime);
         Assert.Equal(0, game.Balance.GetValue(CurrencyType.Gold));
     }
@@ -258,40 +256,47 @@ public class PopupsBTests
         Start(out CityIsland island);
         Game game = island.Game;
         TutorialDirectorView guide = UnityEngine.Object.FindObjectOfType<TutorialDirectorView>();
+        GameObject pointer = (GameObject)Get(guide, "_pointer");
+        Tutorial started = null;
+        game.TutorialDirector.TutorialStartedEvent += t => started = t;
         game.TutorialDirector.TryStartingATutorial();
-        var tutorial = (CommercialBuildingTutorial)game.TutorialDirector.CurrentTutorial;
-        Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, guide.Pointer);
+        var tutorial = (CommercialBuildingTutorial)started;
+        Assert.True(pointer.activeSelf);
 
+        // In the shop the advisor speaks first; a tap brings the pointer to the category.
         game.PopupManager.RequestPopup(new ShopPopupRequest());
+        Assert.False(pointer.activeSelf);
         guide.OnScreenClicked();
-        Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
+        Assert.True(pointer.activeSelf);
         // The wrong category: the pointer hides, and shows again once that list closes.
         Shown<ShopPopup>().OnResidentialClicked();
-        Assert.Null(guide.Pointer);
+        Assert.False(pointer.activeSelf);
         Shown<BuildingsShopPopup>().OnCloseClicked();
-        Assert.Equal(TutorialDirectorView.PointerType.ShopMenuCommercialCategory, guide.Pointer);
+        Assert.True(pointer.activeSelf);
 
         Shown<ShopPopup>().OnCommercialClicked();
-        Assert.Equal(TutorialDirectorView.PointerType.BuildingShopPopupFirstShopItem, guide.Pointer);
+        Assert.True(pointer.activeSelf);
         Shown<BuildingsShopPopup>().OnBuildingClicked(tutorial.BuildingProperties);
+        Assert.False(pointer.activeSelf);
         Shown<PreviewBuildingInfoPopup>().OnBuildClicked();
-        Assert.Equal(TutorialDirectorView.PointerType.BuildConfirmPopupOKButton, guide.Pointer);
+        Assert.True(pointer.activeSelf);
         BuildConfirmPopup confirm = Shown<BuildConfirmPopup>();
         // The preview was moved to where the tutorial builds.
         Assert.Equal(new GridIndex(17, 9).ToString(), confirm.BuilderView.PreviewBuilding.Area.Index.ToString());
         confirm.OnConfirmClicked();
         Assert.Equal(CommercialBuildingTutorial.TutorialStep.BuildingPlaced, tutorial.Step);
+        Assert.False(pointer.activeSelf);
 
         game.Time.TickGame(60);
         PlayerLoop.RunFrame(0.1f);
-        Assert.IsType<WrapUpTutorial>(game.TutorialDirector.CurrentTutorial);
+        Assert.IsType<WrapUpTutorial>(started);
         guide.OnScreenClicked();
-        Assert.Equal(TutorialDirectorView.PointerType.AdvisorButton, guide.Pointer);
+        Assert.True(pointer.activeSelf);
         // The HUD's advisor button asks for the big advisor; the tutorial shows the small one.
         game.PopupManager.RequestPopup(new BigCityAdvisorPopupRequest(false));
-        Assert.IsType<CityAdvisorPopupRequest>(game.PopupManager.CurrentPopup);
+        Assert.NotNull(Shown<CityAdvisorPopup>());
         Assert.True(game.TutorialDirector.CompletedAllTutorials);
-        Assert.Null(guide.Pointer);
+        Assert.False(pointer.activeSelf);
         // The starter deal's offer started: its popup opens once the advisor closes.
         game.PopupManager.CloseAllOpenPopups();
         Assert.True(Shown<StarterDealsPopup>().IsOpen);

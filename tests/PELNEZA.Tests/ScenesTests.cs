@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using IXBERO.Storage;
 using PELNEZA;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,28 +9,6 @@ using Object = UnityEngine.Object;
 
 public class ScenesTests
 {
-    private static string FreshDataFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "PELNEZA-scenes-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", folder);
-        return folder;
-    }
-
-    private static Game NewGame()
-    {
-        FreshDataFolder();
-        return new Game(new Properties(null, 0), new GameServer(), new Settings());
-    }
-
-    // A scene whose root is the builder, on the grid's view of a new game.
-    private static BuilderView ShowBuilder(Game game)
-    {
-        BuilderView builder = TestCity.Show<BuilderView>();
-        Object.FindObjectOfType<GridView>().Init(game.Island);
-        builder.Init(game);
-        return builder;
-    }
-
     // The start as the host example runs it: the first scene, then the welcome scene.
     private static void LoadFirstScene()
     {
@@ -70,7 +46,7 @@ public class ScenesTests
     [Fact]
     public void StartShowsTheWelcomeScreenAndPlayWiresTheGameScene()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         using (CapturedLog log = new CapturedLog())
         {
             LoadFirstScene();
@@ -83,9 +59,9 @@ public class ScenesTests
             Assert.Contains("Your friend code: " + city.Forever.GameServer.EdwinServer.User.Key, welcomeTexts);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.Null(GameObject.Find("WelcomeView"));
-            // The island's views show the start buildings; the first tutorial points at the shop.
+            // The island's views show the start buildings; the first tutorial's advisor asks for the shop.
             Assert.NotNull(GameObject.Find("smallHouse"));
-            Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, Object.FindObjectOfType<TutorialDirectorView>().Pointer);
+            Assert.Contains("Time to earn some money! Open the shop.", Object.FindObjectsOfType<Text>().Select(t => t.text));
             // The services asked the server (which cannot be reached here).
             Assert.Contains(log.Lines, l => l.Contains("GameServer: sync failed"));
             Assert.Contains(log.Lines, l => l.Contains("GameServer: consume gifts failed"));
@@ -100,7 +76,7 @@ public class ScenesTests
     [Fact]
     public void AStorageWarningHidesPlayAndShowsTheMessage()
     {
-        string folder = FreshDataFolder();
+        string folder = TestCity.FreshDataFolder();
         Directory.CreateDirectory(folder);
         File.WriteAllText(Path.Combine(folder, "Forever.json"), "{");
         LoadFirstScene();
@@ -121,7 +97,7 @@ public class ScenesTests
         CityIsland city = TestCity.New();
         city.Forever.Settings.ToggleMusic(false);
         city.SaveAll();
-        Storage.Unload();
+        TestCity.Restart();
         using (CapturedLog log = new CapturedLog())
         {
             LoadFirstScene();
@@ -134,7 +110,7 @@ public class ScenesTests
     [Fact]
     public void TimePassesInTheGameSceneAndAConstructionFinishes()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         LoadFirstScene();
         CityIsland city = Play();
         double start = city.Game.Time.GameTime;
@@ -153,14 +129,14 @@ public class ScenesTests
     [Fact]
     public void AutoSaverSavesAndARestartLoadsTheSameCity()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         LoadFirstScene();
         CityIsland city = Play();
         Building house = BuyThroughTheBuilder(city, "smallHouse");
         PlayerLoop.RunFor(31f);
         double savedTime = city.Game.Time.GameTime;
 
-        Storage.Unload();
+        TestCity.Restart();
         LoadFirstScene();
         CityIsland restarted = Play();
 
@@ -176,7 +152,7 @@ public class ScenesTests
     [Fact]
     public void NewGameFromTheSettingsReloadsTheSceneWithANewGame()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         LoadFirstScene();
         CityIsland city = Play();
         Game old = city.Game;
@@ -192,7 +168,7 @@ public class ScenesTests
             Assert.NotSame(old, city.Game);
             Assert.Equal(2, city.Game.Island.BuildingCount);
             Assert.Same(city, ((GameSceneRequest)Loader.LastSceneRequest).CityIsland);
-            Assert.Equal(TutorialDirectorView.PointerType.ShopMenu, Object.FindObjectOfType<TutorialDirectorView>().Pointer);
+            Assert.Contains("Time to earn some money! Open the shop.", Object.FindObjectsOfType<Text>().Select(t => t.text));
             Assert.Empty(Faults(log));
         }
     }
@@ -201,7 +177,7 @@ public class ScenesTests
     [Fact]
     public void BackButtonClosesTheTopPopup()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         LoadFirstScene();
         CityIsland city = Play();
         GameObject.Find("HUDView").SendMessage("OnSettingsButtonClicked");
@@ -218,45 +194,26 @@ public class ScenesTests
         return GameObject.Find("PreviewBuilding").GetComponent<SpriteRenderer>().color;
     }
 
-    // The shop's choice is shown where FindFreeGridIndex puts it, can be moved, and is bought on confirm.
-    [Fact]
-    public void BuilderViewPlacesTheChosenBuildingWhereItWasMoved()
-    {
-        Game game = NewGame();
-        BuilderView builder = ShowBuilder(game);
-        BuildingProperties props = game.Props.GetProperties<BuildingProperties>("smallHouse", 1);
-        int buildings = game.Island.BuildingCount;
-
-        builder.StartPreview(props, null);
-        Assert.Equal(Color.white, PreviewTint());
-        builder.MovePreview(new GridIndex(9, 9));
-        Assert.Equal(new Color(1, 0, 0), PreviewTint());
-        Assert.False(builder.Confirm());
-        builder.MovePreview(new GridIndex(16, 8));
-        Assert.True(builder.Confirm());
-        PlayerLoop.RunFrame(0.1f);
-
-        Assert.Null(builder.PreviewBuilding);
-        Assert.Null(GameObject.Find("PreviewBuilding"));
-        Assert.Equal(buildings + 1, game.Island.BuildingCount);
-        Building bought = (Building)game.Island.Grid.FindGridObject(new GridIndex(16, 8));
-        Assert.Equal("smallHouse", bought.Props.BuildingName);
-        Assert.Equal(900, game.Balance.GetValue(CurrencyType.Cash));
-    }
-
-    // A placed building moves to where its preview was confirmed, its own tiles counting as free.
+    // A placed building moves to where its preview was dragged and confirmed, its own tiles
+    // counting as free; over another building it cannot be placed.
     [Fact]
     public void BuilderViewMovesAPlacedBuilding()
     {
-        Game game = NewGame();
-        BuilderView builder = ShowBuilder(game);
+        Game game = TestCity.New().Game;
+        BuilderView builder = TestCity.Show<BuilderView>();
+        Object.FindObjectOfType<GridView>().Init(game.Island);
+        builder.Init(game);
         Building house = (Building)game.Island.Grid.FindGridObject(new GridIndex(9, 9));
+        GridIndex other = game.Island.GetFirstBuilding(b => b != house).Area.Index;
         long cash = game.Balance.GetValue(CurrencyType.Cash);
 
         builder.StartPreview(house.Props, house);
-        builder.MovePreview(new GridIndex(house.Area.Index.U, house.Area.Index.V - 1));
+        TestCity.DragPreviewTo(other.U, other.V);
+        Assert.Equal(new Color(1, 0, 0), PreviewTint());
+        Assert.False(builder.Confirm());
+        TestCity.DragPreviewTo(house.Area.Index.U, house.Area.Index.V - 1);
         Assert.Equal(Color.white, PreviewTint());
-        builder.MovePreview(new GridIndex(16, 8));
+        TestCity.DragPreviewTo(16, 8);
         builder.FlipPreview();
         Assert.True(builder.Confirm());
 

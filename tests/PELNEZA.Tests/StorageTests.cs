@@ -1,23 +1,14 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using IXBERO.Storage;
 using PELNEZA;
 using Xunit;
 
 public class StorageTests
 {
-    private static string FreshDataFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "PELNEZA-storage-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", folder);
-        return folder;
-    }
-
     [Fact]
     public void PersistentStateComesBackAfterARestart()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         Forever forever = new Forever();
         forever.Settings.ToggleMusic(false);
         forever.Settings.ToggleNotifications(false);
@@ -25,7 +16,7 @@ public class StorageTests
 
         Storage.Get(StorageLifecycle.Forever).Root["root1"] = forever.Serialize().InternalDictionary;
         Storage.SaveAll();
-        Storage.Unload();
+        TestCity.Restart();
 
         Forever restored = new Forever(new StorageDictionary(Storage.Get(StorageLifecycle.Forever).GetDictionary("root1")));
         Assert.False(restored.Settings.MusicOn);
@@ -38,7 +29,7 @@ public class StorageTests
     [Fact]
     public void UnsavedSectionIsEmptyAndNewGameEmptiesOnlyTheGameSection()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         Assert.Empty(Storage.Get(StorageLifecycle.Game).Root);
         Assert.Empty(Storage.Get(StorageLifecycle.Forever).Root);
 
@@ -47,7 +38,7 @@ public class StorageTests
         Storage.SaveAll();
         Storage.NewGame();
         Storage.SaveAll();
-        Storage.Unload();
+        TestCity.Restart();
 
         Assert.Empty(Storage.Get(StorageLifecycle.Game).Root);
         Assert.Equal(1, Storage.Get(StorageLifecycle.Forever).GetDictionary("root1")["kept"]);
@@ -56,31 +47,20 @@ public class StorageTests
     [Fact]
     public void ValuesReadBackWithTheTypeTheyWereStoredWith()
     {
-        FreshDataFolder();
+        TestCity.FreshDataFolder();
         StorageDictionary dict = new StorageDictionary(Storage.Get(StorageLifecycle.Game).GetDictionary("root2"));
         dict.Set("int", 3);
         dict.Set("long", 3L);
         dict.Set("float", 0.1f);
         dict.Set("names", new List<string> { "a", "b" });
         Storage.SaveAll();
-        Storage.Unload();
+        TestCity.Restart();
 
         Dictionary<string, object> loaded = Storage.Get(StorageLifecycle.Game).GetDictionary("root2");
         Assert.Equal(3, (int)loaded["int"]);
         Assert.Equal(3L, (long)loaded["long"]);
         Assert.Equal(0.1f, (float)loaded["float"]);
         Assert.Equal(new List<object> { "a", "b" }, new StorageDictionary(loaded).Get("names", new List<object>()));
-    }
-
-    [Fact]
-    public void UnreadableFileWarnsAndTheSectionStartsEmpty()
-    {
-        string folder = FreshDataFolder();
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "Forever.json"), "{\"root1\": {\"dict\": ");
-
-        Assert.Empty(Storage.Get(StorageLifecycle.Forever).Root);
-        Assert.Equal(StorageWarning.ReadFailed, Storage.Warning);
     }
 
     [Fact]

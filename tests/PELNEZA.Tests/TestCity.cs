@@ -1,19 +1,45 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using IXBERO.Storage;
 using PELNEZA;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
-// What the tests start from: a new game's city, and a scene built as the game's scenes are.
+// What the tests start from: a new game's city, and a scene built as the game's scenes are; and
+// what they do there as a player or the engine would.
 static class TestCity
 {
-    // A new game's city over a fresh, empty data folder, as on a first start.
-    public static CityIsland New()
+    // A new game's city over a fresh, empty data folder, as on a first start; the server's
+    // overridden game properties, if given, come into its balance.
+    public static CityIsland New(Dictionary<string, string> overriddenProperties = null)
     {
-        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", Path.Combine(Path.GetTempPath(), "pelneza-test-" + Guid.NewGuid().ToString("N")));
+        FreshDataFolder();
         CityIsland city = new CityIsland();
+        if (overriddenProperties != null)
+            foreach (var entry in overriddenProperties)
+                city.Forever.GameServer.OverridenGameProperties[entry.Key] = entry.Value;
         city.LoadGame();
         return city;
+    }
+
+    // A new, empty data folder for the game's files, read on the next start.
+    public static string FreshDataFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "PELNEZA-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PELNEZA_DATA_PATH", folder);
+        Restart();
+        return folder;
+    }
+
+    // A new start of the program: the storage reads its files again, with no warning yet.
+    public static void Restart()
+    {
+        ((IDictionary)typeof(Storage).GetField("Sections", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        typeof(Storage).GetProperty("Warning").SetValue(null, StorageWarning.None);
     }
 
     // The scene whose root is T, its fields filled as a saved scene fills them.
@@ -22,5 +48,41 @@ static class TestCity
         SceneManager.Register(typeof(T).Name, typeof(T));
         SceneManager.LoadScene(typeof(T).Name);
         return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    // The popup of the type that shows now.
+    public static T Shown<T>() where T : Popup => UnityEngine.Object.FindObjectOfType<T>();
+
+    // A finger at a world point, as the event system hands it to what it touches.
+    public static PointerEventData TapAt(Vector3 world) => new PointerEventData { pointerCurrentRaycast = new RaycastResult { worldPosition = world } };
+
+    public static PointerEventData TapOnTile(int u, int v) => TapAt(UnityEngine.Object.FindObjectOfType<GridView>().GridPointToWorldVector(new GridPoint(u + 0.5f, v + 0.5f)));
+
+    // A finger dragged over the building being placed, to the tile (u, v).
+    public static void DragPreviewTo(int u, int v)
+    {
+        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
+            handler.OnDrag(TapOnTile(u, v));
+    }
+
+    // A private field of the object's class or of one it derives from, as a saved scene sets it.
+    public static object Get(object target, string field)
+    {
+        return Field(target, field).GetValue(target);
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        Field(target, field).SetValue(target, value);
+    }
+
+    private static FieldInfo Field(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        throw new MissingFieldException(field);
     }
 }

@@ -1,24 +1,14 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PELNEZA;
 using Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestCity;
 
 public class UITests
 {
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    private static object Get(object target, string field)
-    {
-        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     [Fact]
     public void CheckboxTogglesItsLookAndRaisesItsEventOnClick()
     {

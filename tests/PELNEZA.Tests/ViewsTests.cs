@@ -2,14 +2,10 @@ using PELNEZA;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static TestCity;
 
 public class ViewsTests
 {
-    private static void Set(object target, string field, object value)
-    {
-        HUDTests.Field(target, field).SetValue(target, value);
-    }
-
     [Fact]
     public void OverlayIconsShowOverTheirObjectByPriority()
     {

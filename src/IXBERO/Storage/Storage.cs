@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
-
-[assembly: InternalsVisibleTo("PELNEZA.Tests")]
 
 namespace IXBERO.Storage
 {
@@ -15,7 +12,6 @@ namespace IXBERO.Storage
 	public class Storage
 	{
 		private static readonly Dictionary<StorageLifecycle, Storage> Sections = new Dictionary<StorageLifecycle, Storage>();
-		private static string _folder;
 
 		/// <summary>
 		/// The last trouble with the files: a section that could not be read (it starts empty), or
@@ -49,22 +45,14 @@ namespace IXBERO.Storage
 		}
 
 		/// <summary>
-		/// The section, loaded from its file on first use. Sections are held per data folder, so a
-		/// changed Application.persistentDataPath reads its own files.
+		/// The section, loaded from its file on first use.
 		/// </summary>
 		public static Storage Get(StorageLifecycle lifecycle)
 		{
-			string folder = Application.persistentDataPath;
-			if (folder != _folder)
-			{
-				Unload();
-				_folder = folder;
-			}
-
 			Storage storage;
 			if (!Sections.TryGetValue(lifecycle, out storage))
 			{
-				storage = new Storage(lifecycle, folder);
+				storage = new Storage(lifecycle, Application.persistentDataPath);
 				Sections[lifecycle] = storage;
 			}
 			return storage;
@@ -103,17 +91,6 @@ namespace IXBERO.Storage
 		public static void NewGame()
 		{
 			Get(StorageLifecycle.Game).Root.Clear();
-		}
-
-		/// <summary>
-		/// Drops the sections held in memory, so the next Get reads the files again, as a new start
-		/// of the program does.
-		/// </summary>
-		internal static void Unload()
-		{
-			Sections.Clear();
-			_folder = null;
-			Warning = StorageWarning.None;
 		}
 
 		private void Save()
