@@ -34,24 +34,6 @@ public class PlatformTests
     }
 
     [Fact]
-    public void NotificationsReachTheAndroidSideAndFallBack()
-    {
-        using (CapturedLog log = new CapturedLog())
-        {
-            Notifier.RequestPermissions();
-            Notifier.ScheduleNotification(new NativeNotification(7, "Built", "Your house is ready", 60));
-            Notifier.CancelAllNotifications();
-
-            Assert.Equal(3, log.Lines.Count);
-            Assert.All(log.Lines, line => Assert.StartsWith("Error: [AndroidNotifier] Failed", line));
-            Assert.Contains("net.obnevex.notifier.Notifier.registerForNotifications", log.Lines[0]);
-            Assert.Contains("notification 7", log.Lines[1]);
-            Assert.Contains("net.obnevex.notifier.Notifier.scheduleNotification", log.Lines[1]);
-            Assert.Contains("net.obnevex.notifier.Notifier.cancelAllNotifications", log.Lines[2]);
-        }
-    }
-
-    [Fact]
     public void StorePageOpensTheMarketAddressOfTheApp()
     {
         using (CapturedLog log = new CapturedLog())

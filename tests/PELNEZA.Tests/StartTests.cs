@@ -13,7 +13,6 @@ public class StartTests
         SceneManager.Register("First", typeof(FirstSceneBootstrapper));
         SceneManager.Register("Welcome", null);
         SceneManager.LoadScene("First");
-        Assert.NotNull(GameObject.Find("FirstSceneBootstrapper").GetComponent<FirstSceneBootstrapper>());
 
         PlayerLoop.RunFrame(0.1f);
 

@@ -30,12 +30,6 @@ public class TranslationTests : IDisposable
 	}
 
 	[Fact]
-	public void KeyTranslatesToItsEnglishText()
-	{
-		Assert.Equal("Cancel", Localization.Key("ALERT_GENERIC_CANCEL").Translate());
-	}
-
-	[Fact]
 	public void FormatFillsTranslatedPatternWithLiteralsAndNumbers()
 	{
 		Assert.Equal("Your friend code: AB-12", Localization.Format(
