@@ -72,12 +72,7 @@ namespace PELNEZA
 
         public override void Close()
         {
-            for (int i = 0; i < _items.Count; i++)
-            {
-                Destroy(_items[i].gameObject);
-            }
-            _items.Clear();
-
+            DestroyItems(_items);
             base.Close();
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PELNEZA
@@ -85,6 +86,18 @@ namespace PELNEZA
         protected T GetRequest<T>() where T : PopupRequest
         {
             return (T)_request;
+        }
+
+        /// <summary>
+        /// Destroys the items that the popup made for its request and empties their list.
+        /// </summary>
+        protected static void DestroyItems<T>(List<T> items) where T : Component
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
+                Destroy(items[i].gameObject);
+            }
+            items.Clear();
         }
     }
 }
