@@ -88,3 +88,12 @@ static class TestCity
         throw new MissingFieldException(field);
     }
 }
+
+/// <summary>The engine's log lines ("Type: message") while it is in use.</summary>
+public sealed class CapturedLog : IDisposable
+{
+    public readonly List<string> Lines = new List<string>();
+    public CapturedLog() { Application.logMessageReceived += OnLog; }
+    private void OnLog(string condition, string stackTrace, LogType type) { Lines.Add(type + ": " + condition); }
+    public void Dispose() { Application.logMessageReceived -= OnLog; }
+}
