@@ -79,6 +79,10 @@ namespace PELNEZA
             PreviewBuilding.MovedEvent += OnPreviewMoved;
             _previewView = SingletonMonobehaviour<BuildingPrefabAssetCollection>.Instance.GetAsset(buildingProps.BuildingName).InstantiatePrefab<BuildingView>(_gridView);
             _previewView.name = "PreviewBuilding";
+            // Off the grid objects' layer, which takes no taps while its popup is open, so a drag moves
+            // it; it is no building to tap.
+            _previewView.gameObject.layer = 0;
+            _previewView.enabled = false;
             _previewView.GetComponent<GridObjectView>().Init(_gridView, PreviewBuilding);
             UpdateTint();
 

@@ -203,10 +203,11 @@ public class PopupsATests
         Assert.False(list.IsOpen);
         Assert.Same(kiosk, confirm.BuilderView.PreviewBuilding.Props);
 
-        // A drag on the preview moves it to the tile under the finger.
-        Vector3 finger = UnityEngine.Object.FindObjectOfType<GridView>().GridPointToWorldVector(new GridPoint(12.5f, 12.5f));
-        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
-            handler.OnDrag(TapAt(finger));
+        // A finger's drag from the preview's tile moves it to the tile under the finger.
+        GridView grid = UnityEngine.Object.FindObjectOfType<GridView>();
+        GridIndex at = confirm.BuilderView.PreviewBuilding.Area.Index;
+        new GameObject().AddComponent<EventSystem>().Drag(grid.GridPointToWorldVector(new GridPoint(at.U + 0.5f, at.V + 0.5f)),
+            grid.GridPointToWorldVector(new GridPoint(12.5f, 12.5f)), w.Scene.IslandView.gameObject);
         confirm.BuildConfirmedEvent += p => confirmed++;
         confirm.OnConfirmClicked();
         Assert.Equal(1, confirmed);

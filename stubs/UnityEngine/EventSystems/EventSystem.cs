@@ -74,8 +74,14 @@ namespace UnityEngine.EventSystems
         private static GameObject Handler<T>(GameObject go)
         {
             for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponent<T>() != null) return t.gameObject;
+                if (Enabled<T>(t.gameObject).Any()) return t.gameObject;
             return null;
+        }
+
+        /// <summary>As in Unity, a disabled component gets no events.</summary>
+        private static IEnumerable<T> Enabled<T>(GameObject go)
+        {
+            return go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled);
         }
 
         /// <summary>Calls each handler of the event up from the target; as in Unity, an exception is logged
@@ -84,7 +90,7 @@ namespace UnityEngine.EventSystems
         {
             GameObject handler = Handler<T>(target);
             if (handler == null) return;
-            foreach (T h in handler.GetComponents<T>())
+            foreach (T h in Enabled<T>(handler).ToArray())
             {
                 try { call(h); }
                 catch (Exception e) { Debug.LogException(e); }
