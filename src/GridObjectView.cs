@@ -48,6 +48,11 @@ namespace PELNEZA
                 float tiles = size.U + size.V;
                 Rect drawn = new Rect(0, 0, _gridView.ElementSize.x * tiles / 2, _gridView.ElementSize.y * tiles / 2);
                 spriteRenderer.sprite = Sprite.Create(new Texture2D((int)drawn.width, (int)drawn.height), drawn, new Vector2(size.U / tiles, 0), 1);
+                // Taps hit its tiles, not the corners of the rect beside them: the outline runs from
+                // the first tile's corner along U, to the far corner, back along V.
+                float x = _gridView.ElementSize.x / 2, y = _gridView.ElementSize.y / 2;
+                spriteRenderer.sprite.OverridePhysicsShape(new[] { new[] { new Vector2(x * size.U, 0), new Vector2(0, y * size.U),
+                    new Vector2(x * size.V, y * tiles), new Vector2(x * tiles, y * size.V) } });
             }
 
             UpdatePosition();

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine (not on this machine): art and sound assets, all blank placeholders.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Sprite : Object
@@ -13,6 +15,27 @@ namespace UnityEngine
         {
             Vector3 size = new Vector3(rect.width, rect.height, 0) * (1f / pixelsPerUnit);
             return new Sprite { texture = texture, rect = rect, bounds = new Bounds(new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0), size) };
+        }
+
+        private Vector2[] _physicsShape;
+
+        /// <summary>The outline that its collider takes, in pixels of its rect (the first shape is kept).</summary>
+        public void OverridePhysicsShape(IList<Vector2[]> physicsShapes)
+        {
+            _physicsShape = physicsShapes[0];
+        }
+
+        /// <summary>Whether a point of the rect (in pixels) lies inside the outline; without one, the whole rect is hit.</summary>
+        internal bool ShapeHolds(Vector2 p)
+        {
+            if (_physicsShape == null) return true;
+            bool inside = false;
+            for (int i = 0, j = _physicsShape.Length - 1; i < _physicsShape.Length; j = i++)
+            {
+                Vector2 a = _physicsShape[i], b = _physicsShape[j];
+                if ((a.y > p.y) != (b.y > p.y) && p.x < a.x + (b.x - a.x) * (p.y - a.y) / (b.y - a.y)) inside = !inside;
+            }
+            return inside;
         }
     }
 

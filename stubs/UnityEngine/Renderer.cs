@@ -3,7 +3,7 @@
 // (nothing is drawn).
 namespace UnityEngine
 {
-    public class Renderer : Component
+    public abstract class Renderer : Component
     {
         /// <summary>Within its sorting layer, a higher order is drawn in front.</summary>
         public int sortingOrder { get; set; }

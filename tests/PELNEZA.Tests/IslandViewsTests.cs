@@ -72,7 +72,7 @@ public class IslandViewsTests
     }
 
     // A finger's tap on a tile, through the event system: the building drawn there takes it (its
-    // far tile too), the island takes a tap where nothing is drawn.
+    // tile by a locked expansion too), the island takes a tap where nothing is drawn.
     [Fact]
     public void ATapOnATileReachesTheBuildingDrawnThereElseTheIsland()
     {
@@ -83,7 +83,7 @@ public class IslandViewsTests
         game.PopupManager.PopupOpenedEvent += r => opened = r;
         game.RoadBuilder.EnableBuildMode(RoadType.Road);
 
-        events.Tap(Tile(10, 10), view.gameObject);
+        events.Tap(Tile(10, 9), view.gameObject);
         events.Tap(Tile(12, 12), view.gameObject);
 
         Assert.Same(house, Assert.IsType<BuildingInfoPopupRequest>(opened).Building);
@@ -118,10 +118,12 @@ public class IslandViewsTests
         Show(out Game game);
         ExpansionView[] Views() => Object.FindObjectsOfType<ExpansionView>().Where(v => v.Expansion != null).ToArray();
         ExpansionView view = Views().First();
+        PopupRequest opened = null;
+        game.PopupManager.PopupOpenedEvent += r => opened = r;
 
-        view.OnPointerClick(new PointerEventData());
-        var request = Assert.IsType<BuyExpansionPopupRequest>(game.PopupManager.CurrentPopup);
-        Assert.Same(view.Expansion, request.Expansion);
+        // A finger's tap on one of its tiles.
+        new GameObject().AddComponent<EventSystem>().Tap(Tile(view.Expansion.Area.Index.U + 4, view.Expansion.Area.Index.V + 4), Grid.gameObject);
+        Assert.Same(view.Expansion, Assert.IsType<BuyExpansionPopupRequest>(opened).Expansion);
 
         game.Balance.EarnCurrencies(new Currency(CurrencyType.Cash, 100000), this);
         Expansion expansion = view.Expansion;
@@ -144,7 +146,12 @@ public class IslandViewsTests
         var spawnerView = Object.FindObjectOfType<RoadAgentSpawnerView>();
         RoadAgentView agentView = Enumerable.Range(0, spawnerView.ActiveRoadAgentsCount).Select(spawnerView.GetRoadAgent).Single(v => v.RoadAgent == balloon.RoadAgent);
         var icons = agentView.BalloonView.GetComponent<OverlayIconManager>();
-        icons.GetIcon(OverlayIconType.RoadAgentBalloon).OnPointerClick(new PointerEventData());
+        PlayerLoop.RunFrame(0.1f);
+        // A finger's tap on the middle of the tile where the vehicle drives; as in the game scene, the
+        // vehicles are no children of the island's view, which would take the tap.
+        spawnerView.transform.SetParent(null);
+        GridPoint at = balloon.RoadAgent.GridPosition;
+        new GameObject().AddComponent<EventSystem>().Tap(Tile((int)at.U, (int)at.V), Grid.gameObject);
 
         Assert.Equal(before + balloon.Reward.Amount, game.Balance.GetValue(balloon.Reward.Name));
         Assert.False(icons.IsShowingIcon(OverlayIconType.RoadAgentBalloon));

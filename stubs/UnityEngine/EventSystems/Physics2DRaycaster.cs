@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not on this machine): finds what a tap hits in the 2D world. There
 // is no physics here: a hit is an active object on one of the mask's layers whose renderers' bounds
-// hold the tap's world point inside their edges (a tile's middle beside a building's sprite lies on
-// its edge).
+// hold the tap's world point inside their edges, and inside the sprite's physics shape where it has
+// one (a collider made from the sprite's outline).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -19,7 +19,9 @@ namespace UnityEngine.EventSystems
                 foreach (Renderer renderer in go.GetComponents<Renderer>())
                 {
                     Bounds bounds = renderer.bounds;
-                    if (point.x > bounds.min.x && point.x < bounds.max.x && point.y > bounds.min.y && point.y < bounds.max.y)
+                    Sprite sprite = (renderer as SpriteRenderer)?.sprite;
+                    if (point.x > bounds.min.x && point.x < bounds.max.x && point.y > bounds.min.y && point.y < bounds.max.y
+                        && (sprite == null || sprite.ShapeHolds((point - bounds.min) * (sprite.rect.width / bounds.size.x))))
                     {
                         resultAppendList.Add(new RaycastResult { gameObject = go, worldPosition = point, sortingOrder = renderer.sortingOrder });
                         break;
