@@ -60,11 +60,16 @@ static class TestCity
 
     public static PointerEventData TapOnTile(int u, int v) => TapAt(Tile(u, v));
 
-    // A finger dragged over the building being placed, to the tile (u, v).
+    // A finger dragged from the building being placed to the tile (u, v), through the event system.
     public static void DragPreviewTo(int u, int v)
     {
-        foreach (IDragHandler handler in GameObject.Find("PreviewBuilding").GetComponents<IDragHandler>())
-            handler.OnDrag(TapOnTile(u, v));
+        GridIndex at = UnityEngine.Object.FindObjectOfType<BuilderView>().PreviewBuilding.Area.Index;
+        GameObject finger = new GameObject();
+        // A scene without the game's raycaster gets one that, as while the build popup is open,
+        // leaves out the grid objects.
+        if (UnityEngine.Object.FindObjectOfType<Physics2DRaycaster>() == null)
+            finger.AddComponent<Physics2DRaycaster>().eventMask = ~(1 << LayerMask.NameToLayer("GridObjects"));
+        finger.AddComponent<EventSystem>().Drag(Tile(at.U, at.V), Tile(u, v), null);
     }
 
     // A private field of the object's class or of one it derives from, as a saved scene sets it.
