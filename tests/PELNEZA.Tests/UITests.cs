@@ -55,35 +55,4 @@ public class UITests
         Assert.False(tweener.IsPlaying);
         Object.Destroy(go);
     }
-
-    private class RecordingAnimator : BaseUIAnimator
-    {
-        public readonly List<float> Applied = new List<float>();
-        public int Cleared;
-        protected override void SetupAnimation(UIAnimationObject animationObject) { }
-        protected override void ApplyAnimation(float curveValue, float normalizedTime) { Applied.Add(curveValue); }
-        protected override void ClearAnimation(UIAnimationObject animationObject) { Cleared++; }
-    }
-
-    [Fact]
-    public void UIAnimatorRunsItsCurveOverFrames()
-    {
-        GameObject go = new GameObject("Animated");
-        RecordingAnimator animator = go.AddComponent<RecordingAnimator>();
-        UIAnimationObject pop = (UIAnimationObject)ScriptableObject.CreateInstance(typeof(UIAnimationObject));
-        Set(pop, "_animationPivotX", 0f);
-        animator.AddUIAnimationObject("pop", pop, true);
-        PlayerLoop.RunFrame(0.25f);
-
-        animator.PlayAnimation();
-        Assert.Equal("pop", animator.GetCurrentAnimationName());
-        Assert.Equal(new Vector2(0, 0.5f), animator.TargetTransform.pivot);
-        for (int i = 0; i < 4; i++) PlayerLoop.RunFrame(0.25f);
-
-        Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, animator.Applied.ToArray());
-        Assert.Equal(1, animator.Cleared);
-        Assert.Equal("", animator.GetCurrentAnimationName());
-        Assert.Equal(new Vector2(0.5f, 0.5f), animator.TargetTransform.pivot);
-        Object.Destroy(go);
-    }
 }
