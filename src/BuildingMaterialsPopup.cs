@@ -35,9 +35,8 @@ namespace PELNEZA
             foreach (SpendBuildingMaterialView row in _rows)
             {
                 row.Deinit();
-                Destroy(row.gameObject);
             }
-            _rows.Clear();
+            DestroyItems(_rows);
 
             base.Close();
         }
