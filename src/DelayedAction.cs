@@ -70,6 +70,16 @@ namespace PELNEZA
             Schedule(timeKeeper, action);
         }
 
+        /// <summary>
+        /// Runs the action once the given process seconds from now have passed instead.
+        /// </summary>
+        public void Reschedule(double seconds)
+        {
+            CancelAction();
+            _endTime = Now(_timeKeeper, _realTime) + seconds / _speed;
+            Schedule(_timeKeeper, _action);
+        }
+
         public void CancelAction()
         {
             if (_timedAction != null)

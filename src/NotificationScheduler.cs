@@ -96,7 +96,9 @@ namespace PELNEZA
             if (_storage == null)
                 _storage = new StorageDictionary();
 
-            _storage.Set(PermissionsRequestedKey, _permissionsRequested);
+            // The game saves just before it schedules the notifications, and scheduling asks the
+            // device the first time that notifications are on: the save says it is asked.
+            _storage.Set(PermissionsRequestedKey, _permissionsRequested || _settings.NotificationsOn);
             return _storage;
         }
 

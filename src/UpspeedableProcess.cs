@@ -120,6 +120,14 @@ namespace PELNEZA
             return true;
         }
 
+        /// <summary>
+        /// The process ends once the given seconds from now have passed instead.
+        /// </summary>
+        public void SetRemainingTime(double seconds)
+        {
+            _action.Reschedule(seconds);
+        }
+
         public CustomYieldInstruction WaitForProcessSeconds(double seconds)
         {
             return _action.WaitForProcessSeconds(seconds);

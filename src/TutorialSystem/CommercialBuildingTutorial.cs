@@ -113,6 +113,7 @@ namespace PELNEZA
             PopupManager.PopupShownEvent -= OnPopupShown;
             PopupManager.PopupClosedEvent -= OnPopupClosed;
             Game.Island.ConstructionStateChangedEvent -= OnConstructionStateChanged;
+            Game.Island.BuildingAddedEvent -= OnBuildingAdded;
         }
 
         private void Follow()
@@ -122,6 +123,7 @@ namespace PELNEZA
             PopupManager.PopupShownEvent += OnPopupShown;
             PopupManager.PopupClosedEvent += OnPopupClosed;
             Game.Island.ConstructionStateChangedEvent += OnConstructionStateChanged;
+            Game.Island.BuildingAddedEvent += OnBuildingAdded;
         }
 
         private void SetStep(TutorialStep step)
@@ -198,6 +200,18 @@ namespace PELNEZA
                     if (request is BuildConfirmPopupRequest)
                         SetStep(TutorialStep.PointerShopMenu);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The tutorial's building, placed from its build popup, is built in the tutorial's time.
+        /// </summary>
+        private void OnBuildingAdded(Building building)
+        {
+            if (Step == TutorialStep.PointerConfirmPlace && IsTutorialBuilding(building.Props)
+                && building.Construction.State == ConstructionState.Constructing)
+            {
+                building.Construction.ConstructionProcess.SetRemainingTime(Props.ConstructionTimeSeconds);
             }
         }
 

@@ -286,8 +286,12 @@ public class PopupsBTests
         confirm.OnConfirmClicked();
         Assert.Equal(CommercialBuildingTutorial.TutorialStep.BuildingPlaced, tutorial.Step);
         Assert.False(pointer.activeSelf);
+        // It is built in the tutorial's time, not the building's own.
+        Building kiosk = (Building)game.Island.Grid.FindGridObject(new GridIndex(17, 9));
+        Assert.NotEqual(tutorial.Props.ConstructionTimeSeconds, (double)tutorial.BuildingProperties.ConstructionTimeSeconds);
+        Assert.Equal(tutorial.Props.ConstructionTimeSeconds, kiosk.Construction.ConstructionProcess.RemainingTimeSeconds, 3);
 
-        game.Time.TickGame(60);
+        game.Time.TickGame(tutorial.Props.ConstructionTimeSeconds);
         PlayerLoop.RunFrame(0.1f);
         Assert.IsType<WrapUpTutorial>(started);
         guide.OnScreenClicked();

@@ -148,6 +148,27 @@ public class ScenesTests
         Assert.InRange(restarted.Game.Time.GameTime, savedTime - 2d, savedTime + 5d);
     }
 
+    // Going to the background saves and then schedules the notifications; the device is asked
+    // once, and the save of that pause says so.
+    [Fact]
+    public void TheDeviceIsAskedForNotificationsOnceAcrossRestarts()
+    {
+        TestCity.FreshDataFolder();
+        int[] asked = new int[2];
+        for (int start = 0; start < 2; start++)
+        {
+            LoadFirstScene();
+            Play();
+            using (CapturedLog log = new CapturedLog())
+            {
+                GameObject.Find("GameSceneBootstrapper").SendMessage("OnApplicationPause", true);
+                asked[start] = log.Lines.Count(l => l.Contains("register for notifications"));
+            }
+            TestCity.Restart();
+        }
+        Assert.Equal(new[] { 1, 0 }, asked);
+    }
+
     // The settings' new game: the game scene loads again with a new game of the same island.
     [Fact]
     public void NewGameFromTheSettingsReloadsTheSceneWithANewGame()
