@@ -155,15 +155,24 @@ namespace UnityEngine
             foreach (Transform child in transform.Children) child.gameObject.Collect(list, includeInactive);
         }
 
+        /// <summary>The first active object of that name; a name that holds '/' is a path from a root
+        /// object down ("Root/Child/Grandchild").</summary>
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in All) if (go.name == name && go.activeInHierarchy) return go;
+            string[] path = name.Split(new[] { '/' }, 2);
+            foreach (GameObject go in All)
+            {
+                if (go.name != path[0] || (path.Length > 1 && go.transform.parent != null)) continue;
+                GameObject found = path.Length == 1 ? go : go.transform.Find(path[1])?.gameObject;
+                if (found != null && found.activeInHierarchy) return found;
+            }
             return null;
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object that has it. A value given as
-        /// text (a typed line's) reaches a bool, number or string parameter as that type; an exception
-        /// is logged and the game goes on, as in Unity.</summary>
+        /// text (a typed line's) reaches a bool, number or string parameter as that type, and a component
+        /// parameter as that component of the child object that it names; an exception is logged and the
+        /// game goes on, as in Unity.</summary>
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         public void SendMessage(string methodName, object value)
@@ -177,7 +186,9 @@ namespace UnityEngine
                 ParameterInfo[] ps = method.GetParameters();
                 try
                 {
-                    object arg = ps.Length == 0 || !(value is IConvertible) ? value : Convert.ChangeType(value, ps[0].ParameterType, CultureInfo.InvariantCulture);
+                    object arg = ps.Length == 0 || !(value is IConvertible) ? value :
+                        typeof(Component).IsAssignableFrom(ps[0].ParameterType) ? transform.Find(value.ToString())?.gameObject.GetComponent(ps[0].ParameterType) :
+                        Convert.ChangeType(value, ps[0].ParameterType, CultureInfo.InvariantCulture);
                     method.Invoke(c, ps.Length == 0 ? null : new[] { arg });
                 }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }

@@ -18,6 +18,15 @@ namespace UnityEngine
         public int childCount { get { return Children.Count; } }
         public Transform GetChild(int index) { return Children[index]; }
 
+        /// <summary>The child of that name, or a descendant by a path of names ("A/B"), inactive ones too.</summary>
+        public Transform Find(string n)
+        {
+            Transform found = this;
+            foreach (string part in n.Split('/'))
+                if ((found = found.Children.Find(child => child.name == part)) == null) return null;
+            return found;
+        }
+
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }

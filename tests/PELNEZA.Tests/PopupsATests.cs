@@ -85,15 +85,18 @@ public class PopupsATests
 
         RoadConfirmPopup popup = w.Open<RoadConfirmPopup>(new RoadConfirmPopupRequest(builder));
         Assert.False(builder.IsIdle);
+        // The popup's road type buttons, a typed line naming one: the path button lays paths.
+        popup.gameObject.SendMessage("OnRoadButtonClicked", "Path");
         builder.PlaceRoad(first);
         popup.OnConfirmClicked();
         Assert.True(builder.IsIdle);
         Assert.Equal(roads + 1, island.RoadCount);
+        Assert.Equal(RoadType.Path, ((Road)island.Grid.FindGridObject(first)).Type);
 
         w.Open<RoadConfirmPopup>(new RoadConfirmPopupRequest(builder));
         GridIndex second = island.FindFreeGridIndex(new GridPoint(20, 20), GridSize.One, ElementType.Land);
         builder.PlaceRoad(second);
-        builder.ChangeRoadType(RoadType.None);
+        popup.gameObject.SendMessage("OnRoadButtonClicked", "None");
         builder.PlaceRoad(first);
         Assert.Equal(roads + 1, island.RoadCount);
         popup.OnCancelClicked();
