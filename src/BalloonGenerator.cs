@@ -73,8 +73,8 @@ namespace PELNEZA {
         
         private void SpawnBalloonAction() {
             SpawnBalloon();
-            // The cap is checked only here. When it is reached, the collect, expire and dismiss
-            // handlers start the next timer.
+            // The cap is checked here and on a level change. When it is reached, the collect,
+            // expire and dismiss handlers start the next timer.
             if (_balloons.Count < _props.BalloonGeneratorProperties.MaxNumberOfBalloons) {
                 StartSpawnRoutine();
             }
@@ -113,10 +113,13 @@ namespace PELNEZA {
 
         /// <summary>
         /// A level change may cross StartLevel and start the first timer. A pending wait is
-        /// restarted with the new level's intervals.
+        /// restarted with the new level's intervals. At the cap no timer is pending, and none
+        /// starts.
         /// </summary>
         private void OnLevelChangedEvent(long oldLevel, long newLevel) {
-            StartSpawnRoutine();
+            if (_balloons.Count < _props.BalloonGeneratorProperties.MaxNumberOfBalloons) {
+                StartSpawnRoutine();
+            }
         }
 
         /// <summary>

@@ -89,9 +89,10 @@ namespace PELNEZA
             }
 
 
-            // Uses the multiplier's current value, 1.0 unless a subclass has set it, without going
-            // through the setter, so ConstructionCost is not assigned here.
+            // Uses the multiplier's current value, 1.0 unless a subclass sets it later through the
+            // setter, which scales both costs again.
             ConstructionUpgradeCost = MultiplyCurrencyList(BaseConstructionUpgradeCost, ConstructionCostMultiplier);
+            ConstructionCost = ConstructionUpgradeCost[0];
 
             Currencies tempBuildingMaterials;
             // If parsing fails, BuildingMaterials is not assigned here and only an error is

@@ -260,7 +260,7 @@ namespace PELNEZA
 					(newStartDistToPoint == searchStartDistToPoint && newFocusDistToPoint < searchFocusDistToPoint) ) {
 					if( this.IsOpenArea(targetU, targetV, size) ) {
 						//found new starting point, return it and start the tile finding process from there
-						return new NearestExpansion(startU, startV, newFocusDistToPoint, newStartDistToPoint);
+						return new NearestExpansion(targetU, targetV, newFocusDistToPoint, newStartDistToPoint);
 					}
 				}
 
@@ -291,7 +291,7 @@ namespace PELNEZA
 		private void Setup()
 		{
 			//--- determine grid input size
-			GridSize expansionInputSize	= new GridSize(Mathf.CeilToInt(_grid.Area.Size.U / Expansion.Size.U), Mathf.CeilToInt(_grid.Area.Size.V / Expansion.Size.V));
+			GridSize expansionInputSize	= new GridSize(Mathf.CeilToInt(_grid.Area.Size.U / (float)Expansion.Size.U), Mathf.CeilToInt(_grid.Area.Size.V / (float)Expansion.Size.V));
 
 			//--- determine allowed areas
 			_expandable	= new bool[expansionInputSize.U, expansionInputSize.V];

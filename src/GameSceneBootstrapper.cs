@@ -157,7 +157,8 @@ namespace PELNEZA
             {
                 if (_autoSaver != null)
                     _autoSaver.EndSession();
-                _cityIsland.Game.NotificationScheduler.ScheduleNotifications();
+                if (_cityIsland != null)
+                    _cityIsland.Game.NotificationScheduler.ScheduleNotifications();
             }
         }
 
@@ -165,7 +166,8 @@ namespace PELNEZA
         {
             if (_autoSaver != null)
                 _autoSaver.EndSession();
-            _cityIsland.Game.NotificationScheduler.ScheduleNotifications();
+            if (_cityIsland != null)
+                _cityIsland.Game.NotificationScheduler.ScheduleNotifications();
         }
 
         /// <summary>

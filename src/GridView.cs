@@ -134,7 +134,7 @@ namespace PELNEZA {
 		}
 
 		public GridPoint WorldVectorToGridPoint(Vector3 worldPosition) {
-			var localVector = transform.InverseTransformVector(worldPosition);
+			var localVector = transform.InverseTransformPoint(worldPosition);
 			return _gridMatrix.Invert(localVector);
 		}
 

@@ -45,7 +45,9 @@ namespace PELNEZA
 				_currencyAmountLabel.LocalizedString = Localization.Literal(System.String.Empty);
 			}
 
-			// The enumerator is kept so that Deinit can stop this exact routine.
+			// The enumerator is kept so that Deinit, or a later Init, can stop this exact routine.
+			if (_speedupCostRoutine != null)
+				StopCoroutine(_speedupCostRoutine);
 			StartCoroutine(_speedupCostRoutine = SpeedupRoutine());
 		}
 

@@ -65,8 +65,8 @@ namespace PELNEZA
 		{
 			bool failed = false;
 
-			// Column count comes from the first row. Cells past a shorter later row stay zero, and
-			// a trailing newline adds a row.
+			// Column count comes from the first row. Cells past a shorter later row stay zero, cells
+			// past that count in a longer row are dropped, and a trailing newline adds a row.
 			string[] rows = text.Split(new char[] { '\n' });
 			string[] values = rows[0].Split(new char[] { ',' });
 			int[,] matrix = new int[rows.Length, values.Length];
@@ -77,6 +77,8 @@ namespace PELNEZA
 				int h = 0;
 				foreach (var value in values)
 				{
+					if (h == matrix.GetLength(1))
+						break;
 					if (allowEmpty && string.IsNullOrEmpty(value))
 					{
 						matrix[w, h] = 0;

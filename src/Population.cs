@@ -279,14 +279,15 @@ namespace PELNEZA
 
 		/// <summary>
 		/// Population and capacity are only added on completion; an unfinished building is watched
-		/// and counted once its construction finishes.
+		/// and counted once its construction finishes. One loaded while it is demolished was
+		/// completed and is counted until it is removed.
 		/// </summary>
 		private void AddOrWatchPopulation(Building building)
 		{
 			building.Residential.PopulationChangedEvent += OnResidentialPopulationChanged;
 			building.UpgradeLevel.UpgradeCompletedEvent += OnResidentialBuildingUpgradeCompleted;
 
-			if(building.Construction.State == ConstructionState.Completed)
+			if(building.Construction.State == ConstructionState.Completed || building.Construction.State == ConstructionState.Demolishing)
 			{
 				OnResidentialBuildingCompleted(building.Construction);
 			}
@@ -411,14 +412,19 @@ namespace PELNEZA
 
 		/// <summary>
 		/// Totals are taken back at the building's current values, which must match what was added,
-		/// or the running sums drift.
+		/// or the running sums drift. A building still under construction was never counted, so it
+		/// gives nothing back.
 		/// </summary>
 		private void OnBuildingRemovedEvent(Building building)
 		{
+			bool counted = building.Construction.State != ConstructionState.Constructing && building.Construction.State != ConstructionState.Constructed;
 			if(building.Residential != null)
 			{
-				CurrentPopulation -= building.Residential.CurrentPopulation;
-				PopulationCap -= building.Residential.PopulationCapacity;
+				if(counted)
+				{
+					CurrentPopulation -= building.Residential.CurrentPopulation;
+					PopulationCap -= building.Residential.PopulationCapacity;
+				}
 				// The upgrade and construction-completed handlers stay attached here; only the
 				// population subscription is dropped.
 				building.Residential.PopulationChangedEvent -= OnResidentialPopulationChanged;
@@ -428,7 +434,7 @@ namespace PELNEZA
 			{
 				// Happiness from a demolished building is not subtracted here, so its contribution
 				// has to be removed elsewhere before it reaches this state.
-				if(building.Construction.State != ConstructionState.Demolished)
+				if(counted && building.Construction.State != ConstructionState.Demolished)
 				{
 					// This subtracts the configured value for the current level rather than the
 					// building's reported CurrentHappiness, so the two must agree for the total to
@@ -440,14 +446,17 @@ namespace PELNEZA
 
 			if(building.Commercial != null)
 			{
-				CurrentEmployees -= building.Commercial.Employees;
-				TotalJobs -= building.Commercial.Jobs;
+				if(counted)
+				{
+					CurrentEmployees -= building.Commercial.Employees;
+					TotalJobs -= building.Commercial.Jobs;
+				}
 				building.Commercial.EmployeesChangedEvent -= OnCommercialEmployeesChanged;
 			}
 
 			if(building.Decoration != null)
 			{
-				if(building.Construction.State != ConstructionState.Demolished)
+				if(counted && building.Construction.State != ConstructionState.Demolished)
 				{
 					CurrentHappiness -= building.Decoration.Props.HappinessIncrease[building.UpgradeLevel.Level];
 				}

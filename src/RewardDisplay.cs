@@ -13,10 +13,10 @@ namespace PELNEZA
     public class RewardDisplay : MonoBehaviour
     {
         /// <summary>
-        /// The number of slots for the multi-item layout. A lone reward uses the separate single
-        /// item instead.
+        /// The number of slots for the multi-item layout, one per currency a level can pay (gold,
+        /// cash and XP). A lone reward uses the separate single item instead.
         /// </summary>
-        private const int DisplayItemsCount = 2;
+        private const int DisplayItemsCount = 3;
         [SerializeField] Image _rewardIcon;
         [SerializeField] LocalizedText _descriptionLabel;
         [SerializeField] LocalizedText _progressLabel;
@@ -162,12 +162,12 @@ namespace PELNEZA
             SetRewardValue(CurrencyType.XP, rewards, rewardDisplayItemDatas);
 
             var dataCount = rewardDisplayItemDatas.Count;
-            // Exactly one amount uses the single layout; any other count uses the slots.
+            // Exactly one amount uses the single layout; any other count uses a slot per amount.
             var isSingle = dataCount == 1;
 
             for (int i = 0; i < DisplayItemsCount; i++)
             {
-                _rewardDisplayItems[i].gameObject.SetActive(!isSingle);
+                _rewardDisplayItems[i].gameObject.SetActive(!isSingle && i < dataCount);
             }
 
             _singleRewardDisplayItem.gameObject.SetActive(isSingle);

@@ -77,9 +77,9 @@ namespace PELNEZA
 
 		public bool CanClaimReward()
 		{
-			// The target check keeps unresolved progress, or progress whose props are missing,
-			// from being claimable.
-			return RewardLevel < Props.MaxLevel && CurrentTarget > 0 && CurrentValue >= CurrentTarget;
+			// The target check comes first: it keeps unresolved progress, or progress whose props
+			// are missing, from being claimable before their missing props are read.
+			return CurrentTarget > 0 && RewardLevel < Props.MaxLevel && CurrentValue >= CurrentTarget;
 		}
 
 		public void ClaimReward()

@@ -6,8 +6,8 @@ namespace PELNEZA
 {
     /// <summary>
     /// Row for one building material. It shows a check when the balance covers the material,
-    /// otherwise a locked state with the unlock level. Pointer events are forwarded with this view
-    /// as the sender.
+    /// otherwise a buy button, or below the building's unlock level a locked state with that
+    /// level. Pointer events are forwarded with this view as the sender.
     /// </summary>
     public class SpendBuildingMaterialView : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
@@ -161,12 +161,13 @@ namespace PELNEZA
             else
             {
                 _checkImage.SetActive(false);
-                _buyButton.SetActive(false);
-                _lockedButton.SetActive(true);
                 
                 // The unlock level comes from the first entry, so Props.BuildingNames must not be
-                // empty.
+                // empty. Below it the row is locked; from it on the shortfall can be bought.
                 var buildingProperties = _game.Props. GetProperties<BuildingProperties>(Props.BuildingNames[0]); 
+                bool locked = _game.Balance.XPLevel.Level < buildingProperties.UnlockLevel;
+                _buyButton.SetActive(!locked);
+                _lockedButton.SetActive(locked);
                 
                 _requiredLevelLabel.LocalizedString = Translation.Localization.Integer(buildingProperties.UnlockLevel);
             }

@@ -37,8 +37,8 @@ namespace UnityEngine
         /// <summary>A local point in world space (positions are plain sums here).</summary>
         public Vector3 TransformPoint(Vector3 point) { return position + point; }
 
-        /// <summary>A world direction in local space: neither rotation nor scale turn it here.</summary>
-        public Vector3 InverseTransformVector(Vector3 vector) { return vector; }
+        /// <summary>A world point in local space (positions are plain sums here).</summary>
+        public Vector3 InverseTransformPoint(Vector3 point) { return point - position; }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 

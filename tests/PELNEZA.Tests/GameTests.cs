@@ -52,6 +52,9 @@ public class GameTests
         Assert.Equal(gold + 2, game.Balance.GetValue(CurrencyType.Gold));
         Assert.Equal(1, facilities.RewardLevel);
         Assert.False(facilities.CanClaimReward());
+
+        // A saved progress not yet resolved against its properties is not claimable.
+        Assert.False(new RewardProgressFacilities(facilities.Serialize(), null).CanClaimReward());
     }
 
     [Fact]

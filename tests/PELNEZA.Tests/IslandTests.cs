@@ -68,6 +68,15 @@ public class IslandTests
         Assert.IsType<Road>(w.Island.Grid.FindGridObject(new GridIndex(23, 11)));
         Assert.True(w.Island.IsOpenArea(new GridIndex(16, 8), new GridSize(2, 2)));
         Assert.False(w.Island.IsOpenArea(new GridIndex(24, 8), new GridSize(2, 2)));
+
+        // A grid that is no whole number of expansion blocks keeps its part blocks at the edge.
+        var land = new ElementType[20, 20];
+        for (int u = 0; u < 20; u++)
+            for (int v = 0; v < 20; v++)
+                land[u, v] = ElementType.Land;
+        var expander = new Expander(new IsometricGrid(land), w.Balance, Props, w.Stats.LevelStats, w.PopupManager);
+        Assert.True(expander.IsOpenIndex(new GridIndex(17, 9)));
+        Assert.Equal(ExpansionState.Locked, expander.GetExpansionAt(new GridIndex(17, 17)).State);
     }
 
     [Fact]
@@ -123,6 +132,9 @@ public class IslandTests
         // A point in locked land: the search spirals out to land that is open.
         GridIndex index = w.Island.FindFreeGridIndex(new GridPoint(30, 30), size);
         Assert.True(w.Island.IsOpenArea(index, size));
+        // The nearest open expansion to a locked block lies where the search found it.
+        Expander.NearestExpansion nearest = w.Island.Expander.GetNearestExpansion(32, 32, size, new GridIndex(30, 30), w.Island.Expander.CreateInvalidNearestExpansion());
+        Assert.True(w.Island.Expander.IsOpenArea(new GridIndex(nearest.Center - size.Half), size));
     }
 
     [Fact]
@@ -273,6 +285,13 @@ public class IslandTests
         Assert.Equal(1, w.Island.BuildingCount);
         Assert.Null(w.Island.Grid.FindGridObject(new GridIndex(9, 9)));
         Assert.Equal(0, w.Island.Population.PopulationCap);
+
+        // Buildings taken away before they are built were never counted, and take nothing off.
+        long jobs = w.Island.Population.TotalJobs;
+        w.Island.RemoveBuilding(w.Buy("smallHouse", 16, 8));
+        w.Island.RemoveBuilding(w.Buy("kiosk", 18, 8));
+        Assert.Equal(0, w.Island.Population.PopulationCap);
+        Assert.Equal(jobs, w.Island.Population.TotalJobs);
     }
 
     [Fact]
@@ -379,6 +398,14 @@ public class IslandTests
         created.Collect();
         Assert.Equal(before + created.Reward.Amount, w.Balance.GetValue(created.Reward.Name));
         Assert.Equal(0, generator.BalloonCount);
+
+        // At the maximum of 3 no more come, a level up there included.
+        for (int i = 0; i < 900 && generator.BalloonCount < 3; i++)
+            w.Run(1);
+        Assert.Equal(3, generator.BalloonCount);
+        w.Balance.EarnCurrencies(new Currency(CurrencyType.XP, 100), null);
+        w.Run(150);
+        Assert.Equal(3, generator.BalloonCount);
     }
 }
 
@@ -410,5 +437,15 @@ public class IslandStorageTests
         Road path = (Road)island.Grid.FindGridObject(new GridIndex(24, 11));
         Assert.Equal(RoadType.Path, path.Type);
         Assert.Equal(RoadType.Road, path.Tile.SE);
+
+        // A house saved while it is demolished holds its homes until it is gone.
+        house.Construction.StartDemolishingBuilding();
+        var reloaded = new Game(new StorageDictionary(loaded.Serialize().InternalDictionary));
+        reloaded.ResolveDependencies(props, new GameServer(), new Settings());
+        Assert.Equal(5, reloaded.Island.Population.PopulationCap);
+        for (int i = 0; i < 70; i++)
+            reloaded.Time.Tick(1);
+        Assert.Equal(1, reloaded.Island.BuildingCount);
+        Assert.Equal(0, reloaded.Island.Population.PopulationCap);
     }
 }

@@ -64,6 +64,8 @@ public class IslandViewsTests
         Assert.Equal(roads, game.Island.RoadCount);
 
         game.RoadBuilder.EnableBuildMode(RoadType.Road);
+        // The island drawn away from the world's origin takes the tap on the same tile.
+        Grid.transform.position = new Vector3(300, 200, 0);
         view.OnPointerClick(TapOnTile(16, 8));
         var road = Assert.IsType<Road>(game.Island.Grid.FindGridObject(new GridIndex(16, 8)));
         Assert.NotNull(Grid.GetGridObjectView(road).GetComponent<RoadView>());

@@ -30,6 +30,8 @@ public class ParserTests
         using (CapturedLog log = new CapturedLog())
         {
             Assert.Equal(new[,] { { 1, 0, 2 } }, Parser.ParseCSVMatrix("1,,2", true));
+            // A longer later row keeps the first row's width.
+            Assert.Equal(new[,] { { 1, 2 }, { 3, 4 } }, Parser.ParseCSVMatrix("1,2\n3,4,"));
             Assert.Empty(log.Lines);
         }
     }

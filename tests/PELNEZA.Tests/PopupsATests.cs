@@ -269,7 +269,12 @@ public class PopupsATests
 
         UnityEngine.Object.FindObjectOfType<GridView>().GetGridObjectView(apartment).GetComponent<BuildingView>().OnPointerClick(new PointerEventData());
         BuildingMaterialsPopup popup = Shown<BuildingMaterialsPopup>();
-        Assert.Single(popup.GetComponentsInChildren<SpendBuildingMaterialView>());
+        SpendBuildingMaterialView wood = Assert.Single(popup.GetComponentsInChildren<SpendBuildingMaterialView>());
+        // The wood is bought from the sawmill's level 3 on, and locked below it.
+        Assert.True(((GameObject)Get(wood, "_lockedButton")).activeSelf);
+        game.Balance.EarnCurrencies(new Currency(CurrencyType.XP, 150), null);
+        Assert.True(((GameObject)Get(wood, "_buyButton")).activeSelf);
+        Assert.False(((GameObject)Get(wood, "_lockedButton")).activeSelf);
         popup.OnCompleteClicked();
         Assert.Equal(1, ((NotEnoughCurrencyPopupRequest)Shown<NotEnoughCurrencyPopup>().Request).Cost.Amount);
         Shown<NotEnoughCurrencyPopup>().OnCloseClicked();

@@ -87,6 +87,24 @@ public class PopupsBTests
         Assert.False(game.PopupManager.IsShowingPopup);
     }
 
+    // Each amount of a reward's level shows in a slot of its own; once all are claimed none shows.
+    [Fact]
+    public void ARewardShowsEachAmountOfItsLevelAndNoneWhenAllAreClaimed()
+    {
+        Game game = TestCity.New(new Dictionary<string, string> { { "rewardRoads.targetValues", "1" }, { "rewardRoads.rewardGold", "1" } }).Game;
+        RewardProgress roads = game.RewardManager.GetRewardProgress("rewardRoads");
+        RewardDisplay display = TestCity.Show<RewardDisplay>();
+        display.Init(game.PopupManager, roads);
+        var slots = (List<RectTransform>)Get(display, "_rewardDisplayItems");
+        Func<string[]> shown = () => slots.FindAll(s => s.gameObject.activeSelf).ConvertAll(s => s.GetComponentInChildren<Text>().text).ToArray();
+
+        Assert.Equal(new[] { "1", "100", "5" }, shown());
+        game.RoadBuilder.EnableBuildMode(RoadType.Road);
+        game.RoadBuilder.PlaceRoad(new GridIndex(8, 12));
+        roads.ClaimReward();
+        Assert.Empty(shown());
+    }
+
     [Fact]
     public void TimewarpIsPaidWithGoldAndRefusedWithout()
     {

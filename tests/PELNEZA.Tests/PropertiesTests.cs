@@ -108,6 +108,8 @@ public class PropertiesTests
         Assert.Equal(2, hut.BuildingSize.U);
         Assert.Equal(0, hut.MaxLevel);
         Assert.DoesNotContain(errors, e => e.Contains("hut.sizeV"));
+        // A kind that sets no cost multiplier still costs its first level.
+        Errors(() => Assert.Equal(hut.ConstructionUpgradeCost[0].Amount, new HappinessBuildingProperties(dict, "hut").ConstructionCost.Amount));
     }
 
     [Fact]
