@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using static TestCity;
 
-public class PopupsATests
+public class IslandPopupsTests
 {
     // The part of the game scene that the popups work with; a scene fills its fields and shares
     // one object of each type between them.

@@ -7,10 +7,10 @@ using UnityEngine.UI;
 using Xunit;
 using static TestCity;
 
-public class PopupsBTests
+public class GamePopupsTests
 {
     // The part of the game scene that the popups and the tutorials work with.
-    class PopupsBScene : MonoBehaviour
+    class GamePopupsScene : MonoBehaviour
     {
         [SerializeField] public PopupManagerView Popups;
         [SerializeField] public NotEnoughCurrencyPopup NotEnough;
@@ -26,7 +26,7 @@ public class PopupsBTests
     {
         island = TestCity.New();
         Game game = island.Game;
-        PopupsBScene scene = TestCity.Show<PopupsBScene>();
+        GamePopupsScene scene = TestCity.Show<GamePopupsScene>();
         scene.NotEnough.Init(island, scene.PurchaseHandler);
         scene.Popups.Init(game);
         scene.IslandView.Init(game.Island, game.RoadBuilder, game.Island.Expander);
