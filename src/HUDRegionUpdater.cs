@@ -15,10 +15,10 @@ namespace PELNEZA
 		{
 			for (int i = 0; i < _hudRegions.Length; i++)
 			{
-				HUDRegionView hudRegioView = _hudRegions[i];
-				if (regions.Contains(hudRegioView.HudRegion))
+				HUDRegionView hudRegionView = _hudRegions[i];
+				if (regions.Contains(hudRegionView.HudRegion))
 				{
-					hudRegioView.Hide(popup);
+					hudRegionView.Hide(popup);
 				}
 			}
 		}
@@ -27,10 +27,10 @@ namespace PELNEZA
 		{
 			for (int i = 0; i < _hudRegions.Length; i++)
 			{
-				HUDRegionView hudRegioView = _hudRegions[i];
-				if (regions.Contains(hudRegioView.HudRegion))
+				HUDRegionView hudRegionView = _hudRegions[i];
+				if (regions.Contains(hudRegionView.HudRegion))
 				{
-					hudRegioView.Show(popup);
+					hudRegionView.Show(popup);
 				}
 			}
 		}
