@@ -168,7 +168,7 @@ namespace PELNEZA
             EndAnimation(animationItem);
         }
 
-        private void EndAnimation(AnimationObjectsItem clearOnEnd)
+        private void EndAnimation(AnimationObjectsItem animationItem)
         {
             if (_currentAnimationCoroutine != null)
             {
@@ -176,11 +176,11 @@ namespace PELNEZA
                 _currentAnimationCoroutine = null;
             }
 
-            if (clearOnEnd.ClearOnEnd)
+            if (animationItem.ClearOnEnd)
             {
                 TargetTransform.pivot = _startPivot;
 
-                ClearAnimation(clearOnEnd.AnimationObject);
+                ClearAnimation(animationItem.AnimationObject);
 
                 _currentAnimation = null;
             }
