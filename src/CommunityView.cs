@@ -16,7 +16,7 @@ namespace PELNEZA
       // Guards views destroyed without Init ever being called.
       if (_population != null)
       {
-        _population.PopulationCapChangedEvent        -= OnPopulationChanged;
+        _population.PopulationCapChangedEvent        -= OnPopulationCapChanged;
         _population.PopulationCapPotentialChangedEvent -= OnPopulationCapPotentialChanged;
       }
     }
@@ -28,7 +28,7 @@ namespace PELNEZA
     public void Init(Population population)
     {
       _population                                    =  population;
-      _population.PopulationCapChangedEvent          += OnPopulationChanged;
+      _population.PopulationCapChangedEvent          += OnPopulationCapChanged;
       _population.PopulationCapPotentialChangedEvent += OnPopulationCapPotentialChanged;
       UpdateStats();
     }
@@ -45,7 +45,7 @@ namespace PELNEZA
       );
     }
 
-    private void OnPopulationChanged(long oldPop, long newPop)       => UpdateStats();
+    private void OnPopulationCapChanged(long oldPop, long newPop)       => UpdateStats();
     private void OnPopulationCapPotentialChanged(long oldCap, long newCap) => UpdateStats();
   }
 }
