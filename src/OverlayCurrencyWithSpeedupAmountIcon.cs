@@ -28,9 +28,9 @@ namespace PELNEZA
 			base.OnDestroy();
 		}
 
-		public void Init(UpspeedableProcess producer, Currency reward)
+		public void Init(UpspeedableProcess process, Currency reward)
 		{
-			_process = producer;
+			_process = process;
 
 			_currencyIcon.sprite = SingletonMonobehaviour<CurrencyAssetCollection>.Instance.GetAsset(reward);
 
