@@ -177,9 +177,9 @@ namespace PELNEZA
         /// </summary>
         private void SetDragThreshold(EventSystem eventSystem)
         {
-            float dragThresholdInUnits = 72;
+            float unitsPerInch = 72;
             float dragThreshold = 7f;
-            int pixelDragThreshold = Mathf.RoundToInt(dragThreshold / dragThresholdInUnits * Screen.dpi);
+            int pixelDragThreshold = Mathf.RoundToInt(dragThreshold / unitsPerInch * Screen.dpi);
             eventSystem.pixelDragThreshold = pixelDragThreshold;
         }
     }
