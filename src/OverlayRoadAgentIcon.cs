@@ -19,7 +19,7 @@ namespace PELNEZA
 		public void Init(Currency currency, object animationSourceReference)
 		{
 			// No balance is passed, so the view shows the currency amount on its own.
-			_currencyView.Init(currency, (Balance)null, CurrencyView.TextStyleXTimesOnePlus);
+			_currencyView.Init(currency, null, CurrencyView.TextStyleXTimesOnePlus);
 			_currencyView.AnimationSource.Init(animationSourceReference);
 		}
 
