@@ -13,7 +13,7 @@ namespace PELNEZA
         /// <summary>
         /// Ranks above every other priority, so a level icon hides all others on its layer.
         /// </summary>
-        private const int VisionPriority = 1000 + 1;
+        private const int VisionPriority = HighestPriority + 1;
         private const int HighestPriority = 1000;
         private const int HighPriority = 100;
         private const int NormalPriority = 0;
