@@ -67,15 +67,13 @@ namespace PELNEZA {
 		public void OnShowLevelBalloonsClicked() {
             // XOR with true flips the flag. For example, true ^ true gives false and false ^ true
             // gives true.
-            const bool overlayChangesInstantly = true;
-            _cityIsland.Game.Island.ShowUpgradeLevelBalloons  ^= overlayChangesInstantly;
+            _cityIsland.Game.Island.ShowUpgradeLevelBalloons  ^= true;
 			// The icon reads the flag back after the flip, so it always matches the island state.
 			_upgradeLevelsButtonActiveIcon.sprite               = _cityIsland.Game.Island.ShowUpgradeLevelBalloons ? _toggleActiveSprite : _toggleInactiveSprite;
 		}
 
 		public void OnHideBuildingSpritesClicked() {
-            const bool overlayChangesInstantly = true;
-            _cityIsland.Game.Island.HideBuildingSprites ^= overlayChangesInstantly;
+            _cityIsland.Game.Island.HideBuildingSprites ^= true;
 			_hideBuildingsButtonActiveIcon.sprite        = _cityIsland.Game.Island.HideBuildingSprites ? _toggleActiveSprite : _toggleInactiveSprite;
 
 			// While building sprites are hidden, overlay interaction is disabled. The request is
