@@ -9,7 +9,7 @@ namespace PELNEZA
         /// </summary>
         const string MinimumTotalPlayedInMinutesKey = "minimumTotalPlayedInMinutes";
         const string MinimumSessionPlayTimeInSecondsKey = "minimumSessionPlayTimeInSeconds";
-        const string MimimumUserIdlenessKey = "mimimumUserIdlenessInSeconds";
+        const string MinimumUserIdlenessKey = "mimimumUserIdlenessInSeconds";
         const string ShowInstalledGamesKey = "showInstalledGames";
         const string CooldownBetweenPopupsKey = "cooldownBetweenPopupsInSeconds";
         const string CooldownAfterInterstitialKey = "cooldownAfterInterstitial";
@@ -22,7 +22,7 @@ namespace PELNEZA
         {
             MinimumTotalPlayedInMinutes = GetProperty(MinimumTotalPlayedInMinutesKey, 10L, false);
             MinimumSessionPlayTimeInSeconds = GetProperty(MinimumSessionPlayTimeInSecondsKey, 120L, false);
-            MimimumUserIdleness = GetProperty(MimimumUserIdlenessKey, 5f, false);
+            MinimumUserIdleness = GetProperty(MinimumUserIdlenessKey, 5f, false);
             ShowInstalledGames = GetProperty(ShowInstalledGamesKey, false, false);
             CooldownBetweenPopups = GetProperty(CooldownBetweenPopupsKey, 300L, false);
             CooldownAfterInterstitial = GetProperty(CooldownAfterInterstitialKey, 120f, false);
@@ -34,8 +34,8 @@ namespace PELNEZA
         [BalanceProperty(MinimumSessionPlayTimeInSecondsKey)]
         public long MinimumSessionPlayTimeInSeconds { get; private set; }
 
-        [BalanceProperty(MimimumUserIdlenessKey)]
-        public float MimimumUserIdleness { get; private set; }
+        [BalanceProperty(MinimumUserIdlenessKey)]
+        public float MinimumUserIdleness { get; private set; }
 
         [BalanceProperty(ShowInstalledGamesKey)]
         public bool ShowInstalledGames { get; private set; }
