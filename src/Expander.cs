@@ -265,7 +265,7 @@ namespace PELNEZA
 				}
 
 				//calculate next direction in spiral
-				direction = EnumExtentions.CalculateNext(direction, ref targetU, ref targetV, ref count, ref spiral, Expansion.Size.U, Expansion.Size.V);
+				direction = EnumExtensions.CalculateNext(direction, ref targetU, ref targetV, ref count, ref spiral, Expansion.Size.U, Expansion.Size.V);
 			}
 
 			// Nothing better was found, so the caller's previous result is kept.

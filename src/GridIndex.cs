@@ -37,7 +37,7 @@ namespace PELNEZA
 		{
 			int u = U;
 			int v = V;
-			EnumExtentions.Step(direction, ref u, ref v, 1, 1);
+			EnumExtensions.Step(direction, ref u, ref v, 1, 1);
 			return new GridIndex(u, v);
 		}
 

@@ -205,7 +205,7 @@ namespace PELNEZA
 					}
 				}
 
-				nextDir = EnumExtentions.CalculateNext(nextDir, ref checkU, ref checkV, ref stepV, ref stepU, 1, 1);
+				nextDir = EnumExtensions.CalculateNext(nextDir, ref checkU, ref checkV, ref stepV, ref stepU, 1, 1);
 			}
 
 			Expander.NearestExpansion nearestExpansion = Expander.CreateInvalidNearestExpansion();

@@ -3,7 +3,7 @@ namespace PELNEZA
 	/// <summary>
 	/// Members of the grid's enums: turning and stepping by Direction, and the flags of RoadType.
 	/// </summary>
-	public static class EnumExtentions
+	public static class EnumExtensions
 	{
 		/// <summary>
 		/// Clockwise: NE, SE, SW, NW, then NE again.
