@@ -347,7 +347,7 @@ namespace PELNEZA
             {
                 Currency currency = currencyList[i];
 
-                long multiplied = (long)MathUtils.Round((float)currency.Amount * factor);
+                long multiplied = (long)MathUtils.Round(currency.Amount * factor);
                 // Every scaled amount is at least 1, so a base cost of 0 becomes 1 after scaling;
                 // the upper bound is the value itself, so only the minimum applies.
                 multiplied = MathUtils.ClampLong(multiplied, 1L, multiplied);
