@@ -68,7 +68,7 @@ namespace PELNEZA
             }
         }
         
-        private void OnRedeemGiftResult(string email, RedeemGiftResult result, Currencies rewardedGift)
+        private void OnRedeemGiftResult(string code, RedeemGiftResult result, Currencies rewardedGift)
         {
             // input possible after response
             _giftcodeField.interactable = true;
