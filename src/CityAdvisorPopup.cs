@@ -73,10 +73,8 @@ namespace PELNEZA
 			// "thank_you".
 			_suggestedBuilding = null;
 
-			int boughtExpansions = _island.Expander.BoughtExpansions;
 			var nextExpansion = _island.Expander.NextExpansionProperties;
-			var island = _island;
-			var population = island.Population;
+			var population = _island.Population;
 
 			// Integer threshold at 95% of the cap: a cap of 200 gives 190, so happiness 190 still
 			// triggers this advice.

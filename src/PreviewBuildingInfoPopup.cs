@@ -198,9 +198,7 @@ namespace PELNEZA
                 infoStringParts.Add(_literalNewline);
             }
 
-            ILocalizedString finalString = Localization.Concat(infoStringParts.ToArray());
-
-            return finalString;
+            return Localization.Concat(infoStringParts.ToArray());
         }
     }
 }

@@ -27,8 +27,7 @@ namespace PELNEZA
         {
             base.Open(request);
 
-            var rewardTypeRequest = GetRequest<RewardPopupRequest>();
-            _rewardProgress = rewardTypeRequest.Progress;
+            _rewardProgress = GetRequest<RewardPopupRequest>().Progress;
 
             _rewardItem.Init(_popupManager, _rewardProgress);
 
