@@ -310,7 +310,7 @@ namespace PELNEZA
 				// 200 * 3 / 4 = 150. Multiplying before dividing keeps the integer result from
 				// truncating to zero.
 				Currency profit = building.Commercial.Props.Profit[currentLevel].GetCurrency(CurrencyType.Cash) *
-					(long)building.Commercial.Employees / (long)building.Commercial.Jobs;
+					building.Commercial.Employees / building.Commercial.Jobs;
 
 				// Integer percentage: 100 * 3 / 4 = 75.
 				_stringProfit = Localization.Format(_keyProfit,
