@@ -52,11 +52,11 @@ namespace PELNEZA {
 
         private void DownloadBanner(BannerPromoItem item, List<BannerPromoItem> itemsBeingDownloaded)
         {
-            Action<bool, Texture2D> onSuccess = (successfull, sprite) =>
+            Action<bool, Texture2D> onSuccess = (successful, texture) =>
             {
-                if (successfull == true)
+                if (successful == true)
                 {
-                    item.BannerImage = sprite;
+                    item.BannerImage = texture;
 
                     // Check if all banners are downloaded.
                     if (_items.Find(x => x.BannerImage == null) == null)
