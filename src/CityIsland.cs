@@ -52,8 +52,8 @@ namespace PELNEZA
             Dictionary<string, object> gameSubdic = Storage.Get(StorageLifecycle.Game).GetDictionary(GameRootKey);
 
             // Stored game data is loaded only when the game root holds entries.
-            bool isNewGame = gameSubdic.Count > 0;
-            if (isNewGame)
+            bool hasStoredGame = gameSubdic.Count > 0;
+            if (hasStoredGame)
             {
                 LoadGame();
             }
