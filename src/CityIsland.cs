@@ -127,11 +127,11 @@ namespace PELNEZA
         int ResolveCurrentPropertiesVersion()
         {
             Dictionary<string, object> dic = Storage.Get(StorageLifecycle.Game).GetDictionary(GameRootKey);
-            int version = 0;
+            int version = CurrentPropertiesVersion;
             object value;
             if (dic.TryGetValue(PropertiesVersionKey, out value))
                 version = (int)value;
-            else dic[PropertiesVersionKey] = 0;
+            else dic[PropertiesVersionKey] = CurrentPropertiesVersion;
             return version;
         }
     }
