@@ -238,15 +238,15 @@ namespace PELNEZA
       for (int i = 0, count = buildingNames.Count; i < count; i++)
       {
         // Unlock level and construction cost are read from each building's level 1 properties.
-        BuildingProperties buildings = Props.GetProperties<BuildingProperties>(buildingNames[i], 1);
+        BuildingProperties buildingProps = Props.GetProperties<BuildingProperties>(buildingNames[i], 1);
 
-        if (buildings.UnlockLevel > level)
+        if (buildingProps.UnlockLevel > level)
           continue;
 
-        int countedFacilities = Island.GetBuildingCount(x => x.Props.BuildingName == buildings.BuildingName);
+        int countedFacilities = Island.GetBuildingCount(x => x.Props.BuildingName == buildingProps.BuildingName);
 
-        if (buildings.ConstructionCost.IsMatchingName(CurrencyType.Cash))
-          buildingsExpenses += buildings.ConstructionCost.Amount * Mathf.Max(0, buildings.MaxFacilities - countedFacilities);
+        if (buildingProps.ConstructionCost.IsMatchingName(CurrencyType.Cash))
+          buildingsExpenses += buildingProps.ConstructionCost.Amount * Mathf.Max(0, buildingProps.MaxFacilities - countedFacilities);
 
         buildingsAvailable++;
       }
