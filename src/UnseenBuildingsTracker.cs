@@ -120,7 +120,7 @@ namespace PELNEZA
 
         private void AddUnseenBuildingsForLevel(TypeToView viewType, List<string> buildingNames, long level)
         {
-            for (int i = buildingNames.Count, index = 0; index < i; ++index)
+            for (int count = buildingNames.Count, index = 0; index < count; ++index)
             {
                 BuildingProperties building = _game.Props.GetProperties<BuildingProperties>(buildingNames[index]);
                 if(building.UnlockLevel == level)
