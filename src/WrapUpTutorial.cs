@@ -24,7 +24,7 @@ namespace PELNEZA
             HideQuitButton		= 4
         }
 
-        private bool _globalEnd;
+        private bool _endedEarly;
         
         public WrapUpTutorial(TutorialDirector tutorialDirector, Properties props)
             : base(null, tutorialDirector)
@@ -50,13 +50,13 @@ namespace PELNEZA
             // and method.
             PopupManager.PopupRequestedEvent -= new PopupManager.PopupRequestedEventHandler(OnPopupRequestedEvent);
             
-            // If the tutorial ends early, it jumps to the last step. _globalEnd keeps
+            // If the tutorial ends early, it jumps to the last step. _endedEarly keeps
             // QuitButtonHidden from calling FinishTutorial a second time.
             if (Step != TutorialStep.HideQuitButton)
             {
                 Step = TutorialStep.HideQuitButton;
 
-                _globalEnd = true;
+                _endedEarly = true;
                 FireStepChangedEvent();
             }
         }
@@ -87,7 +87,7 @@ namespace PELNEZA
             switch (Step)
             {
                 case TutorialStep.HideQuitButton:
-                    if (!_globalEnd)
+                    if (!_endedEarly)
                     {
                         _tutorialDirector.FinishTutorial(this, true);
                     }
