@@ -12,7 +12,7 @@ namespace PELNEZA
         private const string NameKey = "name";
         private const string PackageNameKey = "packageName";
         private const string StoreUrlKey = "storeUrl";
-        private const string PackageManagerClassName = "net.obnevex.apps.PackageChecker";
+        private const string PackageCheckerClassName = "net.obnevex.apps.PackageChecker";
 
         protected CrossPromoItem(Dictionary<string, object> jsonDict)
         {
@@ -37,7 +37,7 @@ namespace PELNEZA
             {
                 try
                 {
-                    using (var jc = new AndroidJavaClass(PackageManagerClassName))
+                    using (var jc = new AndroidJavaClass(PackageCheckerClassName))
                     {
                         return jc.CallStatic<bool>("isInstalled", PackageName);
                     }
