@@ -52,8 +52,8 @@ namespace PELNEZA
             Dictionary<string, object> gameSubdic = Storage.Get(StorageLifecycle.Game).GetDictionary(GameRootKey);
 
             // Stored game data is loaded only when the game root holds entries.
-            bool isNewGame = gameSubdic.Count > 0;
-            if (isNewGame)
+            bool hasStoredGame = gameSubdic.Count > 0;
+            if (hasStoredGame)
             {
                 LoadGame();
             }
@@ -127,11 +127,11 @@ namespace PELNEZA
         int ResolveCurrentPropertiesVersion()
         {
             Dictionary<string, object> dic = Storage.Get(StorageLifecycle.Game).GetDictionary(GameRootKey);
-            int version = 0;
+            int version = CurrentPropertiesVersion;
             object value;
             if (dic.TryGetValue(PropertiesVersionKey, out value))
                 version = (int)value;
-            else dic[PropertiesVersionKey] = 0;
+            else dic[PropertiesVersionKey] = CurrentPropertiesVersion;
             return version;
         }
     }
