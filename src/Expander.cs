@@ -25,7 +25,7 @@ namespace PELNEZA
 	
 
 	// constants:
-		public const string ExpensionNamePrefix = "expansion";
+		public const string ExpansionNamePrefix = "expansion";
 
 
 	// variables:
@@ -345,7 +345,7 @@ namespace PELNEZA
 		{
 			// With 2 expansions bought, this looks up "expansion3". If no such name is configured,
 			// NextExpansionProperties becomes null and HasNextExpansion is false.
-			string	nextExpansionName	= ExpensionNamePrefix+(_expansionsBought + 1).ToString();
+			string	nextExpansionName	= ExpansionNamePrefix+(_expansionsBought + 1).ToString();
 			if( _globalProperties.ExpansionNames.Contains( nextExpansionName ) ) {
 				NextExpansionProperties	= _globalProperties.GetProperties<ExpansionProperties>( nextExpansionName, 1 );	
 			}
@@ -361,12 +361,12 @@ namespace PELNEZA
 			for(int i = 0, n = _expansions.Count; i < n; i++) {
 				Expansion newExpansion = _expansions[i];
 				_expansionGrid[newExpansion.Index.U, newExpansion.Index.V] = newExpansion;
-				this.AddNeighouringLockedExpansions( _expansions[i] );
+				this.AddNeighbouringLockedExpansions( _expansions[i] );
 			}
 		}
 
 		//these will be the 'locked expansions'
-		private void AddNeighouringLockedExpansions(Expansion expansion)
+		private void AddNeighbouringLockedExpansions(Expansion expansion)
 		{
 			this.CreateExpansion( expansion.Index.GetNeighbor(Direction.NE) );
 			this.CreateExpansion( expansion.Index.GetNeighbor(Direction.SE) );
@@ -485,7 +485,7 @@ namespace PELNEZA
 			UpdateNextExpansion();
 			// The bought expansion already sits in _expansionGrid from when it was locked, so
 			// CreateExpansion skips its cell and only fills empty neighbours.
-			AddNeighouringLockedExpansions(expansion);
+			AddNeighbouringLockedExpansions(expansion);
 		}
 
 		public void ResolveDependencies(IsometricGrid grid, Population population, Balance balance, Properties globalProperties, LevelStats levelStats, PopupManager popupManager) 
