@@ -74,7 +74,7 @@ namespace PELNEZA
       // Demolish start routes here too. The state is no longer Completed, so happiness drops to 0.
       building.Construction.DemolishStartedEvent += OnConstructionStateChanged;
       // Re-reads HappinessIncrease at the new level.
-      building.UpgradeLevel.UpgradeCompletedEvent += OnUpdateCompleted;
+      building.UpgradeLevel.UpgradeCompletedEvent += OnUpgradeCompleted;
     }
 
     private void OnBuildingHasRoad(Building building, bool hasRoad)
@@ -87,7 +87,7 @@ namespace PELNEZA
       UpdateHappiness(site.Building);
     }
 
-    private void OnUpdateCompleted(UpgradeLevel upgradeLevel)
+    private void OnUpgradeCompleted(UpgradeLevel upgradeLevel)
     {
       UpdateHappiness(upgradeLevel.Building);
     }
