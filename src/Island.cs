@@ -721,7 +721,7 @@ namespace PELNEZA
 		{
 			get 
 			{
-				double min = -1;
+				double max = -1;
 
 				for (int i = 0; i < _buildings.Count; i++)
 				{
@@ -735,14 +735,14 @@ namespace PELNEZA
 						{
 							double remaining = profitAction.RemainingRealTimeSeconds;
 
-							if (remaining > min)
-								min = remaining;
+							if (remaining > max)
+								max = remaining;
 						}
 					}
 				}
 
-				if (min > 0)
-					return new Notification[] { new Notification(NotificationGroup.CommercialBuilding, MathUtils.RoundToInt(min), Localization.Key("notification_commercial_buildings_ready").Translate()) };
+				if (max > 0)
+					return new Notification[] { new Notification(NotificationGroup.CommercialBuilding, MathUtils.RoundToInt(max), Localization.Key("notification_commercial_buildings_ready").Translate()) };
 
 				return new Notification[0];
 			}
