@@ -270,9 +270,9 @@ namespace PELNEZA
     {
       NextEmployeeUpdate = null;
 
-      // Here idle means "headcount changed". Passing !idle keeps the fast interval while staff are
-      // moving and slows down once nothing changes.
-      bool idle = false;
+      // Passing !changed keeps the fast interval while staff are moving and slows down once
+      // nothing changes.
+      bool changed = false;
       Population population = Island.Population;
       // One hire per tick, and only if jobs are open and the island has more residents than
       // employees.
@@ -280,7 +280,7 @@ namespace PELNEZA
       {
         int prevEmployees = Employees;
         Employees++;
-        idle = true;
+        changed = true;
 
         // The first hire starts profit, since StartCommercialProcess requires Employees > 0.
         if (prevEmployees == 0 && UpgradeLevel.State == UpgradeState.Completed)
@@ -295,11 +295,11 @@ namespace PELNEZA
         if (Employees > Jobs || population.CurrentEmployees > population.CurrentPopulation)
         {
           Employees--;
-          idle = true;
+          changed = true;
         }
       }
 
-      StartEmployeeProcess(!idle);
+      StartEmployeeProcess(!changed);
     }
 
     private void RegisterBuildingEvents(Building building, ConstructionSite constructionSite, UpgradeLevel upgradeLevel)
