@@ -128,8 +128,8 @@ namespace PELNEZA {
         /// </summary>
         private bool SpawnBalloon() {
             List<RoadAgent> availableRoadAgents = new List<RoadAgent>();
-            int roadCount = _roadAgentSpawner.RoadAgentCount;
-            for (int i = 0; i < roadCount; ++i) {
+            int roadAgentCount = _roadAgentSpawner.RoadAgentCount;
+            for (int i = 0; i < roadAgentCount; ++i) {
                 RoadAgent roadAgent = _roadAgentSpawner.GetRoadAgent(i);
                 if (!roadAgent.Removed) {
                     Balloon balloon = FindBalloonWithRoadAgent(roadAgent);
@@ -140,8 +140,8 @@ namespace PELNEZA {
                 }
             }
             
-            roadCount = availableRoadAgents.Count;
-            if (roadCount <= 0) {
+            roadAgentCount = availableRoadAgents.Count;
+            if (roadAgentCount <= 0) {
                 return false;
             }
             
