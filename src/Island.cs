@@ -7,7 +7,7 @@ namespace PELNEZA
 {
 	public class Island : ICanSerialize, IHaveNotifications
 	{
-		public const string MAIN_ISLAND_JSON_FILE = "island";
+		public const string MAIN_ISLAND_CSV_FILE = "island";
 
 		public delegate void BuildingAddedEventHandler(Building building);
 		public event BuildingAddedEventHandler BuildingAddedEvent;
@@ -109,7 +109,7 @@ namespace PELNEZA
 			_showUpgradeLevelBalloons = false;
 			_hideBuildingSprites = false;
 
-			IslandTiles = new TilesFile(MAIN_ISLAND_JSON_FILE);
+			IslandTiles = new TilesFile(MAIN_ISLAND_CSV_FILE);
 			Grid = new IsometricGrid(IslandTiles.GridElements);
 			CameraOperator = new CameraOperator();
 			Population = new Population(properties, this, balance.XPLevel);
@@ -140,7 +140,7 @@ namespace PELNEZA
 			_buildings = storage.GetModels<Building>(BuildingsKey,(sd) => new Building(sd));
 			_roads = storage.GetModels<Road>(RoadsKey, sd => new Road(sd));
 			Expander = new Expander(_storage.GetStorageDict(ExpanderKey));
-			IslandTiles = new TilesFile(MAIN_ISLAND_JSON_FILE);
+			IslandTiles = new TilesFile(MAIN_ISLAND_CSV_FILE);
 		}
 
 		public TilesFile IslandTiles { get; private set; }
