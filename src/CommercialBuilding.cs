@@ -116,19 +116,19 @@ namespace PELNEZA
     public CommercialBuilding(StorageDictionary storage)
     {
       _storage = storage;
-      _employees = storage.Get<int>("employees", 0);
-      if (_storage.Contains("profit"))
+      _employees = storage.Get<int>(EmployeesKey, 0);
+      if (_storage.Contains(CurrentProfitKey))
       {
-        CurrentProfit = new Currencies(_storage.GetStorageDict("profit"));
+        CurrentProfit = new Currencies(_storage.GetStorageDict(CurrentProfitKey));
       }
       else
       {
         CurrentProfit = new Currencies();
       }
 
-      if (_storage.Contains("commercialProcess"))
+      if (_storage.Contains(CommercialProcessKey))
       {
-        NextProfitAction = new DelayedAction(_storage.GetStorageDict("commercialProcess"));
+        NextProfitAction = new DelayedAction(_storage.GetStorageDict(CommercialProcessKey));
       }
       else
       {
@@ -356,9 +356,9 @@ namespace PELNEZA
         _storage = new StorageDictionary();
       }
 
-      _storage.Set("employees", _employees);
-      _storage.Set("profit", CurrentProfit);
-      _storage.SetOrRemove("commercialProcess", NextProfitAction);
+      _storage.Set(EmployeesKey, _employees);
+      _storage.Set(CurrentProfitKey, CurrentProfit);
+      _storage.SetOrRemove(CommercialProcessKey, NextProfitAction);
 
       return _storage;
     }

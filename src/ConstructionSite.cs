@@ -173,14 +173,14 @@ namespace PELNEZA
     public ConstructionSite(StorageDictionary storage)
     {
       _storage = storage;
-      State = (ConstructionState)storage.Get<int>("ConstructionState", 0);
+      State = (ConstructionState)storage.Get<int>(ConstructionStateKey, (int)ConstructionState.Constructing);
       if (State == ConstructionState.Constructing)
       {
-        ConstructionProcess = new UpspeedableProcess(storage.GetStorageDict("ConstructionProcess"));
+        ConstructionProcess = new UpspeedableProcess(storage.GetStorageDict(ConstructionProcessKey));
       }
       else if (State == ConstructionState.Demolishing)
       {
-        DemolishProcess = new UpspeedableProcess(storage.GetStorageDict("DemolishProcess"));
+        DemolishProcess = new UpspeedableProcess(storage.GetStorageDict(DemolishProcessKey));
       }
     }
 
@@ -279,9 +279,9 @@ namespace PELNEZA
         _storage = new StorageDictionary();
       }
 
-      _storage.Set<int>("ConstructionState", (int)State);
-      _storage.SetOrRemove<UpspeedableProcess>("ConstructionProcess", ConstructionProcess);
-      _storage.SetOrRemove<UpspeedableProcess>("DemolishProcess", DemolishProcess);
+      _storage.Set<int>(ConstructionStateKey, (int)State);
+      _storage.SetOrRemove<UpspeedableProcess>(ConstructionProcessKey, ConstructionProcess);
+      _storage.SetOrRemove<UpspeedableProcess>(DemolishProcessKey, DemolishProcess);
       return _storage;
     }
   }

@@ -96,13 +96,13 @@ namespace PELNEZA
     public UpgradeLevel(StorageDictionary storage)
     {
       _storage = storage;
-      Level = storage.Get<int>("Level", 0);
-      State = (UpgradeState)storage.Get<int>("UpgradeState", 1);
+      Level = storage.Get<int>(LevelKey, 0);
+      State = (UpgradeState)storage.Get<int>(StateKey, (int)UpgradeState.Completed);
       // A saved Upgrading state without a saved process falls back to Completed, so the level is
       // never left upgrading without a timer.
-      if (State == UpgradeState.Upgrading && storage.Contains("UpgradeProcess"))
+      if (State == UpgradeState.Upgrading && storage.Contains(UpgradeProcessKey))
       {
-        UpgradeProcess = new UpspeedableProcess(storage.GetStorageDict("UpgradeProcess"));
+        UpgradeProcess = new UpspeedableProcess(storage.GetStorageDict(UpgradeProcessKey));
       }
       else
       {
@@ -171,9 +171,9 @@ namespace PELNEZA
         _storage = new StorageDictionary();
       }
 
-      _storage.Set("Level", Level);
-      _storage.Set("UpgradeState", (int)State);
-      _storage.SetOrRemove<UpspeedableProcess>("UpgradeProcess", UpgradeProcess);
+      _storage.Set(LevelKey, Level);
+      _storage.Set(StateKey, (int)State);
+      _storage.SetOrRemove<UpspeedableProcess>(UpgradeProcessKey, UpgradeProcess);
       return _storage;
     }
   }
