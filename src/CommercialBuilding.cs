@@ -216,8 +216,7 @@ namespace PELNEZA
       if (NextProfitAction == null && UpgradeLevel.State == UpgradeState.Completed
         && UpgradeLevel.Building.HasRoad && Employees > 0)
       {
-        double time = Props.ProfitTimeSeconds;
-        NextProfitAction = new DelayedAction(TimeKeeper, time, 1.0, false, UpdateProfit);
+        NextProfitAction = new DelayedAction(TimeKeeper, Props.ProfitTimeSeconds, 1.0, false, UpdateProfit);
       }
     }
 
@@ -262,7 +261,7 @@ namespace PELNEZA
       // The sum is scaled by the share of jobs filled, then Cap is applied with one period's
       // profit. Example: 40 held, 100 per period, 3 of 4 jobs filled gives (40+100)*3/4 = 105
       // before Cap.
-      CurrentProfit = ((CurrentProfit + addProfit) * (long)Employees / (decimal)Jobs).Cap(addProfit);
+      CurrentProfit = ((CurrentProfit + addProfit) * Employees / Jobs).Cap(addProfit);
       FireProfitChangedEvent();
     }
 

@@ -174,8 +174,7 @@ namespace PELNEZA {
 			long amount = Math.Max((cost.Amount * GetBuildableTileCount() + totalTileCount / 2) / totalTileCount, 1);
 			double nice5 = 5.0 * Math.Pow(10.0, Math.Floor(Math.Log10(amount)) - 2.0);
 			double roundNice = nice5 * Math.Ceiling(amount / nice5);
-			Currency partialCost = new Currency(cost.Name, (long)roundNice);
-			return partialCost;
+			return new Currency(cost.Name, (long)roundNice);
 		}
 
 		public Balance Balance { get; private set; }
