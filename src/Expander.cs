@@ -48,7 +48,7 @@ namespace PELNEZA
 		
 		private const string ExpansionsKey = "Expansions";
 
-		private static readonly Currency BuyWithGoldCostIncrement = new Currency(CurrencyType.Gold, (5));
+		private static readonly Currency BuyWithGoldCostIncrement = new Currency(CurrencyType.Gold, 5);
 
 		private const string AdditionalGoldCostKey	= "AdditionalGoldCost";
 		private Currency _additionalGoldCost	= Currency.Empty( BuyWithGoldCostIncrement.Name );
@@ -138,10 +138,8 @@ namespace PELNEZA
 			{
 				// Snaps a gameplay index to the start of its expansion block. If Size.U were 4, u
 				// = 9 would give U = 8.
-				float floorU = Mathf.FloorToInt(u/Expansion.Size.U)*Expansion.Size.U;
-				float floorV = Mathf.FloorToInt(v/Expansion.Size.V)*Expansion.Size.V;
-				this.U = (int)floorU;
-				this.V = (int)floorV;
+				this.U = Mathf.FloorToInt(u/Expansion.Size.U)*Expansion.Size.U;
+				this.V = Mathf.FloorToInt(v/Expansion.Size.V)*Expansion.Size.V;
 			}
 		}
 
