@@ -116,19 +116,19 @@ namespace PELNEZA
     public CommercialBuilding(StorageDictionary storage)
     {
       _storage = storage;
-      _employees = storage.Get<int>("employees", 0);
-      if (_storage.Contains("profit"))
+      _employees = storage.Get<int>(EmployeesKey, 0);
+      if (_storage.Contains(CurrentProfitKey))
       {
-        CurrentProfit = new Currencies(_storage.GetStorageDict("profit"));
+        CurrentProfit = new Currencies(_storage.GetStorageDict(CurrentProfitKey));
       }
       else
       {
         CurrentProfit = new Currencies();
       }
 
-      if (_storage.Contains("commercialProcess"))
+      if (_storage.Contains(CommercialProcessKey))
       {
-        NextProfitAction = new DelayedAction(_storage.GetStorageDict("commercialProcess"));
+        NextProfitAction = new DelayedAction(_storage.GetStorageDict(CommercialProcessKey));
       }
       else
       {
@@ -216,8 +216,7 @@ namespace PELNEZA
       if (NextProfitAction == null && UpgradeLevel.State == UpgradeState.Completed
         && UpgradeLevel.Building.HasRoad && Employees > 0)
       {
-        double time = Props.ProfitTimeSeconds;
-        NextProfitAction = new DelayedAction(TimeKeeper, time, 1.0, false, UpdateProfit);
+        NextProfitAction = new DelayedAction(TimeKeeper, Props.ProfitTimeSeconds, 1.0, false, UpdateProfit);
       }
     }
 
@@ -262,7 +261,7 @@ namespace PELNEZA
       // The sum is scaled by the share of jobs filled, then Cap is applied with one period's
       // profit. Example: 40 held, 100 per period, 3 of 4 jobs filled gives (40+100)*3/4 = 105
       // before Cap.
-      CurrentProfit = ((CurrentProfit + addProfit) * (long)Employees / (decimal)Jobs).Cap(addProfit);
+      CurrentProfit = ((CurrentProfit + addProfit) * Employees / Jobs).Cap(addProfit);
       FireProfitChangedEvent();
     }
 
@@ -270,9 +269,9 @@ namespace PELNEZA
     {
       NextEmployeeUpdate = null;
 
-      // Here idle means "headcount changed". Passing !idle keeps the fast interval while staff are
-      // moving and slows down once nothing changes.
-      bool idle = false;
+      // Passing !changed keeps the fast interval while staff are moving and slows down once
+      // nothing changes.
+      bool changed = false;
       Population population = Island.Population;
       // One hire per tick, and only if jobs are open and the island has more residents than
       // employees.
@@ -280,7 +279,7 @@ namespace PELNEZA
       {
         int prevEmployees = Employees;
         Employees++;
-        idle = true;
+        changed = true;
 
         // The first hire starts profit, since StartCommercialProcess requires Employees > 0.
         if (prevEmployees == 0 && UpgradeLevel.State == UpgradeState.Completed)
@@ -295,11 +294,11 @@ namespace PELNEZA
         if (Employees > Jobs || population.CurrentEmployees > population.CurrentPopulation)
         {
           Employees--;
-          idle = true;
+          changed = true;
         }
       }
 
-      StartEmployeeProcess(!idle);
+      StartEmployeeProcess(!changed);
     }
 
     private void RegisterBuildingEvents(Building building, ConstructionSite constructionSite, UpgradeLevel upgradeLevel)
@@ -356,9 +355,9 @@ namespace PELNEZA
         _storage = new StorageDictionary();
       }
 
-      _storage.Set("employees", _employees);
-      _storage.Set("profit", CurrentProfit);
-      _storage.SetOrRemove("commercialProcess", NextProfitAction);
+      _storage.Set(EmployeesKey, _employees);
+      _storage.Set(CurrentProfitKey, CurrentProfit);
+      _storage.SetOrRemove(CommercialProcessKey, NextProfitAction);
 
       return _storage;
     }

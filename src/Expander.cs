@@ -25,7 +25,7 @@ namespace PELNEZA
 	
 
 	// constants:
-		public const string ExpensionNamePrefix = "expansion";
+		public const string ExpansionNamePrefix = "expansion";
 
 
 	// variables:
@@ -48,7 +48,7 @@ namespace PELNEZA
 		
 		private const string ExpansionsKey = "Expansions";
 
-		private static readonly Currency BuyWithGoldCostIncrement = new Currency(CurrencyType.Gold, (5));
+		private static readonly Currency BuyWithGoldCostIncrement = new Currency(CurrencyType.Gold, 5);
 
 		private const string AdditionalGoldCostKey	= "AdditionalGoldCost";
 		private Currency _additionalGoldCost	= Currency.Empty( BuyWithGoldCostIncrement.Name );
@@ -138,10 +138,8 @@ namespace PELNEZA
 			{
 				// Snaps a gameplay index to the start of its expansion block. If Size.U were 4, u
 				// = 9 would give U = 8.
-				float floorU = Mathf.FloorToInt(u/Expansion.Size.U)*Expansion.Size.U;
-				float floorV = Mathf.FloorToInt(v/Expansion.Size.V)*Expansion.Size.V;
-				this.U = (int)floorU;
-				this.V = (int)floorV;
+				this.U = Mathf.FloorToInt(u/Expansion.Size.U)*Expansion.Size.U;
+				this.V = Mathf.FloorToInt(v/Expansion.Size.V)*Expansion.Size.V;
 			}
 		}
 
@@ -345,7 +343,7 @@ namespace PELNEZA
 		{
 			// With 2 expansions bought, this looks up "expansion3". If no such name is configured,
 			// NextExpansionProperties becomes null and HasNextExpansion is false.
-			string	nextExpansionName	= ExpensionNamePrefix+(_expansionsBought + 1).ToString();
+			string	nextExpansionName	= ExpansionNamePrefix+(_expansionsBought + 1).ToString();
 			if( _globalProperties.ExpansionNames.Contains( nextExpansionName ) ) {
 				NextExpansionProperties	= _globalProperties.GetProperties<ExpansionProperties>( nextExpansionName, 1 );	
 			}
@@ -361,12 +359,12 @@ namespace PELNEZA
 			for(int i = 0, n = _expansions.Count; i < n; i++) {
 				Expansion newExpansion = _expansions[i];
 				_expansionGrid[newExpansion.Index.U, newExpansion.Index.V] = newExpansion;
-				this.AddNeighouringLockedExpansions( _expansions[i] );
+				this.AddNeighbouringLockedExpansions( _expansions[i] );
 			}
 		}
 
 		//these will be the 'locked expansions'
-		private void AddNeighouringLockedExpansions(Expansion expansion)
+		private void AddNeighbouringLockedExpansions(Expansion expansion)
 		{
 			this.CreateExpansion( expansion.Index.GetNeighbor(Direction.NE) );
 			this.CreateExpansion( expansion.Index.GetNeighbor(Direction.SE) );
@@ -485,7 +483,7 @@ namespace PELNEZA
 			UpdateNextExpansion();
 			// The bought expansion already sits in _expansionGrid from when it was locked, so
 			// CreateExpansion skips its cell and only fills empty neighbours.
-			AddNeighouringLockedExpansions(expansion);
+			AddNeighbouringLockedExpansions(expansion);
 		}
 
 		public void ResolveDependencies(IsometricGrid grid, Population population, Balance balance, Properties globalProperties, LevelStats levelStats, PopupManager popupManager) 
