@@ -180,15 +180,15 @@ namespace PELNEZA
 			int checkV = Mathf.Clamp(nearGridIndex.V, 0, Grid.Area.Size.V);
 			
 			Direction nextDir = Direction.SE;
-			int stepU = 1;
-			int stepV = 0;
+			int sideLength = 1;
+			int stepCount = 0;
 			// The spiral stops once the step length passes twice the grid's U size. This bounds
 			// the search for a full grid, which then falls through to the expansion fallback.
 			int maxSteps = Grid.Area.Size.U * 2;
 
 			HashSet<Expander.ExpansionCoordinates> openUnopenedExpansions = new HashSet<Expander.ExpansionCoordinates>();
 
-			while (stepU <= maxSteps)
+			while (sideLength <= maxSteps)
 			{
 				if (Grid.IsOpenArea(checkU, checkV, size, elementType))
 				{
@@ -205,7 +205,7 @@ namespace PELNEZA
 					}
 				}
 
-				nextDir = EnumExtensions.CalculateNext(nextDir, ref checkU, ref checkV, ref stepV, ref stepU, 1, 1);
+				nextDir = EnumExtensions.CalculateNext(nextDir, ref checkU, ref checkV, ref stepCount, ref sideLength, 1, 1);
 			}
 
 			Expander.NearestExpansion nearestExpansion = Expander.CreateInvalidNearestExpansion();
